@@ -1,0 +1,12 @@
+namespace SolmeLin.Core.Generate
+{
+    /// <summary>
+    /// Implicit numbering from zero makes GraphOpen the default value.
+    /// </summary>
+    public enum Enum_FBDLogicalGraphError
+    {
+        GraphOpen,
+        GraphShort,
+        GraphFusion
+    }
+}

@@ -1,0 +1,163 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using SolmeLin.Core.Files;
+using SolmeLin.Utility;
+
+namespace SolmeLin.Core.Models
+{
+    /// <summary>
+    /// Block that calls a ladder diagram; pins from index 2 on mirror the called diagram's
+    /// arguments.
+    /// </summary>
+    public class FBDCALLModel : FBDRectModel
+    {
+        public FBDCALLModel(FBDNetworkModel _parent, FBDUnitType _type, int _x, int _y, string _callname) : base(_parent, _type, _x, _y)
+        {
+            _SetCallName(_callname);
+        }
+        public FBDCALLModel(FBDNetworkModel _parent, FBDUnitType _type, int _x, int _y, LadderDiagramModel _called) : base(_parent, _type, _x, _y)
+        {
+            _SetCalled(_called);
+        }
+
+        public CALLModel CallCore
+        {
+            get
+            {
+                // Yields null when the core is missing or is not a call model, so callers can test
+                // for no call core.
+                if (Core as CALLModel is null)
+                    return null;
+                return (CALLModel)Core;
+            }
+        }
+
+        public string CallName
+        {
+            get
+            {
+                return CallCore?.Called?.Name ?? string.Empty;
+            }
+            set
+            {
+                _SetCallName(value);
+            }
+        }
+
+        public LadderDiagramModel Called
+        {
+            get
+            {
+                return CallCore?.Called;
+            }
+            set
+            {
+                _SetCalled(value);
+            }
+        }
+
+        protected override void _SetCore(LadderUnitModel value)
+        {
+            base._SetCore(value);
+            if (CallCore is null)
+                return;
+            if (Children is null)
+                return;
+            if (Called is null)
+                return;
+            int stackCount = 0;
+            int nonstackCount = 0;
+            // The first two pins are fixed; extra argument pins beyond the core's items are
+            // disposed and dropped from the end.
+            while (Children.Count() - 2 > CallCore.Items.Count())
+            {
+                Children.LastOrDefault().Dispose();
+                Children.RemoveAt(Children.Count() - 1);
+            }
+            // Existing argument pins get the format of the matching argument, bounded by both the
+            // pin count and the argument count.
+            for(int i = 2; i < Math.Min(Children.Count(), Called.Args.Count() + 2); i++)
+            {
+                var value = Children[i];
+                // 修改变量方式类型
+                var arg = Called.Args[i - 2];
+                value.VF = CALLModel.GetValueFormat(arg);
+                value.SetText_Back(value.Text);
+            }
+            // Missing argument pins are appended; inputs and outputs are numbered separately, 1,
+            // 2, … within each group.
+            while (Children.Count() - 2 < CallCore.Items.Count())
+            {
+                int frontc = Children.Count();
+                // 增添变量
+                var arg = Called.Args[frontc - 2];
+                var ele = CallCore.Items[frontc - 2];
+                // New pin ID equals its list index; its default Y equals the index unless a Y read
+                // on load overrides it.
+                FBDValueModel fbdValue = new FBDValueModel(this, frontc, 0, frontc);
+                // 修改变量格式
+                if (arg.IOAccessable == IOAccessables.Input || arg.IOAccessable == IOAccessables.RetentiveInput)
+                {
+                    fbdValue.Format = new FBDValueFormat(Type, fbdValue.ID, string.Empty, Enum_FBDValueIO.INPUT,
+                        stackCount + 1, false, -1, false, 0, stackCount + 2);
+                    stackCount++;
+                }
+                else
+                {
+                    fbdValue.Format = new FBDValueFormat(Type, fbdValue.ID, string.Empty, Enum_FBDValueIO.OUTPUT,
+                        nonstackCount + 1, false, -1, false, 0, nonstackCount + 2);
+                    nonstackCount++;
+                }
+                // 修改变量方式类型
+                fbdValue.VF = CALLModel.GetValueFormat(arg);
+                fbdValue.Text = ele.Register;
+                if(loadys != null && frontc < loadys.Count())
+                {
+                    fbdValue.Y = loadys[frontc];
+                }
+                Children.Add(fbdValue);
+            }
+            // Ys read on load apply once, to the first core set after Load.
+            loadys = null;
+        }
+
+        protected virtual void _SetCallName(string value)
+        {
+            // 寻找符合名称的程序
+            var called = App.IFParent.Project ?? parent?.Project;
+            // Nothing changes if no diagram has that name.
+            LadderDiagramModel diag = (LadderDiagramModel)called.Diagrams.FirstOrDefault(c => c.Name.Equals(value));
+            if (diag != null)
+                _SetCalled(diag);
+        }
+
+        protected virtual void _SetCalled(LadderDiagramModel value)
+        {
+            // Reuses the existing call core so only the target changes.
+            var core = CallCore ?? new CALLModel(parent?.Core);
+            core.Called = value;
+            _SetCore(core);
+        }
+
+        public override void Load(FBDUnitHeader header)
+        {
+            base.Load(header);
+            // Header words after the 12-byte base, less one; each 4-byte word holds four pin Ys,
+            // low byte first.
+            int valueCount = (header.HeaderSize - 12) / 4 - 1;
+            loadys = new List<byte>();
+            for (int i = 0; i < valueCount; i++)
+            {
+                int ty = header.lpArgs[i];
+                for (int j = 0; j < 4; j++)
+                {
+                    loadys.Add((byte)(ty & 0xFF));
+                    ty >>= 8;
+                }
+            }
+        }
+
+        private List<byte> loadys;
+    }
+}

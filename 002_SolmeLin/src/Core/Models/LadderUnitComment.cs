@@ -1,0 +1,23 @@
+using System;
+using System.Windows.Media;
+using SolmeLin.Utility;
+using SolmeLin.Core.SymbolStruct;
+
+namespace SolmeLin.Core.Models
+{
+    public class LadderUnitComment : LadderUnitModel, ILadderUnitComment
+    {
+        string text;
+        FormattedText fmttext;
+
+        public LadderUnitComment(LadderNetworkModel _parent) 
+            : base(_parent, Types.UNITCOMMENT)
+        { text = String.Empty; }
+
+        /// <summary>
+        /// Setting the text drops the cached FormattedText so it is built again for the new text.
+        /// </summary>
+        public string Text { get { return text; } set { text = value; fmttext = null; InvokePropertyChanged("Text"); } }
+        public FormattedText FmtText { get { return fmttext; } set { fmttext = value; } }
+    }
+}
