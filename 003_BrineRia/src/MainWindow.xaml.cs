@@ -157,8 +157,9 @@ namespace BrineRia
 				csdec.LoadChecksumStream(CHECKSUM_MAGIC, vp_input, vp_output);
 				vp_output.Close();
                 s_output = null;
+				var unarchivedir = Zip.UnarchiveLocal(cfg, extsfile);
 
-				MessageBox.Show(string.Format("生成到{0}", extsfile));
+				MessageBox.Show(string.Format("生成到{0}", unarchivedir));
 			}
 			catch (Exception ex)
 			{
