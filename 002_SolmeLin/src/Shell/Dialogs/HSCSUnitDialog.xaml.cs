@@ -31,7 +31,7 @@ namespace SolmeLin.Shell.Dialogs
         {
             core = _core;
             InitializeComponent();
-            // The bindings to Items and CanAdd resolve against the dialog itself.
+            // The bindings to Items, CanAdd and AddMax resolve against the dialog itself.
             DataContext = this;
             foreach (var _d in IFParent.Project.Diagrams)
             {
