@@ -17,7 +17,7 @@ namespace SolmeLin.Core.Generate
     {
         private static void _InstToCCode(StreamWriter sw, IProjectModel project, PLCInstNetwork[] networks, bool simumode = false)
         {
-            PLCDevice PLC = project.PLCDevice;
+            IPLCDevice PLC = project.PLCDevice;
             IOtherParams otherParams = project.Params.Other;
             bool isRT1061 = App.IFParent.Project.IsRT1061;
             List<PLCInstruction> leins = new List<PLCInstruction>();

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using SolmeLin.Core.Models;
-using SolmeLin.PLCDevice;
 using System.IO;
 
 namespace SolmeLin.Core.Generate

@@ -1,7 +1,6 @@
 using System;
 using System.Text;
 using System.Windows;
-using Draverio.SolmeLin_Simulator.Hardware;
 
 namespace SolmeLin.Shell.Dialogs
 {
