@@ -9,7 +9,6 @@ namespace SolmeLin.Global
     {
         private static int ladderxcapacity = 12;
         private static bool optimizecommentspace = false;
-        private static ScaleTransform sfcscaletransform;
 
         /// <summary>
         /// Columns of a ladder row, the last being the output; follows the open project (at most 18).
@@ -30,16 +29,19 @@ namespace SolmeLin.Global
         }
 
         /// <summary>
-        /// The zoom of the SFC editor, shared by its views; created on first use.
+        /// The zoom of the SFC editor, shared by its views.
         /// </summary>
         public static ScaleTransform SFCScaleTransform
         {
-            get
-            {
-                if (sfcscaletransform == null)
-                    sfcscaletransform = new ScaleTransform(1.0, 1.0);
-                return sfcscaletransform;
-            }
+            get { return SFCZoom.transform; }
+        }
+
+        /// <summary>
+        /// Holds the zoom apart, so that reading the other settings loads no WPF type.
+        /// </summary>
+        private static class SFCZoom
+        {
+            public static readonly ScaleTransform transform = new ScaleTransform(1.0, 1.0);
         }
 
         /// <summary>
