@@ -1,7 +1,7 @@
-using Morenan.TECAM;
-using Morenan.TECAM.Follows;
-using Morenan.TECAM.Frees;
-using Morenan.TECAM.Flys;
+using Draverio.TECAM;
+using Draverio.TECAM.Follows;
+using Draverio.TECAM.Frees;
+using Draverio.TECAM.Flys;
 using SolmeLin.Core.Files;
 using SolmeLin.Utility;
 using System;
@@ -281,7 +281,7 @@ namespace SolmeLin.Core.Models
                 // fly fields filled in.
                 if (flyhd.dwMagic == 1131796)
                 {
-                    flyp.CurveType = (Morenan.TECAM.Curves.Enum_LineType)flyhd.dwCurveShape;
+                    flyp.CurveType = (Draverio.TECAM.Curves.Enum_LineType)flyhd.dwCurveShape;
                     flyp.SyncStartDegree = flyhd.fSyncStartAngle;
                     flyp.SyncStartX = flyhd.fSyncX;
                     flyp.StartVelocity = flyhd.fStartVelocity;

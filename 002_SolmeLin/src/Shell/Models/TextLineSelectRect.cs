@@ -4,8 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.ComponentModel;
 
-using TECAM;
-
 namespace SolmeLin.Shell.Models
 {
     /// <summary>
