@@ -4,7 +4,6 @@ using System.Linq;
 using System.Xml.Linq;
 using System.Text;
 using SolmeLin.Core.Files;
-using SolmeLin.Core.ViewModels;
 using SolmeLin.Utility;
 
 namespace SolmeLin.Core.Models

@@ -268,18 +268,43 @@ namespace SolmeLin.Core.Models
 
         public void Save(XElement xele)
         {
+            xele.SetAttributeValue("Name", name);
+            xele.SetAttributeValue("Comment", comment);
+            xele.SetAttributeValue("ValueType", valuetype);
+            xele.SetAttributeValue("IOAccessable", ioaccessable);
+            xele.SetAttributeValue("Special", special);
+            xele.SetAttributeValue("CVar", cvar);
         }
 
         public void Load(XElement xele)
         {
+            // Like the header form, loading sets the fields directly.
+            name = (string)xele.Attribute("Name") ?? name;
+            comment = (string)xele.Attribute("Comment") ?? String.Empty;
+            Enum.TryParse((string)xele.Attribute("ValueType"), out valuetype);
+            Enum.TryParse((string)xele.Attribute("IOAccessable"), out ioaccessable);
+            Enum.TryParse((string)xele.Attribute("Special"), out special);
+            cvar = (string)xele.Attribute("CVar");
         }
 
         public void Save(BinaryWriter bw)
         {
+            bw.Write(name);
+            bw.Write(comment);
+            bw.Write((byte)valuetype);
+            bw.Write((byte)ioaccessable);
+            bw.Write((byte)special);
+            bw.Write(cvar ?? String.Empty);
         }
 
         public void Load(BinaryReader br)
         {
+            name = br.ReadString();
+            comment = br.ReadString();
+            valuetype = (ValueModel.Types)br.ReadByte();
+            ioaccessable = (IOAccessables)br.ReadByte();
+            special = (ArgumentSpecials)br.ReadByte();
+            cvar = br.ReadString();
         }
 
         public void Save(LadderDiagramArgumentHeader header)

@@ -1,12 +1,6 @@
 using System;
 using System.Collections.Generic;
 using SolmeLin.Utility;
-using SolmeLin.Core.SymbolStruct;
-using SolmeLin.Core.Commands;
-using SolmeLin.Core.NetworkConverter;
-using SolmeLin.Core.NetworkConverter.Validators;
-using SolmeLin.Core.InstructionStruct;
-using SolmeLin.Core.NetworkConverter.Validators.InstructionValidator;
 
 namespace SolmeLin.Core.Models
 {

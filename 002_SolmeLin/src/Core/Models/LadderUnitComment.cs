@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Media;
 using SolmeLin.Utility;
-using SolmeLin.Core.SymbolStruct;
 
 namespace SolmeLin.Core.Models
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using SolmeLin.Extend.Utility;
 using SolmeLin.Utility;
 
 namespace SolmeLin.Core.Models

@@ -24,8 +24,9 @@ namespace SolmeLin.Core.Models
             }
             else
             {
-                // Other bases print the plain offset; for example, offset 5 appends "5".
-                this.text = string.Format("{0:s}{1:d}", NameOfBases[(int)bas], ofs);
+                // Other bases print the plain offset; for example, offset 5 appends "5". X and Y
+                // offsets are octal, so X offset 8 prints as X10.
+                this.text = string.Format("{0:s}{1:d}", NameOfBases[(int)bas], bas == Bases.X || bas == Bases.Y ? ValueConverter.IntToDex(ofs) : ofs);
                 this._originText = text;
             }
             DisablePropertyChangedEventHandler();

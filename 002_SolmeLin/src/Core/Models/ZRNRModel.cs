@@ -1,5 +1,4 @@
 using SolmeLin.Core.Files;
-using SolmeLin.Core.Models.ExportData;
 using SolmeLin.Utility;
 using System;
 using System.IO;

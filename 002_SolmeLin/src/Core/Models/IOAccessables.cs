@@ -1,0 +1,17 @@
+namespace SolmeLin.Core.Models
+{
+    /// <summary>
+    /// Access of a routine argument. R, W and RW index the ReadOnly/WriteOnly/ReadWrite texts and
+    /// are saved as a byte; a read-only argument is an input of the routine, so Input names R.
+    /// None marks an argument without IO access, reached by its C variable.
+    /// </summary>
+    public enum IOAccessables
+    {
+        R = 0,
+        Input = 0,
+        W = 1,
+        RW = 2,
+        None = 3,
+        RetentiveInput = 4,
+    }
+}

@@ -1,0 +1,9 @@
+namespace SolmeLin.Core.Models
+{
+    /// <summary>
+    /// A block of project parameters.
+    /// </summary>
+    public interface IParams
+    {
+    }
+}

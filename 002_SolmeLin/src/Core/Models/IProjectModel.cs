@@ -1,0 +1,31 @@
+using System;
+using System.Collections.Generic;
+using SolmeLin.Device;
+
+namespace SolmeLin.Core.Models
+{
+    /// <summary>
+    /// The open PLC project.
+    /// </summary>
+    public interface IProjectModel : IModel
+    {
+        IInteractionFacade IFParent { get; }
+        IValueManager ValueManager { get; }
+        Version Version { get; }
+        IPLCDevice PLCDevice { get; }
+        string Password { get; set; }
+        bool PasswordIsEnable { get; set; }
+        int LadderXCapacity { get; }
+        IEnumerable<ILadderDiagramModel> Diagrams { get; }
+        ILadderDiagramModel MainDiagram { get; }
+        IProjectPropertyParams Params { get; }
+        bool IsRT1061 { get; }
+        bool IsModified { get; }
+        IValueBrpoModel ValueBrpo { get; }
+
+        /// <summary>
+        /// Marks the project modified by a change of model.
+        /// </summary>
+        void InvokeModify(IModel model);
+    }
+}

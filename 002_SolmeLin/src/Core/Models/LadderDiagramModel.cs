@@ -1,0 +1,397 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Collections.Specialized;
+using System.ComponentModel;
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+using SolmeLin.Shell.Models;
+using SolmeLin.Utility;
+
+namespace SolmeLin.Core.Models
+{
+    /// <summary>
+    /// A program block: the main program or a routine. It holds its networks, its argument list
+    /// (each argument's output offset is kept in step with the list), and its display state.
+    /// </summary>
+    public class LadderDiagramModel : ILadderDiagramModel, INotifyPropertyChanged, IDisposable
+    {
+        private IProjectModel parent;
+        private string name;
+        private int keyid;
+        private string brief;
+        private string description;
+        private bool ismainladder;
+        private bool isexpand;
+        private bool hdexpand;
+        private bool iscommentmode;
+        private bool isexecuting;
+        private bool isdisposed;
+        private bool isexchanging;
+        private int selectedindex;
+        private LadderTypes laddertype;
+        private LadderModes laddermode;
+        private List<string> folderpasswords;
+        private ObservableCollection<LadderNetworkModel> children;
+        private ObservableCollection<LadderDiagramArgument> args;
+        private IViewModel view;
+
+        public LadderDiagramModel(IProjectModel _parent, string _name)
+        {
+            parent = _parent;
+            name = _name ?? string.Empty;
+            brief = string.Empty;
+            description = string.Empty;
+            isexpand = true;
+            laddertype = LadderTypes.Main;
+            laddermode = LadderModes.Edit;
+            folderpasswords = new List<string>();
+            children = new ObservableCollection<LadderNetworkModel>();
+            args = new ObservableCollection<LadderDiagramArgument>();
+            args.CollectionChanged += OnArgsCollectionChanged;
+        }
+
+        #region Properties
+
+        public IProjectModel Parent { get { return parent; } set { parent = value; } }
+        IModel IModel.Parent { get { return parent; } }
+        public IViewModel View { get { return view; } set { view = value; } }
+
+        public IInteractionFacade IFParent { get { return parent?.IFParent ?? App.IFParent; } }
+        public IValueManager ValueManager { get { return parent?.ValueManager; } }
+
+        public string Name
+        {
+            get { return name; }
+            set { name = value ?? string.Empty; InvokePropertyChanged("Name"); }
+        }
+
+        public int KeyID { get { return keyid; } set { keyid = value; } }
+
+        public string Brief
+        {
+            get { return brief; }
+            set { brief = value ?? string.Empty; InvokePropertyChanged("Brief"); }
+        }
+
+        public string Description
+        {
+            get { return description; }
+            set { description = value ?? string.Empty; InvokePropertyChanged("Description"); }
+        }
+
+        public bool IsMainLadder
+        {
+            get { return ismainladder; }
+            set { ismainladder = value; InvokePropertyChanged("IsMainLadder"); }
+        }
+
+        public LadderTypes LadderType
+        {
+            get { return laddertype; }
+            set { laddertype = value; InvokePropertyChanged("LadderType"); }
+        }
+
+        public LadderModes LadderMode
+        {
+            get { return laddermode; }
+            set { laddermode = value; InvokePropertyChanged("LadderMode"); }
+        }
+
+        public bool IsCommentMode
+        {
+            get { return iscommentmode; }
+            set { iscommentmode = value; InvokePropertyChanged("IsCommentMode"); }
+        }
+
+        public bool IsExpand
+        {
+            get { return isexpand; }
+            set { isexpand = value; InvokePropertyChanged("IsExpand"); }
+        }
+
+        public bool IsHeaderIsExpanded
+        {
+            get { return hdexpand; }
+            set { hdexpand = value; InvokePropertyChanged("IsHeaderIsExpanded"); }
+        }
+
+        /// <summary>
+        /// True while a command runs on this diagram.
+        /// </summary>
+        public bool IsExecuting
+        {
+            get { return isexecuting; }
+            set { isexecuting = value; }
+        }
+
+        /// <summary>
+        /// The network selected in this diagram.
+        /// </summary>
+        public int SelectedIndex
+        {
+            get { return selectedindex; }
+            set { selectedindex = value; InvokePropertyChanged("SelectedIndex"); }
+        }
+
+        public IEnumerable<string> FolderPasswords { get { return folderpasswords; } }
+        public IList<LadderNetworkModel> Children { get { return children; } }
+        IEnumerable<ILadderNetworkModel> ILadderDiagramModel.Children { get { return children; } }
+        public int NetworkCount { get { return children.Count; } }
+        public bool IsDisposed { get { return isdisposed; } }
+
+        #endregion
+
+        #region Networks
+
+        /// <summary>
+        /// Inserts count empty networks at index and numbers all networks again from 0.
+        /// </summary>
+        public void AddNMore(int index, int count)
+        {
+            for (int i = 0; i < count; i++)
+                children.Insert(index + i, new LadderNetworkModel(this, index + i));
+            for (int i = 0; i < children.Count; i++)
+                children[i].ID = i;
+        }
+
+        #endregion
+
+        #region Arguments
+
+        public ObservableCollection<LadderDiagramArgument> Args { get { return args; } }
+
+        /// <summary>
+        /// Changes of Args, except the reordering done by ReverseArgs.
+        /// </summary>
+        public event NotifyCollectionChangedEventHandler ArgsChanged;
+
+        /// <summary>
+        /// Raised after ReverseArgs.
+        /// </summary>
+        public event EventHandler<LadderDiagramArgumentExchangeEventArgs> ArgsExchanged;
+
+        /// <summary>
+        /// Bytes of the output buffer: the C size of every argument with IO access.
+        /// </summary>
+        public int OutputSize
+        {
+            get { return args.Where(a => a.IOAccessable != IOAccessables.None).Sum(a => a.ToCSize()); }
+        }
+
+        /// <summary>
+        /// Reverses the arguments from start to start+count-1.
+        /// </summary>
+        public void ReverseArgs(int start, int count)
+        {
+            isexchanging = true;
+            try
+            {
+                for (int i = 0; i < count / 2; i++)
+                {
+                    LadderDiagramArgument head = args[start + i];
+                    LadderDiagramArgument tail = args[start + count - i - 1];
+                    args[start + i] = tail;
+                    args[start + count - i - 1] = head;
+                }
+            }
+            finally
+            {
+                isexchanging = false;
+            }
+            UpdateArgs();
+            ArgsExchanged?.Invoke(this, new LadderDiagramArgumentExchangeEventArgs(start, count));
+        }
+
+        /// <summary>
+        /// Renames the operands of this diagram that name the argument.
+        /// </summary>
+        public void ReplaceArgumentName(string oldname, string newname)
+        {
+            if (string.IsNullOrEmpty(oldname) || oldname.Equals(newname)) return;
+            foreach (LadderNetworkModel network in children)
+                foreach (LadderUnitModel unit in network.Children)
+                    foreach (ValueModel vmodel in unit.Children)
+                        if (vmodel.Text.Equals(oldname))
+                            vmodel.Assert(newname);
+        }
+
+        private void OnArgsCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
+        {
+            if (e.NewItems != null)
+                foreach (LadderDiagramArgument arg in e.NewItems)
+                {
+                    arg.PropertyChanged -= OnArgPropertyChanged;
+                    arg.PropertyChanged += OnArgPropertyChanged;
+                    if (arg.Parent != this) arg.Parent = this;
+                }
+            if (e.OldItems != null)
+                foreach (LadderDiagramArgument arg in e.OldItems)
+                    if (!args.Contains(arg))
+                    {
+                        arg.PropertyChanged -= OnArgPropertyChanged;
+                        if (arg.Parent == this) arg.Parent = null;
+                    }
+            UpdateArgs();
+            if (!isexchanging) ArgsChanged?.Invoke(this, e);
+        }
+
+        private void OnArgPropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == "ValueType" || e.PropertyName == "IOAccessable" || e.PropertyName == "Special")
+                UpdateArgs();
+        }
+
+        /// <summary>
+        /// Numbers the arguments and lays the ones with IO access out in the output buffer.
+        /// </summary>
+        private void UpdateArgs()
+        {
+            int offset = 0;
+            for (int i = 0; i < args.Count; i++)
+            {
+                if (args[i].ID != i) args[i].ID = i;
+                if (args[i].IOAccessable == IOAccessables.None) continue;
+                args[i].OutputOffset = offset;
+                offset += args[i].ToCSize();
+            }
+        }
+
+        #endregion
+
+        #region Save / Load
+
+        public void Save(XElement xele)
+        {
+            xele.SetAttributeValue("Name", name);
+            xele.SetAttributeValue("KeyID", keyid);
+            xele.SetAttributeValue("Brief", brief);
+            xele.SetAttributeValue("Description", description);
+            xele.SetAttributeValue("IsMainLadder", ismainladder);
+            xele.SetAttributeValue("LadderType", laddertype);
+            foreach (string password in folderpasswords)
+                xele.Add(new XElement("FolderPassword", password));
+            foreach (LadderDiagramArgument arg in args)
+            {
+                XElement xarg = new XElement("Argument");
+                arg.Save(xarg);
+                xele.Add(xarg);
+            }
+            foreach (LadderNetworkModel network in children)
+            {
+                XElement xnet = new XElement("Network");
+                network.Save(xnet);
+                xele.Add(xnet);
+            }
+        }
+
+        public void Load(XElement xele)
+        {
+            Clear();
+            name = (string)xele.Attribute("Name") ?? string.Empty;
+            keyid = (int?)xele.Attribute("KeyID") ?? 0;
+            brief = (string)xele.Attribute("Brief") ?? string.Empty;
+            description = (string)xele.Attribute("Description") ?? string.Empty;
+            ismainladder = (bool?)xele.Attribute("IsMainLadder") ?? false;
+            LadderTypes lt;
+            laddertype = Enum.TryParse((string)xele.Attribute("LadderType"), out lt) ? lt : LadderTypes.Main;
+            folderpasswords.AddRange(xele.Elements("FolderPassword").Select(x => x.Value));
+            foreach (XElement xarg in xele.Elements("Argument"))
+            {
+                LadderDiagramArgument arg = new LadderDiagramArgument();
+                arg.Load(xarg);
+                args.Add(arg);
+            }
+            foreach (XElement xnet in xele.Elements("Network"))
+            {
+                LadderNetworkModel network = new LadderNetworkModel(this, children.Count);
+                network.Load(xnet);
+                children.Add(network);
+            }
+        }
+
+        public void Save(BinaryWriter writer)
+        {
+            writer.Write(name);
+            writer.Write(keyid);
+            writer.Write(brief);
+            writer.Write(description);
+            writer.Write(ismainladder);
+            writer.Write((int)laddertype);
+            writer.Write(folderpasswords.Count);
+            foreach (string password in folderpasswords) writer.Write(password);
+            writer.Write(args.Count);
+            foreach (LadderDiagramArgument arg in args) arg.Save(writer);
+            writer.Write(children.Count);
+            foreach (LadderNetworkModel network in children) network.Save(writer);
+        }
+
+        public void Load(BinaryReader reader)
+        {
+            Clear();
+            name = reader.ReadString();
+            keyid = reader.ReadInt32();
+            brief = reader.ReadString();
+            description = reader.ReadString();
+            ismainladder = reader.ReadBoolean();
+            laddertype = (LadderTypes)reader.ReadInt32();
+            int count = reader.ReadInt32();
+            for (int i = 0; i < count; i++) folderpasswords.Add(reader.ReadString());
+            count = reader.ReadInt32();
+            for (int i = 0; i < count; i++)
+            {
+                LadderDiagramArgument arg = new LadderDiagramArgument();
+                arg.Load(reader);
+                args.Add(arg);
+            }
+            count = reader.ReadInt32();
+            for (int i = 0; i < count; i++)
+            {
+                LadderNetworkModel network = new LadderNetworkModel(this, i);
+                network.Load(reader);
+                children.Add(network);
+            }
+        }
+
+        private void Clear()
+        {
+            foreach (LadderNetworkModel network in children) network.Dispose();
+            children.Clear();
+            args.Clear();
+            folderpasswords.Clear();
+        }
+
+        #endregion
+
+        #region Events
+
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        protected void InvokePropertyChanged(string propertyname)
+        {
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyname));
+        }
+
+        public void Dispose()
+        {
+            if (isdisposed) return;
+            isdisposed = true;
+            foreach (LadderNetworkModel network in children) network.Dispose();
+            children.Clear();
+            foreach (LadderDiagramArgument arg in args.ToList()) arg.Dispose();
+            args.CollectionChanged -= OnArgsCollectionChanged;
+            parent = null;
+            PropertyChanged = null;
+            ArgsChanged = null;
+            ArgsExchanged = null;
+        }
+
+        #endregion
+
+        public override string ToString()
+        {
+            return name;
+        }
+    }
+}

@@ -1,0 +1,251 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.ComponentModel;
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+using SolmeLin.Device;
+using SolmeLin.Shell.Models;
+
+namespace SolmeLin.Core.Models
+{
+    /// <summary>
+    /// The open PLC project: its diagrams (the main program first), property pages, password and
+    /// the address comments of its value manager. Any change of its models marks it modified.
+    /// </summary>
+    public class ProjectModel : IProjectModel, INotifyPropertyChanged, IDisposable
+    {
+        private IInteractionFacade ifparent;
+        private IValueManager valuemanager;
+        private Version version;
+        private string password;
+        private bool passwordisenable;
+        private int ladderxcapacity;
+        private bool isrt1061;
+        private bool ismodified;
+        private bool isdisposed;
+        private ProjectPropertyParams projectparams;
+        private ObservableCollection<LadderDiagramModel> diagrams;
+        private IValueBrpoModel valuebrpo;
+        private IViewModel view;
+
+        /// <summary>
+        /// A new project with an empty main program of one network; it shares the façade's value
+        /// manager.
+        /// </summary>
+        public ProjectModel(IInteractionFacade _ifparent)
+        {
+            ifparent = _ifparent;
+            valuemanager = ifparent?.ValueManager ?? new ValueManager();
+            version = new Version(1, 0);
+            password = string.Empty;
+            ladderxcapacity = 12;
+            projectparams = new ProjectPropertyParams();
+            diagrams = new ObservableCollection<LadderDiagramModel>();
+            LadderDiagramModel main = new LadderDiagramModel(this, "Main") { IsMainLadder = true };
+            main.AddNMore(0, 1);
+            diagrams.Add(main);
+        }
+
+        #region Properties
+
+        public IInteractionFacade IFParent { get { return ifparent; } }
+        public IValueManager ValueManager { get { return valuemanager; } }
+        IModel IModel.Parent { get { return null; } }
+        public IViewModel View { get { return view; } set { view = value; } }
+        public Version Version { get { return version; } }
+
+        /// <summary>
+        /// The PLC model selected in the application.
+        /// </summary>
+        public IPLCDevice PLCDevice { get { return DeviceManager.GetPLCDeviceManager().SelectDevice; } }
+
+        public string Password
+        {
+            get { return password; }
+            set { password = value ?? string.Empty; InvokeModify("Password"); }
+        }
+
+        public bool PasswordIsEnable
+        {
+            get { return passwordisenable; }
+            set { passwordisenable = value; InvokeModify("PasswordIsEnable"); }
+        }
+
+        /// <summary>
+        /// Columns of a ladder row, the last one being the output column.
+        /// </summary>
+        public int LadderXCapacity
+        {
+            get { return ladderxcapacity; }
+            set { ladderxcapacity = value; InvokeModify("LadderXCapacity"); }
+        }
+
+        /// <summary>
+        /// The target PLC runs on the RT1061 controller.
+        /// </summary>
+        public bool IsRT1061
+        {
+            get { return isrt1061; }
+            set { isrt1061 = value; InvokeModify("IsRT1061"); }
+        }
+
+        public bool IsModified
+        {
+            get { return ismodified; }
+            set { ismodified = value; InvokePropertyChanged("IsModified"); }
+        }
+
+        public IList<LadderDiagramModel> Diagrams { get { return diagrams; } }
+        IEnumerable<ILadderDiagramModel> IProjectModel.Diagrams { get { return diagrams; } }
+        public LadderDiagramModel MainDiagram { get { return diagrams.FirstOrDefault(d => d.IsMainLadder); } }
+        ILadderDiagramModel IProjectModel.MainDiagram { get { return MainDiagram; } }
+
+        public ProjectPropertyParams Params { get { return projectparams; } }
+        IProjectPropertyParams IProjectModel.Params { get { return projectparams; } }
+
+        /// <summary>
+        /// The value breakpoints, supplied by the simulator side.
+        /// </summary>
+        public IValueBrpoModel ValueBrpo
+        {
+            get { return valuebrpo; }
+            set { valuebrpo = value; }
+        }
+
+        public bool IsDisposed { get { return isdisposed; } }
+
+        #endregion
+
+        public void InvokeModify(IModel model)
+        {
+            IsModified = true;
+        }
+
+        private void InvokeModify(string propertyname)
+        {
+            InvokePropertyChanged(propertyname);
+            IsModified = true;
+        }
+
+        #region Save / Load
+
+        public void Save(XElement xele)
+        {
+            xele.SetAttributeValue("Version", version);
+            xele.SetAttributeValue("LadderXCapacity", ladderxcapacity);
+            xele.SetAttributeValue("IsRT1061", isrt1061);
+            xele.SetAttributeValue("Password", password);
+            xele.SetAttributeValue("PasswordIsEnable", passwordisenable);
+            OtherParams other = projectparams.Other;
+            xele.Add(new XElement("Other",
+                new XAttribute("IsRTCBCD", other.IsRTCBCD), new XAttribute("RealTime_Format", other.RealTime_Format),
+                new XAttribute("IsUseWDG", other.IsUseWDG), new XAttribute("WDG_Time", other.WDG_Time)));
+            XElement xvalues = new XElement("Values");
+            (valuemanager as ValueManager)?.Save(xvalues);
+            xele.Add(xvalues);
+            foreach (LadderDiagramModel diagram in diagrams)
+            {
+                XElement xdiagram = new XElement("Diagram");
+                diagram.Save(xdiagram);
+                xele.Add(xdiagram);
+            }
+        }
+
+        public void Load(XElement xele)
+        {
+            Clear();
+            version = Version.Parse((string)xele.Attribute("Version") ?? "1.0");
+            ladderxcapacity = (int?)xele.Attribute("LadderXCapacity") ?? 12;
+            isrt1061 = (bool?)xele.Attribute("IsRT1061") ?? false;
+            password = (string)xele.Attribute("Password") ?? string.Empty;
+            passwordisenable = (bool?)xele.Attribute("PasswordIsEnable") ?? false;
+            XElement xother = xele.Element("Other");
+            if (xother != null)
+            {
+                OtherParams other = projectparams.Other;
+                other.IsRTCBCD = (bool)xother.Attribute("IsRTCBCD");
+                other.RealTime_Format = (int)xother.Attribute("RealTime_Format");
+                other.IsUseWDG = (bool)xother.Attribute("IsUseWDG");
+                other.WDG_Time = (int)xother.Attribute("WDG_Time");
+            }
+            foreach (XElement xdiagram in xele.Elements("Diagram"))
+            {
+                LadderDiagramModel diagram = new LadderDiagramModel(this, null);
+                diagrams.Add(diagram);
+                diagram.Load(xdiagram);
+            }
+            XElement xvalues = xele.Element("Values");
+            if (xvalues != null) (valuemanager as ValueManager)?.Load(xvalues);
+            ismodified = false;
+        }
+
+        public void Save(BinaryWriter writer)
+        {
+            writer.Write(version.ToString());
+            writer.Write(ladderxcapacity);
+            writer.Write(isrt1061);
+            writer.Write(password);
+            writer.Write(passwordisenable);
+            OtherParams other = projectparams.Other;
+            writer.Write(other.IsRTCBCD);
+            writer.Write(other.RealTime_Format);
+            writer.Write(other.IsUseWDG);
+            writer.Write(other.WDG_Time);
+            writer.Write(diagrams.Count);
+            foreach (LadderDiagramModel diagram in diagrams)
+                diagram.Save(writer);
+        }
+
+        public void Load(BinaryReader reader)
+        {
+            Clear();
+            version = Version.Parse(reader.ReadString());
+            ladderxcapacity = reader.ReadInt32();
+            isrt1061 = reader.ReadBoolean();
+            password = reader.ReadString();
+            passwordisenable = reader.ReadBoolean();
+            OtherParams other = projectparams.Other;
+            other.IsRTCBCD = reader.ReadBoolean();
+            other.RealTime_Format = reader.ReadInt32();
+            other.IsUseWDG = reader.ReadBoolean();
+            other.WDG_Time = reader.ReadInt32();
+            int count = reader.ReadInt32();
+            for (int i = 0; i < count; i++)
+            {
+                LadderDiagramModel diagram = new LadderDiagramModel(this, null);
+                diagrams.Add(diagram);
+                diagram.Load(reader);
+            }
+            ismodified = false;
+        }
+
+        private void Clear()
+        {
+            foreach (LadderDiagramModel diagram in diagrams) diagram.Dispose();
+            diagrams.Clear();
+        }
+
+        #endregion
+
+        #region Events
+
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        protected void InvokePropertyChanged(string propertyname)
+        {
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyname));
+        }
+
+        public void Dispose()
+        {
+            if (isdisposed) return;
+            isdisposed = true;
+            Clear();
+            PropertyChanged = null;
+        }
+
+        #endregion
+    }
+}

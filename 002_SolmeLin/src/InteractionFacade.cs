@@ -1,0 +1,53 @@
+using System;
+using SolmeLin.Core.Models;
+
+namespace SolmeLin
+{
+    /// <summary>
+    /// The model side of the façade: it owns the value manager and holds the open project. The
+    /// window side (message boxes, icons, navigation, property dialogs, main window) is supplied by
+    /// the host that derives from this class.
+    /// </summary>
+    public abstract class InteractionFacade : IInteractionFacade
+    {
+        private IValueManager valuemanager;
+        private IProjectModel project;
+
+        protected InteractionFacade()
+        {
+            valuemanager = new Core.Models.ValueManager();
+        }
+
+        public IValueManager ValueManager { get { return valuemanager; } }
+
+        /// <summary>
+        /// Replacing the project disposes the one open before.
+        /// </summary>
+        public IProjectModel Project
+        {
+            get { return project; }
+            set
+            {
+                if (project == value) return;
+                IProjectModel old = project;
+                project = value;
+                old?.Dispose();
+            }
+        }
+
+        public event EventHandler LanguageChanged;
+
+        protected void InvokeLanguageChanged()
+        {
+            LanguageChanged?.Invoke(this, EventArgs.Empty);
+        }
+
+        public abstract LocalizedMessageResult ShowError(string message);
+        public abstract LocalizedMessageResult ShowWarning(string message);
+        public abstract LocalizedMessageResult ShowInfo(string message);
+        public abstract object CreateIcon(object owner, int iconIndex, int width, int height);
+        public abstract void Navigate(LadderUnitModel unit);
+        public abstract void ShowElementPropertyDialog(LadderUnitModel unit);
+        public abstract object MainWindow { get; }
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace SolmeLin.Shell.Models
+{
+    /// <summary>
+    /// Arguments of LadderEditEventHandler.
+    /// </summary>
+    public class LadderEditEventArgs : EventArgs
+    {
+    }
+}
