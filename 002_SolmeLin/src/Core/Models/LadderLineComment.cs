@@ -9,7 +9,8 @@ namespace SolmeLin.Core.Models
     public class LadderLineComment : LadderUnitModel, ILadderLineComment
     {
         private string text;
-        private FormattedText fmttext;
+        // Held as object so that the model loads where WPF is absent.
+        private object fmttext;
 
         public LadderLineComment(LadderNetworkModel _parent)
             : base(_parent, Types.LINECOMMENT)
@@ -36,7 +37,7 @@ namespace SolmeLin.Core.Models
         {
             get
             {
-                return fmttext;
+                return (FormattedText)fmttext;
             }
             set
             {

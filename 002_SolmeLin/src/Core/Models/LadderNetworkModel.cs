@@ -73,7 +73,8 @@ namespace SolmeLin.Core.Models
         }
 
         /// <summary>
-        /// Number of rows; one row model is kept per row.
+        /// Number of rows. The row models (comments, extension lines) are made when first asked
+        /// for.
         /// </summary>
         public int RowCount
         {
@@ -81,7 +82,6 @@ namespace SolmeLin.Core.Models
             set
             {
                 rowcount = Math.Max(0, value);
-                while (rows.Count < rowcount) rows.Add(new LadderRowModel(this, rows.Count));
                 while (rows.Count > rowcount)
                 {
                     rows[rows.Count - 1].Dispose();
@@ -119,7 +119,14 @@ namespace SolmeLin.Core.Models
 
         public IEnumerable<LadderUnitModel> Children { get { return children.Values; } }
         public IEnumerable<LadderUnitModel> VLines { get { return vlines.Values; } }
-        public IEnumerable<LadderRowModel> Rows { get { return rows; } }
+        public IEnumerable<LadderRowModel> Rows
+        {
+            get
+            {
+                GetRow(rowcount - 1);
+                return rows;
+            }
+        }
 
         public LadderModes LadderMode { get { return parent?.LadderMode ?? LadderModes.Edit; } }
         public bool IsCommentMode { get { return parent?.IsCommentMode ?? false; } }
@@ -157,7 +164,9 @@ namespace SolmeLin.Core.Models
 
         public LadderRowModel GetRow(int y)
         {
-            return y >= 0 && y < rows.Count ? rows[y] : null;
+            if (y < 0 || y >= rowcount) return null;
+            while (rows.Count <= y) rows.Add(new LadderRowModel(this, rows.Count));
+            return rows[y];
         }
 
         /// <summary>

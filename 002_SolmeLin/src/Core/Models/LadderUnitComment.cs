@@ -7,7 +7,7 @@ namespace SolmeLin.Core.Models
     public class LadderUnitComment : LadderUnitModel, ILadderUnitComment
     {
         string text;
-        FormattedText fmttext;
+        object fmttext;
 
         public LadderUnitComment(LadderNetworkModel _parent) 
             : base(_parent, Types.UNITCOMMENT)
@@ -17,6 +17,6 @@ namespace SolmeLin.Core.Models
         /// Setting the text drops the cached FormattedText so it is built again for the new text.
         /// </summary>
         public string Text { get { return text; } set { text = value; fmttext = null; InvokePropertyChanged("Text"); } }
-        public FormattedText FmtText { get { return fmttext; } set { fmttext = value; } }
+        public FormattedText FmtText { get { return (FormattedText)fmttext; } set { fmttext = value; } }
     }
 }

@@ -17,7 +17,8 @@ namespace SolmeLin.Core.Models
     /// One cell of a ladder network: a contact, coil, box, line or comment at (X, Y), with one
     /// operand per format of its instruction. A unit saves to XML, to the binary stream (its
     /// mnemonic first, so Create can pick the class) and to a file header. The constructors build
-    /// the operands, load, and only then set Parent, so overrides of Parent and Load see them.
+    /// the operands, set Parent, and then load, so overrides of Parent and Load see the operands
+    /// and whatever the Parent override set up.
     /// </summary>
     public partial class LadderUnitModel : ILadderUnitModel, INotifyPropertyChanged, IDisposable
     {
@@ -47,8 +48,8 @@ namespace SolmeLin.Core.Models
         {
             type = TypeOfNames[(string)xele.Attribute("Type")];
             CreateChildren();
-            Load(xele);
             Parent = _parent;
+            Load(xele);
         }
 
         /// <summary>
@@ -59,16 +60,16 @@ namespace SolmeLin.Core.Models
         {
             type = TypeOfNames[_type];
             CreateChildren();
-            Load(reader, attr_len);
             Parent = _parent;
+            Load(reader, attr_len);
         }
 
         public LadderUnitModel(LadderNetworkModel _parent, LadderUnitHeader header)
         {
             type = (Types)header.wType;
             CreateChildren();
-            Load(header);
             Parent = _parent;
+            Load(header);
         }
 
         private void CreateChildren()
@@ -95,6 +96,7 @@ namespace SolmeLin.Core.Models
                 case Types.HMIPLINE: return new HMIPLINEModel(parent);
                 case Types.DPLSRD: return new PLSRModel(parent);
                 case Types.DVIT: return new DVITModel(parent);
+                case Types.TECAM_DATASET: return new TECAMDataSetModel(parent);
                 case Types.ARCF: return new ARCHFModel(parent);
                 case Types.ARCI: return new ARCHIModel(parent);
                 case Types.LINEF: return new LINEFModel(parent);
@@ -131,6 +133,7 @@ namespace SolmeLin.Core.Models
                 case Types.HMIPLINE: return new HMIPLINEModel(parent, reader, attr_len, name);
                 case Types.DPLSRD: return new PLSRModel(parent, reader, attr_len);
                 case Types.DVIT: return new DVITModel(parent, reader, attr_len, name);
+                case Types.TECAM_DATASET: return new TECAMDataSetModel(parent, reader, attr_len, name);
                 case Types.ARCF: return new ARCHFModel(parent, reader, attr_len, name);
                 case Types.ARCI: return new ARCHIModel(parent, reader, attr_len, name);
                 case Types.LINEF: return new LINEFModel(parent, reader, attr_len, name);
@@ -157,6 +160,7 @@ namespace SolmeLin.Core.Models
                 case Types.HMIPLINE: return new HMIPLINEModel(parent, xele);
                 case Types.DPLSRD: return new PLSRModel(parent, xele);
                 case Types.DVIT: return new DVITModel(parent, xele);
+                case Types.TECAM_DATASET: return new TECAMDataSetModel(parent, xele);
                 case Types.ARCF: return new ARCHFModel(parent, xele);
                 case Types.ARCI: return new ARCHIModel(parent, xele);
                 case Types.LINEF: return new LINEFModel(parent, xele);
@@ -183,6 +187,7 @@ namespace SolmeLin.Core.Models
                 case Types.HMIPLINE: return new HMIPLINEModel(parent, header);
                 case Types.DPLSRD: return new PLSRModel(parent, header);
                 case Types.DVIT: return new DVITModel(parent, header);
+                case Types.TECAM_DATASET: return new TECAMDataSetModel(parent, header);
                 case Types.ARCF: return new ARCHFModel(parent, header);
                 case Types.ARCI: return new ARCHIModel(parent, header);
                 case Types.LINEF: return new LINEFModel(parent, header);

@@ -178,6 +178,7 @@ namespace SolmeLin.Core.Models
             }
             XElement xvalues = xele.Element("Values");
             if (xvalues != null) (valuemanager as ValueManager)?.Load(xvalues);
+            Relink();
             ismodified = false;
         }
 
@@ -218,7 +219,20 @@ namespace SolmeLin.Core.Models
                 diagrams.Add(diagram);
                 diagram.Load(reader);
             }
+            Relink();
             ismodified = false;
+        }
+
+        /// <summary>
+        /// Sets every unit's parent again once all diagrams are loaded, so calls find routines
+        /// that were loaded after them.
+        /// </summary>
+        private void Relink()
+        {
+            foreach (LadderDiagramModel diagram in diagrams)
+                foreach (LadderNetworkModel network in diagram.Children)
+                    foreach (LadderUnitModel unit in network.Children)
+                        unit.Parent = network;
         }
 
         private void Clear()

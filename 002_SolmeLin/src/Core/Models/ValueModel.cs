@@ -12,9 +12,8 @@ namespace SolmeLin.Core.Models
     /// <summary>
     /// One operand of a ladder unit. Setting Text checks it against the format's patterns (the
     /// first that fits wins) and splits it into Base, Offset, the optional V/Z index (Intra,
-    /// IntraOffset) and, for constants, Value. X and Y offsets are octal: Y2777 has offset 1535, and
-    /// X/Y 1000 and up are the extension inputs and outputs. Bad text throws ValueParseException and
-    /// leaves the operand as it was.
+    /// IntraOffset) and, for constants, Value. X and Y offsets are octal: Y2777 has offset 1535.
+    /// Bad text throws ValueParseException and leaves the operand as it was.
     /// </summary>
     public class ValueModel : IValueModel, IDisposable
     {
@@ -290,14 +289,7 @@ namespace SolmeLin.Core.Models
                 Bases b = (Bases)Enum.Parse(typeof(Bases), m.Groups["base"].Value, true);
                 long o = long.Parse(m.Groups["ofs"].Value);
                 if (b == Bases.X || b == Bases.Y)
-                {
                     o = ParseOctal(m.Groups["ofs"].Value, text);
-                    if (o >= 512)
-                    {
-                        b = b == Bases.X ? Bases.EXBASE_X : Bases.EXBASE_Y;
-                        o -= 512;
-                    }
-                }
                 Bases ib = Bases.NULL;
                 int io = 0;
                 if (m.Groups["intra"].Success)
