@@ -286,8 +286,8 @@ namespace SolmeLin.Core.Generate
 
             Formats[(int)Types.ANDPB] = new PLCInstFormat(Types.ANDPB, LadderUnitModel.Types.LDPB, Actions.AND, "ANDPB");
             Formats[(int)Types.ORPB] = new PLCInstFormat(Types.ORPB, LadderUnitModel.Types.LDPB, Actions.OR, "ORPB");
-            Formats[(int)Types.ANDFB] = new PLCInstFormat(Types.ANDFB, LadderUnitModel.Types.LDPB, Actions.AND, "ANDFB");
-            Formats[(int)Types.ORFB] = new PLCInstFormat(Types.ORFB, LadderUnitModel.Types.LDPB, Actions.OR, "ORFB");
+            Formats[(int)Types.ANDFB] = new PLCInstFormat(Types.ANDFB, LadderUnitModel.Types.LDFB, Actions.AND, "ANDFB");
+            Formats[(int)Types.ORFB] = new PLCInstFormat(Types.ORFB, LadderUnitModel.Types.LDFB, Actions.OR, "ORFB");
 
             // ACALL and ORCALL share the LDCALL ladder element, and the M variants share LDCALLM.
             // There is no separate LD entry in this group.

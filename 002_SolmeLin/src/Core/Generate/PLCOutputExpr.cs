@@ -59,7 +59,7 @@ namespace SolmeLin.Core.Generate
             for (int id = leftids.Count() - 1; id >= 0; id --)
             {
                 int lid = leftids[id];
-                result.Append(string.Format("[0:4x](", lid));
+                result.Append(string.Format("{0:x4}(", lid));
             }
             result.Append(basebuilder.ToString());
             return result.ToString();
@@ -130,7 +130,7 @@ namespace SolmeLin.Core.Generate
             // An appended builder whose last operator is Or is wrapped in its own brackets before
             // being joined by And.
             if (that.rightop == Operations.Or && op == Operations.And)
-                basebuilder.Append(string.Format("[0:4x]({1:s})", that.minid, that.ToString()));
+                basebuilder.Append(string.Format("{0:x4}({1:s})", that.minid, that.ToString()));
             else
                 basebuilder.Append(string.Format("{1:s}", that.minid, that.ToString()));
             rightop = op;

@@ -98,6 +98,12 @@ namespace SolmeLin.Core.Helpers
                 vmoffset = int.Parse(matches[0].Groups[2].Value);
                 vmtype = ValueModel.Types.UDWORD;
             }
+            matches = Regex_ArrayToFloat.Matches (item);
+            if (matches.Count > 0) {
+                vmname = matches[0].Groups[1].Value;
+                vmoffset = int.Parse(matches[0].Groups[2].Value);
+                vmtype = ValueModel.Types.FLOAT;
+            }
             // Register names map to global device addresses, and any other identifier falls
             // through to a local array element.
             if (vmname != null)
@@ -192,6 +198,14 @@ namespace SolmeLin.Core.Helpers
                 vmname = matches[0].Groups[1].Value;
                 vmoffset = int.Parse(matches[0].Groups[2].Value);
                 vmtype = ValueModel.Types.UDWORD;
+                vminame = matches[0].Groups[3].Value;
+                vmoffset2 = int.Parse(matches[0].Groups[4].Value);
+            }
+            matches = Regex_IntraToFloat.Matches (item);
+            if (matches.Count > 0) {
+                vmname = matches[0].Groups[1].Value;
+                vmoffset = int.Parse(matches[0].Groups[2].Value);
+                vmtype = ValueModel.Types.FLOAT;
                 vminame = matches[0].Groups[3].Value;
                 vmoffset2 = int.Parse(matches[0].Groups[4].Value);
             }
@@ -402,10 +416,11 @@ namespace SolmeLin.Core.Helpers
         public static readonly Regex Regex_Var = new Regex(@"[a-zA-Z_][0-9a-zA-Z_]*");
 
         /// <summary>
-        /// This pattern is not anchored, so it also finds an index inside a longer expression. The
-        /// cast patterns below are anchored only at the start.
+        /// This pattern is anchored at both ends, so the index register inside an indexed form
+        /// (DWord[10+VWord[2]]) is not taken for a plain element. The cast patterns below are
+        /// anchored only at the start.
         /// </summary>
-        public static readonly Regex Regex_Array = new Regex(@"([a-zA-Z_][0-9a-zA-Z_]*)\[([0-9]+)\]", RegexOptions.Compiled);
+        public static readonly Regex Regex_Array = new Regex(@"^([a-zA-Z_][0-9a-zA-Z_]*)\[([0-9]+)\]$", RegexOptions.Compiled);
         public static readonly Regex Regex_ArrayToWord = new Regex(@"^\*\(\(WORD\)\(([a-zA-Z_][0-9a-zA-Z_]*)\+([0-9]+)\)\)", RegexOptions.Compiled);
         public static readonly Regex Regex_ArrayToDoubleWord = new Regex(@"^\*\(\(DWORD\)\(([a-zA-Z_][0-9a-zA-Z_]*)\+([0-9]+)\)\)", RegexOptions.Compiled);
         public static readonly Regex Regex_ArrayToUnsignedWord = new Regex(@"^\*\(\(UWORD\)\(([a-zA-Z_][0-9a-zA-Z_]*)\+([0-9]+)\)\)", RegexOptions.Compiled);

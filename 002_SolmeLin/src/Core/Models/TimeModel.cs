@@ -1,3 +1,4 @@
+using System;
 using System.Text.RegularExpressions;
 using SolmeLin.Utility;
 
@@ -158,6 +159,10 @@ namespace SolmeLin.Core.Models
                     hour = int.Parse(match.Groups[4].Value);
                     minute = int.Parse(match.Groups[5].Value);
                     second = int.Parse(match.Groups[6].Value);
+                    // The weekday follows from the date (0 for Sunday); a date that does not exist
+                    // gives 0.
+                    weekday = year >= 1 && month >= 1 && month <= 12 && day >= 1 && day <= DateTime.DaysInMonth(year, month)
+                        ? (int)new DateTime(year, month, day).DayOfWeek : 0;
                     this.text = text;
                     break;
                 case Types.WEEKTIME:
