@@ -94,5 +94,28 @@ namespace SolmeLin.Tests.Core
 			Assert.Equal(new[] { "M1", "D0" }, call.Items.Select(i => i.Register));
 			Assert.Equal(new[] { 0, 1 }, call.Items.Select(i => i.ID));
 		}
+			/// <summary>
+		/// Every unit type is written under its mnemonic and read back as the same type and class.
+		/// ECAM and the comment units hold WPF data and cannot be built without WPF.
+		/// </summary>
+		[Fact]
+		public void EveryUnitTypeRoundTripsByItsMnemonic()
+		{
+			ProjectModel project = new TestHost().Project;
+			LadderNetworkModel network = project.MainDiagram.Children[0];
+			for (int i = 0; i <= (int)LadderUnitModel.Types.NULL; i++)
+			{
+				LadderUnitModel.Types type = (LadderUnitModel.Types)i;
+				if (type == LadderUnitModel.Types.ECAM || type == LadderUnitModel.Types.UNITCOMMENT || type == LadderUnitModel.Types.LINECOMMENT)
+					continue;
+				LadderUnitModel unit = LadderUnitModel.Create(network, type);
+				MemoryStream stream = new MemoryStream();
+				unit.Save(new BinaryWriter(stream));
+				stream.Position = 0;
+				LadderUnitModel copy = LadderUnitModel.Create(network, new BinaryReader(stream));
+				Assert.Equal(type, copy.Type);
+				Assert.Equal(unit.GetType(), copy.GetType());
+			}
+		}
 	}
 }

@@ -75,7 +75,7 @@ namespace SolmeLin.Core.Simulate
         {
             base.Before();
             lastdllpath = null;
-            Core.IsModified = true;
+            if (Core != null) Core.IsModified = true;
         }
     }
 }

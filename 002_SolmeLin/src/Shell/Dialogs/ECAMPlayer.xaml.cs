@@ -5,7 +5,7 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Threading;
 using SolmeLin.Core.Models;
-using SolmeLin.Utility.App;
+using static SolmeLin.Utility.App;
 
 namespace SolmeLin.Shell.Dialogs
 {

@@ -8,7 +8,7 @@ using SolmeLin.Utility;
 using SolmeLin.Utility.Configurations;
 using SolmeLin.Core.Models;
 using System.ComponentModel;
-using SolmeLin.Utility.App;
+using static SolmeLin.Utility.App;
 
 namespace SolmeLin.Shell.Models
 {
