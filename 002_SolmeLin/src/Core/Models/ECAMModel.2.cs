@@ -718,9 +718,9 @@ namespace SolmeLin.Core.Models
         #region DCtrlFormat
 
         private static readonly ValueFormat Format_DX = new ValueFormat("DX", ECAMModel.FloatD.Type, true, true, 0, ECAMModel.FloatD.Regexs, "", "X控制", "X Control", "");
-        private static readonly ValueFormat Format_DY = new ValueFormat("DX", ECAMModel.FloatD.Type, true, true, 0, ECAMModel.FloatD.Regexs, "", "Y控制", "Y Control", "");
-        private static readonly ValueFormat Format_DK = new ValueFormat("DX", ECAMModel.FloatD.Type, true, true, 0, ECAMModel.FloatD.Regexs, "", "K控制", "K Control", "");
-        private static readonly ValueFormat Format_DType = new ValueFormat("DT", ECAMModel.FloatD.Type, true, true, 0, ECAMModel.FloatD.Regexs, "", "类型控制", "K Control", "");
+        private static readonly ValueFormat Format_DY = new ValueFormat("DY", ECAMModel.FloatD.Type, true, true, 0, ECAMModel.FloatD.Regexs, "", "Y控制", "Y Control", "");
+        private static readonly ValueFormat Format_DK = new ValueFormat("DK", ECAMModel.FloatD.Type, true, true, 0, ECAMModel.FloatD.Regexs, "", "K控制", "K Control", "");
+        private static readonly ValueFormat Format_DType = new ValueFormat("DT", ECAMModel.FloatD.Type, true, true, 0, ECAMModel.FloatD.Regexs, "", "类型控制", "Type Control", "");
         #endregion
     }
 
