@@ -1357,7 +1357,7 @@ namespace SolmeLin.Core.Models
                 CalcVolume = *(int*)(p + 40);
                 CalcRange = *(float*)(p + 44);
                 PIDMode = *(ushort*)(p + 50);
-                AdjustSt = (Enum_EPIDSelfAdjustStatus)*(ushort*)(p + 52);
+                AdjustSt = (Enum_EPIDSelfAdjustStatus)(*(ushort*)(p + 52));
                 SelfSt = *(ushort*)(p + 68);
                 NSP = *(int*)(p + 72);
                 SeOutAdj = *(float*)(p + 76);

@@ -3,14 +3,10 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
-using SolmeLin.Core.Libraries;
-using SolmeLin.Extend.FuncBlockModel;
 using SolmeLin.Core.Files;
 using System.Windows.Controls;
 using System.Windows;
 using System.Windows.Documents;
-using SolmeLin.Core.Simulation.Strategy;
-using SolmeLin.Core.Exceptions;
 
 namespace SolmeLin.Core.Models
 {
@@ -68,6 +64,13 @@ namespace SolmeLin.Core.Models
         #endregion
 
         #region Properties
+        /// <summary>
+        /// What IValueManager.AsyncRead is asked for when the dialog opens (ViewReset) or closes
+        /// (ViewClear) in monitor mode: the loops' operands are monitored while it is open.
+        /// </summary>
+        public const int Attribute_ViewReset = 1;
+        public const int Attribute_ViewClear = 2;
+
         private List<EPIDItem> items;
         public IList<EPIDItem> Items { get { return items; } }
         #endregion

@@ -3,15 +3,18 @@ using System.ComponentModel;
 namespace SolmeLin.Core.Models
 {
     /// <summary>
-    /// One expansion unit: whether it is fitted and whether its inputs are filtered.
+    /// One expansion unit: whether it is fitted, whether its inputs are filtered, and with what
+    /// time (ms).
     /// </summary>
     public class ExpansionUnitModuleParams : IParams, INotifyPropertyChanged
     {
         private bool isenabled;
         private bool isfilterused;
+        private int filtertime;
 
         public bool IsEnabled { get { return isenabled; } set { isenabled = value; InvokePropertyChanged("IsEnabled"); } }
         public bool IsFilterUsed { get { return isfilterused; } set { isfilterused = value; InvokePropertyChanged("IsFilterUsed"); } }
+        public int FilterTime { get { return filtertime; } set { filtertime = value; InvokePropertyChanged("FilterTime"); } }
 
         public event PropertyChangedEventHandler PropertyChanged;
 

@@ -22,5 +22,21 @@ namespace SolmeLin.Core.Models
 
         void AddZRNR(ZRNRModel zrnr);
         void RemoveZRNR(ZRNRModel zrnr);
+
+        /// <summary>
+        /// Reads each EPID loop's parameter block from the PLC into the loop (EPIDItem.ReadArgs).
+        /// With EPIDModel.Attribute_ViewReset / Attribute_ViewClear it starts / stops monitoring
+        /// the loops' operands instead.
+        /// </summary>
+        void AsyncRead(EPIDModel epid);
+        void AsyncRead(EPIDModel epid, int attribute);
+        /// <summary>
+        /// Writes each EPID loop's parameters into its block in the PLC.
+        /// </summary>
+        void AsyncWrite(EPIDModel epid);
+        /// <summary>
+        /// Starts the self-tuning of the EPID loops in the PLC.
+        /// </summary>
+        void OpenSelfTuning(EPIDModel epid);
     }
 }

@@ -128,6 +128,43 @@ namespace SolmeLin.Core.Models
             zrnrs.Remove(zrnr);
         }
 
+        public void AsyncRead(EPIDModel epid)
+        {
+            Transfer(epid);
+        }
+
+        public void AsyncRead(EPIDModel epid, int attribute)
+        {
+            int view = attribute == EPIDModel.Attribute_ViewReset ? 1 : attribute == EPIDModel.Attribute_ViewClear ? -1 : 0;
+            if (view == 0)
+            {
+                Transfer(epid);
+                return;
+            }
+            foreach (EPIDItem item in epid.Items)
+                foreach (ValueModel vmodel in new[] { item.VM_ArgStart, item.VM_Target, item.VM_Measure, item.VM_Output })
+                    if (vmodel?.Store != null) vmodel.Store.VisualRefNum += view;
+        }
+
+        public void AsyncWrite(EPIDModel epid)
+        {
+            Transfer(epid);
+        }
+
+        public void OpenSelfTuning(EPIDModel epid)
+        {
+            Transfer(epid);
+        }
+
+        /// <summary>
+        /// Block transfers go over the link to the PLC, which this program never connects: each
+        /// one ends at once with the link's error and leaves the loops as they are.
+        /// </summary>
+        private void Transfer(EPIDModel epid)
+        {
+            epid.IFParent.ShowError("PLC未连接，无法传输PID参数。");
+        }
+
         /// <summary>
         /// Writes the comments and aliases; addresses without either are left out.
         /// </summary>

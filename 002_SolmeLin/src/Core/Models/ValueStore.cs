@@ -56,6 +56,14 @@ namespace SolmeLin.Core.Models
             }
         }
 
+        /// <summary>
+        /// The address and the type it is read as, e.g. "D100(FLOAT)"; a constant shows its value.
+        /// </summary>
+        public string ShowName
+        {
+            get { return string.IsNullOrEmpty(parent?.Name) ? ShowValue : string.Format("{0}({1})", parent.Name, type); }
+        }
+
         public string ShowValue
         {
             get

@@ -3,8 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using SolmeLin.Core;
 using SolmeLin.Core.Models;
-using SolmeLin.Core.Components;
-using SolmeLin.Shell.Windows;
 using SolmeLin.Utility;
 
 namespace SolmeLin.Shell.Dialogs

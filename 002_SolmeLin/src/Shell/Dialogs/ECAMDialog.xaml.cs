@@ -1054,7 +1054,7 @@ namespace SolmeLin.Shell.Dialogs
                             {
                                 String ret = line.Substring(Str_Direction.Length);
                                 // Any value other than "递增" is read as decrement.
-                                this.Core.Direction = ret.Equals("递增") ? ECAMModel.CAMDirections.UpCount : ECAMModel.CAMDirections.DownCount;
+                                this.Core.Direction = ret.Equals("递增") ? ECAMModel.CAMDirections.Inc : ECAMModel.CAMDirections.Dec;
                             }
                             else if (line.StartsWith(Str_Clutch))
                             {
@@ -1302,7 +1302,7 @@ namespace SolmeLin.Shell.Dialogs
                             sw.WriteLine(String.Format("是否记忆主轴相位:{0}", this.Core.IsXRemember ? "是" : "否"));
                             // The parameter groups written depend on the CAM type. Import accepts
                             // any key, whatever the type.
-                            if(this.Core.CAMType == ECAMModel.CAMTypes.Plus)
+                            if(this.Core.CAMType == ECAMModel.CAMTypes.Custom)
                             {
                                 sw.WriteLine(String.Format("主轴当量:{0}", this.Core.XPlsMm.Text));
                                 sw.WriteLine(String.Format("从轴当量:{0}", this.Core.YPlsMm.Text));

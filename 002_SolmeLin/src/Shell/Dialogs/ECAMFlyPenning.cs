@@ -7,7 +7,6 @@ using System.Windows.Media;
 using System.Windows.Input;
 
 using SolmeLin.Core.Models;
-using SolmeLin.Core.Commands;
 
 namespace SolmeLin.Shell.Dialogs
 {

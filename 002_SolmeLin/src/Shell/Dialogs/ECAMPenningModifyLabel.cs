@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Media;
 
 using SolmeLin.Core.Models;
-using SolmeLin.Core.Commands;
 
 namespace SolmeLin.Shell.Dialogs
 {

@@ -1,7 +1,5 @@
 using SolmeLin.Core.Models;
-using SolmeLin.HelpClasses;
 using SolmeLin.Shell.Models;
-using SolmeLin.Simulation;
 using SolmeLin.Utility;
 using System.Windows;
 using System.Windows.Controls;

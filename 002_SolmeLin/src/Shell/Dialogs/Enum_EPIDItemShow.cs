@@ -29,6 +29,11 @@ namespace SolmeLin.Shell.Dialogs
         /// <summary>
         /// 自调整启动参数
         /// </summary>
-        ArgStart
+        ArgStart,
+
+        /// <summary>
+        /// 不显示任何模块
+        /// </summary>
+        None
     }
 }

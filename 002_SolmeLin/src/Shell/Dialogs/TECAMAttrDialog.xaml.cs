@@ -32,12 +32,12 @@ namespace SolmeLin.Shell.Dialogs
 
         /***** Core *****/
         protected static readonly DependencyProperty CoreProperty = 
-            DependencyProperty.Register("Core", typeof(Core.Models.TECAMModel), typeof(TECAMAttrDialog),
+            DependencyProperty.Register("Core", typeof(Core.Models.TECAMDataSetModel), typeof(TECAMAttrDialog),
                 new PropertyMetadata(null, OnProperyChanged_Core));
-        public Core.Models.TECAMModel Core
+        public Core.Models.TECAMDataSetModel Core
         {
             set { SetValue(CoreProperty, value); }
-            get { return (Core.Models.TECAMModel)GetValue(CoreProperty); }
+            get { return (Core.Models.TECAMDataSetModel)GetValue(CoreProperty); }
         }
         private static void OnProperyChanged_Core(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {

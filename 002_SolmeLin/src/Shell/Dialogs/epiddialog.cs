@@ -388,9 +388,9 @@ namespace SolmeLin.Shell.Dialogs
                     return;
                 case Enum_EPIDTreeItemType.Base:
                     int index = Core.Items.IndexOf(cur.Core);
-                    // From a loop's first page, go to the fourth page of the previous loop, or to
+                    // From a loop's first page, go to the last page of the previous loop, or to
                     // root when this is the first loop.
-                    UI_Tree.SelectedItem = index > 0 ? Core.Items[index - 1].Tree.Items[3] : root;
+                    UI_Tree.SelectedItem = index > 0 ? Core.Items[index - 1].Tree.Items[4] : root;
                     return;
                 case Enum_EPIDTreeItemType.Argument:
                     UI_Tree.SelectedItem = cur.Core.Tree.Items[0];

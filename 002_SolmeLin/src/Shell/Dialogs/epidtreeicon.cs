@@ -89,11 +89,11 @@ namespace SolmeLin.Shell.Dialogs
         }
 
         /// <summary>
-        /// The mark is refreshed only when the change notification is named "ModifyMark".
+        /// The mark is refreshed only when the change notification is named "ModifyMask".
         /// </summary>
         private void OnCoreCorePropertyChannged(object sender, PropertyChangedEventArgs e)
         {
-            if (e.PropertyName.Equals("ModifyMark"))
+            if (e.PropertyName.Equals("ModifyMask"))
             {
                 UpdateMark();
             }
