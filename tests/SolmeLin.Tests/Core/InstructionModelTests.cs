@@ -106,7 +106,9 @@ namespace SolmeLin.Tests.Core
 			for (int i = 0; i <= (int)LadderUnitModel.Types.NULL; i++)
 			{
 				LadderUnitModel.Types type = (LadderUnitModel.Types)i;
-				if (type == LadderUnitModel.Types.ECAM || type == LadderUnitModel.Types.UNITCOMMENT || type == LadderUnitModel.Types.LINECOMMENT)
+				// An EPID's first loop mirrors its operands, so it is only placed with them (EPIDTests).
+				if (type == LadderUnitModel.Types.ECAM || type == LadderUnitModel.Types.UNITCOMMENT || type == LadderUnitModel.Types.LINECOMMENT
+					|| type == LadderUnitModel.Types.EPID)
 					continue;
 				LadderUnitModel unit = LadderUnitModel.Create(network, type);
 				MemoryStream stream = new MemoryStream();

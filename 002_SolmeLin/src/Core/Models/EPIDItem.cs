@@ -144,7 +144,8 @@ namespace SolmeLin.Core.Models
         private bool oldseen;
 
         private EPIDTreeLoopItem tree = null;
-        private EPIDItemView view = null;
+        // Kept as object so that the model holds no WPF-typed field.
+        private object view = null;
 
         private ValueModel vm_argstart = null;
         private ValueModel vm_target = null;
@@ -1008,7 +1009,7 @@ namespace SolmeLin.Core.Models
 
         public EPIDItemView View
         {
-            get { return view; }
+            get { return (EPIDItemView)view; }
             set
             {
                 view = value;

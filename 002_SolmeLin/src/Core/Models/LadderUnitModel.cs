@@ -96,6 +96,7 @@ namespace SolmeLin.Core.Models
                 case Types.HMIPLINE: return new HMIPLINEModel(parent);
                 case Types.DPLSRD: return new PLSRModel(parent);
                 case Types.DVIT: return new DVITModel(parent);
+                case Types.EPID: return new EPIDModel(parent);
                 case Types.TECAM_DATASET: return new TECAMDataSetModel(parent);
                 case Types.ARCF: return new ARCHFModel(parent);
                 case Types.ARCI: return new ARCHIModel(parent);
@@ -133,6 +134,7 @@ namespace SolmeLin.Core.Models
                 case Types.HMIPLINE: return new HMIPLINEModel(parent, reader, attr_len, name);
                 case Types.DPLSRD: return new PLSRModel(parent, reader, attr_len);
                 case Types.DVIT: return new DVITModel(parent, reader, attr_len, name);
+                case Types.EPID: return new EPIDModel(parent, reader, attr_len, name);
                 case Types.TECAM_DATASET: return new TECAMDataSetModel(parent, reader, attr_len, name);
                 case Types.ARCF: return new ARCHFModel(parent, reader, attr_len, name);
                 case Types.ARCI: return new ARCHIModel(parent, reader, attr_len, name);
@@ -160,6 +162,7 @@ namespace SolmeLin.Core.Models
                 case Types.HMIPLINE: return new HMIPLINEModel(parent, xele);
                 case Types.DPLSRD: return new PLSRModel(parent, xele);
                 case Types.DVIT: return new DVITModel(parent, xele);
+                case Types.EPID: return new EPIDModel(parent, xele);
                 case Types.TECAM_DATASET: return new TECAMDataSetModel(parent, xele);
                 case Types.ARCF: return new ARCHFModel(parent, xele);
                 case Types.ARCI: return new ARCHIModel(parent, xele);
@@ -187,6 +190,7 @@ namespace SolmeLin.Core.Models
                 case Types.HMIPLINE: return new HMIPLINEModel(parent, header);
                 case Types.DPLSRD: return new PLSRModel(parent, header);
                 case Types.DVIT: return new DVITModel(parent, header);
+                case Types.EPID: return new EPIDModel(parent, header);
                 case Types.TECAM_DATASET: return new TECAMDataSetModel(parent, header);
                 case Types.ARCF: return new ARCHFModel(parent, header);
                 case Types.ARCI: return new ARCHIModel(parent, header);

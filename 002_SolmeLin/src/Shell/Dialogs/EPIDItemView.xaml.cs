@@ -1,6 +1,9 @@
 using SolmeLin.Core.Models;
 using SolmeLin.Shell.Models;
 using SolmeLin.Utility;
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -185,8 +188,33 @@ namespace SolmeLin.Shell.Dialogs
         #endregion
 
         #region Methods --> Events
+        /// <summary>
+        /// Moves the 50 argument words to the lowest D address where they overlap no other
+        /// loop's arguments and no loop's target, measure or D output (two words each).
+        /// </summary>
         private void BN_Suggest_Click(object sender, RoutedEventArgs e)
         {
+            var used = new List<Tuple<int, int>>();
+            foreach (EPIDItem item in Core.Parent.Items)
+            {
+                if (item != Core)
+                    used.Add(Tuple.Create(item.ArgStart, item.ArgStart + 50));
+                used.Add(Tuple.Create(item.Target, item.Target + 2));
+                used.Add(Tuple.Create(item.Measure, item.Measure + 2));
+                if (item.OutputType.E == Enum_EPIDOutputType.D)
+                    used.Add(Tuple.Create(item.OutputAddr, item.OutputAddr + 2));
+            }
+            var range = Core.Parent.IFParent.Project.PLCDevice.DRange;
+            int start = (int)range.Start;
+            for (var clash = used.FirstOrDefault(u => u.Item1 < start + 50 && start < u.Item2); clash != null;
+                clash = used.FirstOrDefault(u => u.Item1 < start + 50 && start < u.Item2))
+                start = clash.Item2;
+            if (start + 50 > range.End)
+            {
+                Core.Parent.IFParent.ShowInfo("没有可用的参数区。");
+                return;
+            }
+            Core.ArgStart = start;
         }
         private void BN_SelfStart_Click(object sender, RoutedEventArgs e)
         {
