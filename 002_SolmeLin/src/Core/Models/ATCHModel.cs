@@ -3,6 +3,7 @@ using SolmeLin.Device;
 using System;
 using System.IO;
 using System.Collections.Generic;
+using System.Linq;
 using System.Xml.Linq;
 
 namespace SolmeLin.Core.Models
@@ -99,6 +100,16 @@ namespace SolmeLin.Core.Models
 
         public ATCHModel(LadderNetworkModel _parent, LadderUnitHeader _header) : base(_parent, _header)
         {
+        }
+
+        /// <summary>
+        /// The interrupt number is read back from the operand that ATCHID writes, so a loaded unit
+        /// shows it too.
+        /// </summary>
+        public override void Parse(string[] _args, bool updatevmg = true, bool ignoreerror = false)
+        {
+            base.Parse(_args, updatevmg, ignoreerror);
+            atchid = Children[1].Value == null ? null : ATCHIDs.FirstOrDefault(a => a.ID == Convert.ToInt32(Children[1].Value));
         }
 
         public override void Load(BinaryReader reader, int attr_len)
