@@ -1,5 +1,10 @@
 using SolmeLin.Core.Models;
 using SolmeLin.Utility;
+using Xunit;
+
+// App.IFParent is one for the process, and every TestHost installs itself there: tests that
+// build projects must not run side by side.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace SolmeLin.Tests.Core
 {

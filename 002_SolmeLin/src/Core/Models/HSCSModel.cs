@@ -421,6 +421,8 @@ namespace SolmeLin.Core.Models
             new Regex[]
             {
                 ValueModel.AnyNameRegex,
+                // A row may set or reset a coil instead, written "#(SET Y10)" (see S_CallName).
+                new Regex(@"^#\((?:SET|RST) [A-Z]\d+\)$", RegexOptions.IgnoreCase),
             },
             null,
             "中断程序",
@@ -774,6 +776,7 @@ namespace SolmeLin.Core.Models
             }
 
             this.target.Text = ValueConverter.ParseToString(targetarrary, false);
+            this.s_target = this.target.Text;
             this.callname.Text = ValueConverter.ParseToString(callnamearray, false);
             // Assigning S_CallName re-derives the coil flags and resolves Called, which may
             // rebuild Args.
@@ -801,6 +804,7 @@ namespace SolmeLin.Core.Models
         public void Load(HSCSItemHeader header)
         {
             this.target.Text = FileFormat.GetString(header.spTarget);
+            this.s_target = this.target.Text;
             this.callname.Text = FileFormat.GetString(header.spCallName);
             this.S_CallName = this.callname.Text;
             if (this.IsCoil)
