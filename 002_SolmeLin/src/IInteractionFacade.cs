@@ -30,6 +30,11 @@ namespace SolmeLin
         void Navigate(LadderUnitModel unit);
         void ShowElementPropertyDialog(LadderUnitModel unit);
 
+        /// <summary>
+        /// Takes back the view of an SFC unit that its chart no longer shows.
+        /// </summary>
+        void DisposeSFCUnit(ISFCUnitViewModel view);
+
         object MainWindow { get; }
     }
 }

@@ -49,5 +49,13 @@ namespace SolmeLin
         public abstract void Navigate(LadderUnitModel unit);
         public abstract void ShowElementPropertyDialog(LadderUnitModel unit);
         public abstract object MainWindow { get; }
+
+        /// <summary>
+        /// Takes the view off its chart's canvas.
+        /// </summary>
+        public virtual void DisposeSFCUnit(ISFCUnitViewModel view)
+        {
+            view.CVParent = null;
+        }
     }
 }

@@ -36,6 +36,7 @@ namespace SolmeLin.Core.Models
         private ObservableCollection<LadderNetworkModel> children;
         private ObservableCollection<LadderDiagramArgument> args;
         private IViewModel view;
+        private SFCLadderModel sfcladder;
 
         public LadderDiagramModel(IProjectModel _parent, string _name)
         {
@@ -87,11 +88,24 @@ namespace SolmeLin.Core.Models
             set { ismainladder = value; InvokePropertyChanged("IsMainLadder"); }
         }
 
+        /// <summary>
+        /// An SFC diagram gets its chart when it becomes one.
+        /// </summary>
         public LadderTypes LadderType
         {
             get { return laddertype; }
-            set { laddertype = value; InvokePropertyChanged("LadderType"); }
+            set
+            {
+                laddertype = value;
+                if (laddertype == LadderTypes.SFC && sfcladder == null) sfcladder = new SFCLadderModel(this);
+                InvokePropertyChanged("LadderType");
+            }
         }
+
+        /// <summary>
+        /// The SFC chart; null unless the diagram is an SFC diagram.
+        /// </summary>
+        public SFCLadderModel SFCLadder { get { return sfcladder; } }
 
         public LadderModes LadderMode
         {
@@ -284,6 +298,12 @@ namespace SolmeLin.Core.Models
                 network.Save(xnet);
                 xele.Add(xnet);
             }
+            if (sfcladder != null)
+            {
+                XElement xsfc = new XElement("SFC");
+                sfcladder.Save(xsfc);
+                xele.Add(xsfc);
+            }
         }
 
         public void Load(XElement xele)
@@ -309,6 +329,12 @@ namespace SolmeLin.Core.Models
                 network.Load(xnet);
                 children.Add(network);
             }
+            XElement xsfc = xele.Element("SFC");
+            if (xsfc != null)
+            {
+                sfcladder = new SFCLadderModel(this);
+                sfcladder.Load(xsfc);
+            }
         }
 
         public void Save(BinaryWriter writer)
@@ -325,6 +351,8 @@ namespace SolmeLin.Core.Models
             foreach (LadderDiagramArgument arg in args) arg.Save(writer);
             writer.Write(children.Count);
             foreach (LadderNetworkModel network in children) network.Save(writer);
+            writer.Write(sfcladder != null);
+            sfcladder?.Save(writer);
         }
 
         public void Load(BinaryReader reader)
@@ -352,6 +380,11 @@ namespace SolmeLin.Core.Models
                 network.Load(reader);
                 children.Add(network);
             }
+            if (reader.ReadBoolean())
+            {
+                sfcladder = new SFCLadderModel(this);
+                sfcladder.Load(reader);
+            }
         }
 
         private void Clear()
@@ -360,6 +393,8 @@ namespace SolmeLin.Core.Models
             children.Clear();
             args.Clear();
             folderpasswords.Clear();
+            sfcladder?.Dispose();
+            sfcladder = null;
         }
 
         #endregion
@@ -379,6 +414,7 @@ namespace SolmeLin.Core.Models
             isdisposed = true;
             foreach (LadderNetworkModel network in children) network.Dispose();
             children.Clear();
+            sfcladder?.Dispose();
             foreach (LadderDiagramArgument arg in args.ToList()) arg.Dispose();
             args.CollectionChanged -= OnArgsCollectionChanged;
             parent = null;

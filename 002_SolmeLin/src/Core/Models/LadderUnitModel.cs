@@ -103,6 +103,7 @@ namespace SolmeLin.Core.Models
                 case Types.LINEI: return new LINEIModel(parent);
                 case Types.LINEEXTEND: return new LadderExtendLineSource(parent);
                 case Types.LINEEXTENDTARGET: return new LadderExtendLineTarget(parent);
+                case Types.EXPR: case Types.EXPRD: case Types.EXPRF: case Types.EXPRB: return new EXPRModel(parent, type);
                 case Types.UNITCOMMENT: return CreateUnitComment(parent);
                 case Types.LINECOMMENT: return CreateLineComment(parent);
                 default: return new LadderUnitModel(parent, type);
@@ -140,6 +141,7 @@ namespace SolmeLin.Core.Models
                 case Types.LINEI: return new LINEIModel(parent, reader, attr_len, name);
                 case Types.LINEEXTEND: return new LadderExtendLineSource(parent, reader, attr_len, name);
                 case Types.LINEEXTENDTARGET: return new LadderExtendLineTarget(parent, reader, attr_len, name);
+                case Types.EXPR: case Types.EXPRD: case Types.EXPRF: case Types.EXPRB: return new EXPRModel(parent, reader, attr_len, name);
                 default: return new LadderUnitModel(parent, reader, attr_len, name);
             }
         }
@@ -167,6 +169,7 @@ namespace SolmeLin.Core.Models
                 case Types.LINEI: return new LINEIModel(parent, xele);
                 case Types.LINEEXTEND: return new LadderExtendLineSource(parent, xele);
                 case Types.LINEEXTENDTARGET: return new LadderExtendLineTarget(parent, xele);
+                case Types.EXPR: case Types.EXPRD: case Types.EXPRF: case Types.EXPRB: return new EXPRModel(parent, xele);
                 default: return new LadderUnitModel(parent, xele);
             }
         }
@@ -194,6 +197,7 @@ namespace SolmeLin.Core.Models
                 case Types.LINEI: return new LINEIModel(parent, header);
                 case Types.LINEEXTEND: return new LadderExtendLineSource(parent, header);
                 case Types.LINEEXTENDTARGET: return new LadderExtendLineTarget(parent, header);
+                case Types.EXPR: case Types.EXPRD: case Types.EXPRF: case Types.EXPRB: return new EXPRModel(parent, header);
                 default: return new LadderUnitModel(parent, header);
             }
         }

@@ -1,7 +1,6 @@
 using System;
 using SolmeLin.Core.Files;
 using System.Windows;
-using SolmeLin.Shell.Controls;
 using SolmeLin.Shell.Properties;
 using SolmeLin.Shell.Models;
 using SolmeLin.Utility;

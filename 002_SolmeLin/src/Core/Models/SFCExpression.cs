@@ -105,7 +105,7 @@ namespace SolmeLin.Core.Models
                 {
                     if (value.Store != null)
                     {
-                        value.Store.ValueChanged -= OnValueChanged;
+                        Listen(value.Store, false);
                         if (parent?.View != null) value.Store.VisualRefNum--;
                     }
                     mgr.Remove(value);
@@ -331,6 +331,20 @@ namespace SolmeLin.Core.Models
                     bool s_infix = ((inf.SupportLocations & SFCExprOperSupportLocation.INFIX) > 0);
                     int prefix_priority = (inf.Priority & 0x0000FF);
                     int infix_priority = (inf.Priority & 0x00FF00) >> 8;
+                    // An infix operator first closes the finished inner nodes that bind at least as
+                    // tightly, so A + B * C > D becomes (A + B * C) > D and not A + (B * C > D).
+                    while (s_infix && compose_stack.Count() > 1 && !top.HasCurve
+                        && (top.State == SFCExprState.WAITING_OPER || top.State == SFCExprState.OPER_COMPLETE))
+                    {
+                        SFCExprTree outer = compose_stack[compose_stack.Count() - 2];
+                        if (outer.Operator == SFCExprOper.NONE) break;
+                        int outer_priority = SFCExprOperInfo.Infos[(int)outer.Operator].Priority;
+                        outer_priority = outer.OpLoc == SFCExprOperLocation.PREFIX ? outer_priority & 0x0000FF : (outer_priority & 0x00FF00) >> 8;
+                        if (outer_priority > infix_priority) break;
+                        top.State = SFCExprState.OPER_COMPLETE;
+                        compose_stack.RemoveAt(compose_stack.Count() - 1);
+                        top = outer;
+                    }
                     // Top already has an operator, so the incoming one is placed by comparing
                     // priorities.
                     if (top.Operator != SFCExprOper.NONE)
@@ -777,7 +791,7 @@ namespace SolmeLin.Core.Models
                     // view, matching the decrement.
                     if (value.Store != null)
                     {
-                        value.Store.ValueChanged += OnValueChanged;
+                        Listen(value.Store, true);
                         if (parent?.View != null) value.Store.VisualRefNum++;
                     }
                 }
@@ -808,7 +822,18 @@ namespace SolmeLin.Core.Models
             }
         }
 
-        public event System.Windows.RoutedEventHandler ValueChanged;
+        /// <summary>
+        /// Subscribes to (or leaves) a store's changes. The WPF delegate is built only in here, so
+        /// that the callers run without WPF.
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void Listen(ValueStore store, bool listen)
+        {
+            if (listen) store.ValueChanged += OnValueChanged;
+            else store.ValueChanged -= OnValueChanged;
+        }
+
+        public event EventHandler ValueChanged;
 
         /// <summary>
         /// Forwards a bound value's change notice with this expression as the sender.

@@ -4,7 +4,6 @@ using System.Xml.Linq;
 using System.IO;
 using SolmeLin.Core.Files;
 using System.Windows;
-using SolmeLin.Shell.Controls;
 using SolmeLin.Shell.Properties;
 using SolmeLin.Shell.Models;
 using SolmeLin.Utility;
@@ -77,7 +76,7 @@ namespace SolmeLin.Core.Models
                 {
                     if(jvalue.Store != null)
                     {
-                        jvalue.Store.ValueChanged -= OnValueChanged;
+                        Listen(jvalue.Store, false);
                         jvalue.Store.VisualRefNum -= (View == null ? 0 : 1);
                     }
                     ValueManager.Remove(jvalue);
@@ -90,7 +89,7 @@ namespace SolmeLin.Core.Models
                 ValueManager.Add(jvalue);
                 if (jvalue.Store != null)
                 {
-                    jvalue.Store.ValueChanged += OnValueChanged;
+                    Listen(jvalue.Store, true);
                     jvalue.Store.VisualRefNum += (View == null ? 0 : 1);
                 }
                 // The notification uses the name "SID", so listeners for the jump target watch
@@ -220,6 +219,17 @@ namespace SolmeLin.Core.Models
         }
 
         #region events
+        /// <summary>
+        /// Subscribes to (or leaves) a store's changes. The WPF delegate is built only in here, so
+        /// that the callers run without WPF.
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void Listen(ValueStore store, bool listen)
+        {
+            if (listen) store.ValueChanged += OnValueChanged;
+            else store.ValueChanged -= OnValueChanged;
+        }
+
         private void OnValueChanged(object sender, RoutedEventArgs e)
         {
             View?.Dispatcher?.BeginInvoke(System.Windows.Threading.DispatcherPriority.Background, new System.Threading.ThreadStart(() => {View?.Update();}));

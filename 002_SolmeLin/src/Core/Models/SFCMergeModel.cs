@@ -4,7 +4,6 @@ using System.Linq;
 using System.Xml.Linq;
 using System.IO;
 using SolmeLin.Core.Files;
-using SolmeLin.Shell.Controls;
 using SolmeLin.Shell.Properties;
 using SolmeLin.Shell.Models;
 using SolmeLin.Utility;
@@ -354,8 +353,17 @@ namespace SolmeLin.Core.Models
             return baseClone;
         }
 
+        /// <summary>
+        /// A column inserted at or left of X shifts the whole merge, as it does a branch; one
+        /// further right shifts only the And columns at or past x1.
+        /// </summary>
         public void InsertColumn(int x1, int x2)
         {
+            if (x1 <= X)
+            {
+                X = X + x2 - x1 + 1;
+                return;
+            }
             foreach (var child in children)
                 child.InsertColumn(x1, x2);
         }
@@ -656,7 +664,7 @@ namespace SolmeLin.Core.Models
         }
         #endregion
         #region events
-        private void OnValueChanged(object sender, System.Windows.RoutedEventArgs e)
+        private void OnValueChanged(object sender, EventArgs e)
         {
             // Value changes may arrive off the UI thread, so the redraw is queued on the view's
             // dispatcher at background priority.

@@ -259,7 +259,7 @@ namespace SolmeLin.Core.Models
             }
         }
 
-        private void OnValueChanged(object sender, System.Windows.RoutedEventArgs e)
+        private void OnValueChanged(object sender, EventArgs e)
         {
             // The view update is queued on the dispatcher at Background priority, so the handler
             // can run from any thread. The update is skipped when there is no view or dispatcher.

@@ -4,7 +4,6 @@ using System.Xml.Linq;
 using System.IO;
 using SolmeLin.Core.Files;
 using System.Windows;
-using SolmeLin.Shell.Controls;
 using SolmeLin.Shell.Properties;
 using SolmeLin.Shell.Models;
 using SolmeLin.Utility;
@@ -81,7 +80,7 @@ namespace SolmeLin.Core.Models
                 {
                     if (svalue.Store != null)
                     {
-                        svalue.Store.ValueChanged -= OnValueChanged;
+                        Listen(svalue.Store, false);
                         svalue.Store.VisualRefNum -= (View == null ? 0 : 1);
                     }
                     ValueManager.Remove(svalue);
@@ -96,7 +95,7 @@ namespace SolmeLin.Core.Models
                 ValueManager.Add(svalue);
                 if (svalue.Store != null)
                 {
-                    svalue.Store.ValueChanged += OnValueChanged;
+                    Listen(svalue.Store, true);
                     svalue.Store.VisualRefNum += (View == null ? 0 : 1);
                 }
                 InvokePropertyChanged("SID");
@@ -254,6 +253,17 @@ namespace SolmeLin.Core.Models
         }
 
         #region events
+        /// <summary>
+        /// Subscribes to (or leaves) a store's changes. The WPF delegate is built only in here, so
+        /// that the callers run without WPF.
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void Listen(ValueStore store, bool listen)
+        {
+            if (listen) store.ValueChanged += OnValueChanged;
+            else store.ValueChanged -= OnValueChanged;
+        }
+
         private void OnValueChanged(object sender, RoutedEventArgs e)
         {
             View?.Dispatcher?.BeginInvoke(System.Windows.Threading.DispatcherPriority.Background, new System.Threading.ThreadStart(() => {View?.Update();}));

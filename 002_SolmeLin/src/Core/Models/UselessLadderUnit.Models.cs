@@ -1,4 +1,3 @@
-using SolmeLin.Extend.Utility;
 using SolmeLin.Utility;
 using System;
 

@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using SolmeLin.Utility;
-using SolmeLin.Utility.Configurations;
 using SolmeLin.Core.Models;
 using System.ComponentModel;
 using static SolmeLin.Utility.App;

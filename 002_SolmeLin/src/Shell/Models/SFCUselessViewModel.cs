@@ -1,6 +1,4 @@
 using SolmeLin.Core.Models;
-using SolmeLin.Shell.Commands;
-using SolmeLin.Shell.ViewModels;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;

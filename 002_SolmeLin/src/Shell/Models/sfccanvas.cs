@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using SolmeLin.Core.Models;
-using SolmeLin.Utility.Configurations;
 
 namespace SolmeLin.Shell.Models
 {
