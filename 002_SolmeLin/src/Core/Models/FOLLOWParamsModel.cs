@@ -13,7 +13,7 @@ namespace SolmeLin.Core.Models
     /// Editor model for a [FOLLOWParams] block. It reads statements of the form arg[offset] =
     /// global operand into five values and writes them back.
     /// </summary>
-    public class FOLLOWParamsModel : IDisposable
+    public class FOLLOWParamsModel : IDisposable, IPLSBlockModel
     {
         /// <summary>
         /// Only FOLLOW is a double word. The other four share one word format.

@@ -22,6 +22,10 @@ namespace SolmeLin.Core.Models
         bool IsRT1061 { get; }
         bool IsModified { get; }
         IValueBrpoModel ValueBrpo { get; }
+        IEnumerable<IFuncBlockModel> FuncBlocks { get; }
+        IFuncBlockModel LibFuncBlock { get; }
+        IEnumerable<IFuncModel> Funcs { get; }
+        IEnumerable<IPLSBlockModel> PLSBlocks { get; }
 
         /// <summary>
         /// Marks the project modified by a change of model.

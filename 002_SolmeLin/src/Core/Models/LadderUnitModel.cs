@@ -34,6 +34,7 @@ namespace SolmeLin.Core.Models
         private bool isdisposed;
         private PLCInstruction inst;
         private IViewModel view;
+        private FuncModel func;
 
         #region Constructors
 
@@ -396,6 +397,43 @@ namespace SolmeLin.Core.Models
             InvokeChanged(LadderUnitAction.UPDATE);
         }
 
+        /// <summary>
+        /// The C function a CALLM unit calls, null for other units.
+        /// </summary>
+        public FuncModel Func { get { return func; } }
+
+        /// <summary>
+        /// Makes this a call of the function: after the name, one operand for each argument,
+        /// typed after it (BIT, WORD, UWORD, DWORD, UDWORD, FLOAT) and passed by address, so it
+        /// must be a register. Texts that do not fit (such as the placeholder "???") stay empty.
+        /// </summary>
+        public void Parse(FuncModel _func, string[] _args, Types _type)
+        {
+            IValueManager manager = ValueManager;
+            if (manager != null)
+                foreach (ValueModel child in children) manager.Remove(child);
+            func = _func;
+            type = _type;
+            CreateChildren();
+            CreateFuncChildren();
+            if (manager != null)
+                foreach (ValueModel child in children) manager.Add(child);
+            Parse(_args, true, true);
+        }
+
+        private void CreateFuncChildren()
+        {
+            for (int i = 0; func != null && i < func.ArgCount; i++)
+            {
+                string argtype = func.GetArgType(i).Trim().ToUpper();
+                Kind kind = kinds[argtype == "BIT" ? 'o' : argtype.EndsWith("DWORD") ? 'D' : argtype == "FLOAT" ? 'F' : 'W'];
+                ValueModel.Types vtype = argtype == "UWORD" ? ValueModel.Types.UWORD : argtype == "UDWORD" ? ValueModel.Types.UDWORD : kind.Type;
+                string argname = func.GetArgName(i);
+                children.Add(new ValueModel(this, new ValueFormat(argname, vtype, kind.CanRead, kind.CanWrite, children.Count,
+                    kind.Regexs, null, argname, argname)));
+            }
+        }
+
         private static string Arg(string[] args, int i)
         {
             return args != null && i < args.Length && args[i] != null ? args[i] : string.Empty;
@@ -441,6 +479,7 @@ namespace SolmeLin.Core.Models
             result.PropertyChanged = null;
             result.Changed = null;
             result.CreateChildren();
+            result.CreateFuncChildren();
             for (int i = 0; i < children.Count; i++)
                 result.children[i].Assert(children[i].Text);
             return result;

@@ -125,7 +125,7 @@ namespace SolmeLin.Core.Models {
     /// Edits a [PLSRParams]/[PLSRDParams] body. Even index 2k is the frequency of segment k and odd
     /// index 2k+1 is its pulse count. For example, "P[5] = 300;" sets segment 2's Number to 300.
     /// </summary>
-    public class PLSRParamsModel : IDisposable {
+    public class PLSRParamsModel : IDisposable, IPLSBlockModel {
         protected FuncBlockModel parent;
         protected FuncBlock_Local prototype;
         /// <summary>
@@ -339,7 +339,7 @@ namespace SolmeLin.Core.Models {
     /// index 2. For example, index 9 gives (9-2)/3 = 2 and remainder 1, so it is segment 2's
     /// FreqEnd.
     /// </summary>
-    public class PTOParamsModel {
+    public class PTOParamsModel : IPLSBlockModel {
         private FuncBlockModel parent;
         private FuncBlock_Local prototype;
         private int direction;

@@ -27,6 +27,7 @@ namespace SolmeLin.Core.Models
         private bool isdisposed;
         private ProjectPropertyParams projectparams;
         private ObservableCollection<LadderDiagramModel> diagrams;
+        private ObservableCollection<FuncBlockModel> funcblocks;
         private IValueBrpoModel valuebrpo;
         private IViewModel view;
 
@@ -46,6 +47,7 @@ namespace SolmeLin.Core.Models
             LadderDiagramModel main = new LadderDiagramModel(this, "Main") { IsMainLadder = true };
             main.AddNMore(0, 1);
             diagrams.Add(main);
+            funcblocks = new ObservableCollection<FuncBlockModel>();
         }
 
         #region Properties
@@ -114,6 +116,39 @@ namespace SolmeLin.Core.Models
             set { valuebrpo = value; }
         }
 
+        /// <summary>
+        /// The C source files; the library block, when there is one, is among them.
+        /// </summary>
+        public IList<FuncBlockModel> FuncBlocks { get { return funcblocks; } }
+        IEnumerable<IFuncBlockModel> IProjectModel.FuncBlocks { get { return funcblocks; } }
+        public FuncBlockModel LibFuncBlock { get { return funcblocks.FirstOrDefault(f => f.IsLibrary); } }
+        IFuncBlockModel IProjectModel.LibFuncBlock { get { return LibFuncBlock; } }
+
+        /// <summary>
+        /// The functions of every function block, which the ladder can call.
+        /// </summary>
+        public IEnumerable<FuncModel> Funcs { get { return funcblocks.SelectMany(f => f.Funcs); } }
+        IEnumerable<IFuncModel> IProjectModel.Funcs { get { return Funcs; } }
+
+        /// <summary>
+        /// An editor model for each pulse parameter function ([PLSRParams], [PTOParams], ...).
+        /// </summary>
+        public IEnumerable<IPLSBlockModel> PLSBlocks
+        {
+            get
+            {
+                foreach (FuncBlockModel funcblock in funcblocks)
+                    foreach (FuncBlock_Local body in funcblock.Root.Childrens.OfType<FuncBlock_Local>())
+                    {
+                        if (PLSRParamsModel.Assert(body)) yield return new PLSRParamsModel(body);
+                        else if (DPLSRParamsModel.Assert(body)) yield return new DPLSRParamsModel(body);
+                        else if (EPLSRParamsModel.Assert(body)) yield return new EPLSRParamsModel(body);
+                        else if (PTOParamsModel.Assert(body)) yield return new PTOParamsModel(body);
+                        else if (FOLLOWParamsModel.Assert(body)) yield return new FOLLOWParamsModel(body);
+                    }
+            }
+        }
+
         public bool IsDisposed { get { return isdisposed; } }
 
         #endregion
@@ -151,6 +186,12 @@ namespace SolmeLin.Core.Models
                 diagram.Save(xdiagram);
                 xele.Add(xdiagram);
             }
+            foreach (FuncBlockModel funcblock in funcblocks)
+            {
+                XElement xfuncblock = new XElement("FuncBlock");
+                funcblock.Save(xfuncblock);
+                xele.Add(xfuncblock);
+            }
         }
 
         public void Load(XElement xele)
@@ -176,6 +217,12 @@ namespace SolmeLin.Core.Models
                 diagrams.Add(diagram);
                 diagram.Load(xdiagram);
             }
+            foreach (XElement xfuncblock in xele.Elements("FuncBlock"))
+            {
+                FuncBlockModel funcblock = new FuncBlockModel(this, null);
+                funcblock.Load(xfuncblock);
+                funcblocks.Add(funcblock);
+            }
             XElement xvalues = xele.Element("Values");
             if (xvalues != null) (valuemanager as ValueManager)?.Load(xvalues);
             Relink();
@@ -197,6 +244,9 @@ namespace SolmeLin.Core.Models
             writer.Write(diagrams.Count);
             foreach (LadderDiagramModel diagram in diagrams)
                 diagram.Save(writer);
+            writer.Write(funcblocks.Count);
+            foreach (FuncBlockModel funcblock in funcblocks)
+                funcblock.Save(writer);
         }
 
         public void Load(BinaryReader reader)
@@ -219,6 +269,13 @@ namespace SolmeLin.Core.Models
                 diagrams.Add(diagram);
                 diagram.Load(reader);
             }
+            count = reader.ReadInt32();
+            for (int i = 0; i < count; i++)
+            {
+                FuncBlockModel funcblock = new FuncBlockModel(this, null);
+                funcblock.Load(reader);
+                funcblocks.Add(funcblock);
+            }
             Relink();
             ismodified = false;
         }
@@ -239,6 +296,8 @@ namespace SolmeLin.Core.Models
         {
             foreach (LadderDiagramModel diagram in diagrams) diagram.Dispose();
             diagrams.Clear();
+            foreach (FuncBlockModel funcblock in funcblocks) funcblock.Dispose();
+            funcblocks.Clear();
         }
 
         #endregion
