@@ -45,33 +45,25 @@ namespace SolmeLin.Core.Models
         IModel IModel.Parent { get { return parent; } }
 
         /// <summary>
-        /// The open editor, null when the block is not open. The editor is a WPF control: it is
-        /// held through its interface and handed out by a separate method, so the model loads
-        /// where WPF is missing.
+        /// The open editor, null when the block is not open; linked both ways with its Core.
         /// </summary>
-        public FuncBlockViewModel View
+        public IFuncBlockViewModel View
         {
-            get { return view != null ? GetView(view) : null; }
+            get { return view; }
             set
             {
                 if (view == value) return;
-                FuncBlockViewModel old = View;
+                IFuncBlockViewModel old = view;
                 view = null;
                 if (old != null && old.Core == this) old.Core = null;
                 view = value;
-                if (value != null && value.Core != this) value.Core = this;
+                if (view != null && view.Core != this) view.Core = this;
             }
         }
-
-        private static FuncBlockViewModel GetView(IFuncBlockViewModel _view)
-        {
-            return (FuncBlockViewModel)_view;
-        }
-
         IViewModel IModel.View
         {
             get { return view; }
-            set { View = (FuncBlockViewModel)value; }
+            set { View = (IFuncBlockViewModel)value; }
         }
 
         /// <summary>

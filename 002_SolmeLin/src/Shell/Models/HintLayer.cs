@@ -143,7 +143,7 @@ namespace SolmeLin.Shell.Models
         /// </summary>
         FuncBlockViewModel view
         {
-            get { return core?.View; }
+            get { return core?.View as FuncBlockViewModel; }
         }
 
         /// <summary>

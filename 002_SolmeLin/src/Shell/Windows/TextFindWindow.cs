@@ -6,6 +6,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using SolmeLin.Core.Models;
+using SolmeLin.Shell.Models;
 
 namespace SolmeLin.Shell.Windows
 {
@@ -55,11 +56,11 @@ namespace SolmeLin.Shell.Windows
             items.Clear();
             string word = Word;
             if (word.Length == 0 || ifparent?.Project == null) return;
-            foreach (FuncBlockModel fb in ifparent.Project.FuncBlocks.OfType<FuncBlockModel>().Where(f => f.View != null))
+            foreach (FuncBlockViewModel view in ifparent.Project.FuncBlocks.OfType<FuncBlockModel>().Select(f => f.View).OfType<FuncBlockViewModel>())
             {
-                string code = fb.View.Code;
+                string code = view.Code;
                 for (int i = code.IndexOf(word, StringComparison.Ordinal); i >= 0; i = code.IndexOf(word, i + word.Length, StringComparison.Ordinal))
-                    items.Add(new TextFindElement(this, fb.View, i, word));
+                    items.Add(new TextFindElement(this, view, i, word));
             }
         }
 
