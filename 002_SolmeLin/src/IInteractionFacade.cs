@@ -1,5 +1,6 @@
 using System;
 using SolmeLin.Core.Models;
+using SolmeLin.Shell.Windows;
 
 namespace SolmeLin
 {
@@ -31,5 +32,10 @@ namespace SolmeLin
         void ShowElementPropertyDialog(LadderUnitModel unit);
 
         object MainWindow { get; }
+
+        /// <summary>
+        /// Re-raises every event a shell window posts.
+        /// </summary>
+        event IWindowEventHandler PostIWindowEvent;
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using SolmeLin.Core.Models;
+using SolmeLin.Shell.Windows;
 
 namespace SolmeLin
 {
@@ -40,6 +41,16 @@ namespace SolmeLin
         protected void InvokeLanguageChanged()
         {
             LanguageChanged?.Invoke(this, EventArgs.Empty);
+        }
+
+        public event IWindowEventHandler PostIWindowEvent;
+
+        /// <summary>
+        /// Hands on an event posted by a shell window to every PostIWindowEvent listener.
+        /// </summary>
+        protected void InvokePostIWindowEvent(IWindow sender, IWindowEventArgs e)
+        {
+            PostIWindowEvent?.Invoke(sender, e);
         }
 
         public abstract LocalizedMessageResult ShowError(string message);

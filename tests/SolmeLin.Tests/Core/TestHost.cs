@@ -1,6 +1,10 @@
 using SolmeLin.Core.Models;
 using SolmeLin.Utility;
 
+// Every TestHost installs itself as the one App.IFParent, so tests that build projects must not
+// run at the same time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace SolmeLin.Tests.Core
 {
 	/// <summary>

@@ -87,10 +87,10 @@ namespace SolmeLin.Core.Models
         public IProjectModel Parent { get { return parent; } }
         IModel IModel.Parent { get { return parent; } }
 
-        CompareDiagramViewModel view;
+        IViewModel view;
         public CompareDiagramViewModel View
         {
-            get { return view; }
+            get { return (CompareDiagramViewModel)view; }
             set
             {
                 // The field is cleared before the old view is detached and set before the new one

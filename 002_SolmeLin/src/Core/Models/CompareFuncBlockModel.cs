@@ -70,7 +70,7 @@ namespace SolmeLin.Core.Models
 
         // 成员变量
         private CompareProjectModel parent;
-        private CompareFuncBlockViewModel view;
+        private IViewModel view;
         private List<CompareTextPair> pairs;
         private int keyid;
         private string name;
@@ -84,13 +84,13 @@ namespace SolmeLin.Core.Models
 
         public CompareFuncBlockViewModel View
         {
-            get { return view; }
+            get { return (CompareFuncBlockViewModel)view; }
             set
             {
                 // view is cleared before c.Core is reset. A call back into this setter from that
                 // reset therefore meets the equality check and returns.
                 if (value == view) return;
-                CompareFuncBlockViewModel c = view;
+                IViewModel c = view;
                 view = null;
                 if (c != null && c.Core != null) c.Core = null;
                 view = value;
@@ -126,14 +126,14 @@ namespace SolmeLin.Core.Models
                 n2 = Math.Max(lo, hi);
             if (n1 >= 0 && n1 < leofs.Length && leofs[n1] >= offset)
             {
-                int oa = n1 - 1 >= 0 ? leofs[n1 - 1] + 2 : 0;
+                int oa = n1 - 1 >= 0 ? leofs[n1 - 1] + 2 : 1;
                 line = n1 + 1;
                 column = offset - oa + 1;
                 return true;
             }
             if (n2 >= 0 && n2 < leofs.Length && leofs[n2] >= offset)
             {
-                int of = n2 - 1 >= 0 ? leofs[n2 - 1] + 2 : 0;
+                int of = n2 - 1 >= 0 ? leofs[n2 - 1] + 2 : 1;
                 line = n2 + 1;
                 column = offset - of + 1;
                 return true;

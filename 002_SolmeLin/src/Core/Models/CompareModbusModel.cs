@@ -23,6 +23,8 @@ namespace SolmeLin.Core.Models
         {
             parent = _parent;
             keyid = _prototype.KeyID;
+            name = _prototype.Name;
+            comment = _prototype.Comment;
             // ToArray fixes the item list at construction, so later additions to or removals from
             // the prototype's list do not appear here.
             children = _prototype.Children.Select(mi => new CompareModbusItem(this, mi)).ToArray();

@@ -209,7 +209,7 @@ namespace SolmeLin.Core.Models
 
         LadderUnitTypes ILadderUnitModel.Type
         {
-            get { return this.Type; }
+            get { return LadderUnitModel.ToUnitType(this.Type); }
         }
 
         private LadderUnitModel.Shapes shape;
@@ -220,7 +220,7 @@ namespace SolmeLin.Core.Models
 
         LadderUnitShapes ILadderUnitModel.Shape
         {
-            get { return this.Shape; }
+            get { return LadderUnitModel.ToUnitShape(this.Type, this.Shape); }
         }
 
         private string instname;

@@ -20,5 +20,7 @@ namespace SolmeLin.Core.Models
         bool IsCommentMode { get; }
         bool IsDisposed { get; }
         IEnumerable<ILadderNetworkModel> Children { get; }
+        ITextLineDiagramViewModel TextView { get; }
+        ITextLineDiagramInfo TextInfo { get; }
     }
 }

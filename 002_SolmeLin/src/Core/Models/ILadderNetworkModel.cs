@@ -20,5 +20,6 @@ namespace SolmeLin.Core.Models
         LadderModes LadderMode { get; }
         bool IsCommentMode { get; }
         bool IsDisposed { get; }
+        ITextLineNetworkInfo TextInfo { get; }
     }
 }

@@ -23,5 +23,6 @@ namespace SolmeLin.Core.Models
         LadderModes LadderMode { get; }
         bool IsCommentMode { get; }
         bool IsDisposed { get; }
+        ITextLineUnitInfo TextView { get; set; }
     }
 }

@@ -16,6 +16,7 @@ namespace SolmeLin.Core.Models
         string Password { get; set; }
         bool PasswordIsEnable { get; set; }
         int LadderXCapacity { get; }
+        IModbusTableModel Modbus { get; }
         IEnumerable<ILadderDiagramModel> Diagrams { get; }
         ILadderDiagramModel MainDiagram { get; }
         IProjectPropertyParams Params { get; }

@@ -36,6 +36,9 @@ namespace SolmeLin.Core.Models
         private ObservableCollection<LadderNetworkModel> children;
         private ObservableCollection<LadderDiagramArgument> args;
         private IViewModel view;
+        private ITextLineDiagramInfo textinfo;
+        private double horizontaloffset;
+        private double verticaloffset;
 
         public LadderDiagramModel(IProjectModel _parent, string _name)
         {
@@ -140,6 +143,22 @@ namespace SolmeLin.Core.Models
         IEnumerable<ILadderNetworkModel> ILadderDiagramModel.Children { get { return children; } }
         public int NetworkCount { get { return children.Count; } }
         public bool IsDisposed { get { return isdisposed; } }
+
+        /// <summary>
+        /// The text-line view showing this diagram, if its view is one.
+        /// </summary>
+        public ITextLineDiagramViewModel TextView { get { return view as ITextLineDiagramViewModel; } }
+
+        /// <summary>
+        /// Text-view data; a text-line view attaches it while it shows this diagram.
+        /// </summary>
+        public ITextLineDiagramInfo TextInfo { get { return textinfo; } set { textinfo = value; } }
+
+        /// <summary>
+        /// Scroll position of the view, kept so that a reopened view returns to it.
+        /// </summary>
+        public double HorizontalOffset { get { return horizontaloffset; } set { horizontaloffset = value; } }
+        public double VerticalOffset { get { return verticaloffset; } set { verticaloffset = value; } }
 
         #endregion
 

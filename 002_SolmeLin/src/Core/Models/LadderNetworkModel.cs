@@ -29,6 +29,7 @@ namespace SolmeLin.Core.Models
         private Dictionary<long, LadderUnitModel> vlines;
         private List<LadderRowModel> rows;
         private IViewModel view;
+        private ITextLineNetworkInfo textinfo;
 
         public LadderNetworkModel(LadderDiagramModel _parent, int _id)
         {
@@ -133,6 +134,11 @@ namespace SolmeLin.Core.Models
         public IValueManager ValueManager { get { return parent?.ValueManager; } }
         public IInteractionFacade IFParent { get { return parent?.IFParent; } }
         public bool IsDisposed { get { return isdisposed; } }
+
+        /// <summary>
+        /// Text-view data; a text-line view attaches it while it shows this network.
+        /// </summary>
+        public ITextLineNetworkInfo TextInfo { get { return textinfo; } set { textinfo = value; } }
 
         #endregion
 

@@ -34,6 +34,7 @@ namespace SolmeLin.Core.Models
         private bool isdisposed;
         private PLCInstruction inst;
         private IViewModel view;
+        private ITextLineUnitInfo textview;
 
         #region Constructors
 
@@ -357,6 +358,11 @@ namespace SolmeLin.Core.Models
         public virtual bool UsedPLSID { get { return false; } }
 
         public bool IsDisposed { get { return isdisposed; } }
+
+        /// <summary>
+        /// The cell of a text-line view that shows this unit.
+        /// </summary>
+        public ITextLineUnitInfo TextView { get { return textview; } set { textview = value; } }
 
         #endregion
 

@@ -28,6 +28,7 @@ namespace SolmeLin.Core.Models
         private ProjectPropertyParams projectparams;
         private ObservableCollection<LadderDiagramModel> diagrams;
         private IValueBrpoModel valuebrpo;
+        private ModbusTableModel modbus;
         private IViewModel view;
 
         /// <summary>
@@ -43,6 +44,7 @@ namespace SolmeLin.Core.Models
             ladderxcapacity = 12;
             projectparams = new ProjectPropertyParams();
             diagrams = new ObservableCollection<LadderDiagramModel>();
+            modbus = new ModbusTableModel(this);
             LadderDiagramModel main = new LadderDiagramModel(this, "Main") { IsMainLadder = true };
             main.AddNMore(0, 1);
             diagrams.Add(main);
@@ -102,6 +104,9 @@ namespace SolmeLin.Core.Models
         public LadderDiagramModel MainDiagram { get { return diagrams.FirstOrDefault(d => d.IsMainLadder); } }
         ILadderDiagramModel IProjectModel.MainDiagram { get { return MainDiagram; } }
 
+        public ModbusTableModel Modbus { get { return modbus; } }
+        IModbusTableModel IProjectModel.Modbus { get { return modbus; } }
+
         public ProjectPropertyParams Params { get { return projectparams; } }
         IProjectPropertyParams IProjectModel.Params { get { return projectparams; } }
 
@@ -151,6 +156,9 @@ namespace SolmeLin.Core.Models
                 diagram.Save(xdiagram);
                 xele.Add(xdiagram);
             }
+            XElement xmodbus = new XElement("Modbus");
+            modbus.Save(xmodbus);
+            xele.Add(xmodbus);
         }
 
         public void Load(XElement xele)
@@ -178,6 +186,8 @@ namespace SolmeLin.Core.Models
             }
             XElement xvalues = xele.Element("Values");
             if (xvalues != null) (valuemanager as ValueManager)?.Load(xvalues);
+            XElement xmodbus = xele.Element("Modbus");
+            if (xmodbus != null) modbus.Load(xmodbus);
             Relink();
             ismodified = false;
         }
@@ -197,6 +207,7 @@ namespace SolmeLin.Core.Models
             writer.Write(diagrams.Count);
             foreach (LadderDiagramModel diagram in diagrams)
                 diagram.Save(writer);
+            modbus.Save(writer);
         }
 
         public void Load(BinaryReader reader)
@@ -219,6 +230,7 @@ namespace SolmeLin.Core.Models
                 diagrams.Add(diagram);
                 diagram.Load(reader);
             }
+            modbus.Load(reader);
             Relink();
             ismodified = false;
         }
@@ -257,6 +269,7 @@ namespace SolmeLin.Core.Models
             if (isdisposed) return;
             isdisposed = true;
             Clear();
+            modbus.Dispose();
             PropertyChanged = null;
         }
 

@@ -13,7 +13,6 @@ using System.Threading.Tasks;
 using SolmeLin.Shell.Windows;
 using SolmeLin.Core;
 using SolmeLin.Core.Models;
-using SolmeLin.Core.ViewModels;
 
 namespace SolmeLin.Shell.Models
 {
@@ -252,10 +251,11 @@ namespace SolmeLin.Shell.Models
         }
 
         /// <summary>
-        /// The view is read-only, so creation, removal and mouse callbacks do nothing.
+        /// The first shown line of each title or row draws it; the view is read-only, so mouse
+        /// callbacks do nothing.
         /// </summary>
-        public void InvokeViewCreated(ITextLineBaseInfo info) { }
-        public void InvokeViewRemoved(ITextLineBaseInfo info) { }
+        public void InvokeViewCreated(ITextLineBaseInfo info) { TextLineDiagramViewModel.ViewCreated(items, info as TextLineBaseInfo); }
+        public void InvokeViewRemoved(ITextLineBaseInfo info) { TextLineDiagramViewModel.ViewRemoved(items, info as TextLineBaseInfo); }
         public void InvokeMouseDown(ITextLineColumnInfo cinfo, MouseButtonEventArgs e) { }
         public void InvokeMouseUp(ITextLineColumnInfo cinfo, MouseButtonEventArgs e) { }
         public void InvokeMouseMove(ITextLineColumnInfo cinfo, MouseEventArgs e) { }

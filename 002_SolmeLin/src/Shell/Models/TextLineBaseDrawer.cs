@@ -1,7 +1,5 @@
 using SolmeLin.Core.Models;
 using SolmeLin.Global;
-using SolmeLin.Shell.Forms;
-using SolmeLin.Shell.LadderUnitViewModel;
 using SolmeLin.Shell.Managers;
 using System;
 using System.Linq;

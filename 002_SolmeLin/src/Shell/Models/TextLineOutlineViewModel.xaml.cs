@@ -3,8 +3,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using SolmeLin.Global;
-using SolmeLin.Extend;
-using SolmeLin.Extend.FuncBlockModel;
 using SolmeLin.Utility;
 using SolmeLin.Core.Models;
 

@@ -77,7 +77,7 @@ namespace SolmeLin.Shell.Models
             // remaining height.
             if (parent.ItemPanel.ExtentWidth > parent.ItemPanel.ViewportWidth) value -= 18;
             DrawingContext dc = drawingContext;
-            TextLineDiagramInfo info = parent?.Core?.TextInfo;
+            TextLineDiagramInfo info = parent?.Core?.TextInfo as TextLineDiagramInfo;
             if (parent?.Core != null)
             {
                 CompareLadderPair pair = null;

@@ -1,0 +1,11 @@
+using System;
+
+namespace SolmeLin.Shell.Models
+{
+    /// <summary>
+    /// One displayed line of a text-line view.
+    /// </summary>
+    public interface ITextLineBaseInfo : IDisposable
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace SolmeLin.Shell.Models
+{
+    /// <summary>
+    /// Text-view data of one ladder row.
+    /// </summary>
+    public interface ITextLineLineInfo
+    {
+    }
+}

@@ -1,0 +1,4 @@
+namespace SolmeLin.Shell.Windows
+{
+    public delegate void IWindowEventHandler(IWindow sender, IWindowEventArgs e);
+}
