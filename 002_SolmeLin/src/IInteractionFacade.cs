@@ -1,5 +1,6 @@
 using System;
 using SolmeLin.Core.Models;
+using SolmeLin.Shell.Windows;
 
 namespace SolmeLin
 {
@@ -36,5 +37,10 @@ namespace SolmeLin
         void DisposeSFCUnit(ISFCUnitViewModel view);
 
         object MainWindow { get; }
+
+        /// <summary>
+        /// Re-raises every event a shell window posts.
+        /// </summary>
+        event IWindowEventHandler PostIWindowEvent;
     }
 }
