@@ -1,5 +1,6 @@
 using System;
 using SolmeLin.Core.Models;
+using SolmeLin.Shell.Windows;
 
 namespace SolmeLin
 {
@@ -42,6 +43,16 @@ namespace SolmeLin
             LanguageChanged?.Invoke(this, EventArgs.Empty);
         }
 
+        public event IWindowEventHandler PostIWindowEvent;
+
+        /// <summary>
+        /// Hands on an event posted by a shell window to every PostIWindowEvent listener.
+        /// </summary>
+        protected void InvokePostIWindowEvent(IWindow sender, IWindowEventArgs e)
+        {
+            PostIWindowEvent?.Invoke(sender, e);
+        }
+
         public abstract LocalizedMessageResult ShowError(string message);
         public abstract LocalizedMessageResult ShowWarning(string message);
         public abstract LocalizedMessageResult ShowInfo(string message);
@@ -49,5 +60,13 @@ namespace SolmeLin
         public abstract void Navigate(LadderUnitModel unit);
         public abstract void ShowElementPropertyDialog(LadderUnitModel unit);
         public abstract object MainWindow { get; }
+
+        /// <summary>
+        /// Takes the view off its chart's canvas.
+        /// </summary>
+        public virtual void DisposeSFCUnit(ISFCUnitViewModel view)
+        {
+            view.CVParent = null;
+        }
     }
 }

@@ -34,6 +34,8 @@ namespace SolmeLin.Core.Models
         private bool isdisposed;
         private PLCInstruction inst;
         private IViewModel view;
+        private FuncModel func;
+        private ITextLineUnitInfo textview;
 
         #region Constructors
 
@@ -104,6 +106,7 @@ namespace SolmeLin.Core.Models
                 case Types.LINEI: return new LINEIModel(parent);
                 case Types.LINEEXTEND: return new LadderExtendLineSource(parent);
                 case Types.LINEEXTENDTARGET: return new LadderExtendLineTarget(parent);
+                case Types.EXPR: case Types.EXPRD: case Types.EXPRF: case Types.EXPRB: return new EXPRModel(parent, type);
                 case Types.UNITCOMMENT: return CreateUnitComment(parent);
                 case Types.LINECOMMENT: return CreateLineComment(parent);
                 default: return new LadderUnitModel(parent, type);
@@ -142,6 +145,7 @@ namespace SolmeLin.Core.Models
                 case Types.LINEI: return new LINEIModel(parent, reader, attr_len, name);
                 case Types.LINEEXTEND: return new LadderExtendLineSource(parent, reader, attr_len, name);
                 case Types.LINEEXTENDTARGET: return new LadderExtendLineTarget(parent, reader, attr_len, name);
+                case Types.EXPR: case Types.EXPRD: case Types.EXPRF: case Types.EXPRB: return new EXPRModel(parent, reader, attr_len, name);
                 default: return new LadderUnitModel(parent, reader, attr_len, name);
             }
         }
@@ -170,6 +174,7 @@ namespace SolmeLin.Core.Models
                 case Types.LINEI: return new LINEIModel(parent, xele);
                 case Types.LINEEXTEND: return new LadderExtendLineSource(parent, xele);
                 case Types.LINEEXTENDTARGET: return new LadderExtendLineTarget(parent, xele);
+                case Types.EXPR: case Types.EXPRD: case Types.EXPRF: case Types.EXPRB: return new EXPRModel(parent, xele);
                 default: return new LadderUnitModel(parent, xele);
             }
         }
@@ -198,6 +203,7 @@ namespace SolmeLin.Core.Models
                 case Types.LINEI: return new LINEIModel(parent, header);
                 case Types.LINEEXTEND: return new LadderExtendLineSource(parent, header);
                 case Types.LINEEXTENDTARGET: return new LadderExtendLineTarget(parent, header);
+                case Types.EXPR: case Types.EXPRD: case Types.EXPRF: case Types.EXPRB: return new EXPRModel(parent, header);
                 default: return new LadderUnitModel(parent, header);
             }
         }
@@ -362,6 +368,11 @@ namespace SolmeLin.Core.Models
 
         public bool IsDisposed { get { return isdisposed; } }
 
+        /// <summary>
+        /// The cell of a text-line view that shows this unit.
+        /// </summary>
+        public ITextLineUnitInfo TextView { get { return textview; } set { textview = value; } }
+
         #endregion
 
         #region Operands
@@ -398,6 +409,43 @@ namespace SolmeLin.Core.Models
             isnew = true;
             InvokePropertyChanged("InstArgs");
             InvokeChanged(LadderUnitAction.UPDATE);
+        }
+
+        /// <summary>
+        /// The C function a CALLM unit calls, null for other units.
+        /// </summary>
+        public FuncModel Func { get { return func; } }
+
+        /// <summary>
+        /// Makes this a call of the function: after the name, one operand for each argument,
+        /// typed after it (BIT, WORD, UWORD, DWORD, UDWORD, FLOAT) and passed by address, so it
+        /// must be a register. Texts that do not fit (such as the placeholder "???") stay empty.
+        /// </summary>
+        public void Parse(FuncModel _func, string[] _args, Types _type)
+        {
+            IValueManager manager = ValueManager;
+            if (manager != null)
+                foreach (ValueModel child in children) manager.Remove(child);
+            func = _func;
+            type = _type;
+            CreateChildren();
+            CreateFuncChildren();
+            if (manager != null)
+                foreach (ValueModel child in children) manager.Add(child);
+            Parse(_args, true, true);
+        }
+
+        private void CreateFuncChildren()
+        {
+            for (int i = 0; func != null && i < func.ArgCount; i++)
+            {
+                string argtype = func.GetArgType(i).Trim().ToUpper();
+                Kind kind = kinds[argtype == "BIT" ? 'o' : argtype.EndsWith("DWORD") ? 'D' : argtype == "FLOAT" ? 'F' : 'W'];
+                ValueModel.Types vtype = argtype == "UWORD" ? ValueModel.Types.UWORD : argtype == "UDWORD" ? ValueModel.Types.UDWORD : kind.Type;
+                string argname = func.GetArgName(i);
+                children.Add(new ValueModel(this, new ValueFormat(argname, vtype, kind.CanRead, kind.CanWrite, children.Count,
+                    kind.Regexs, null, argname, argname)));
+            }
         }
 
         private static string Arg(string[] args, int i)
@@ -445,6 +493,7 @@ namespace SolmeLin.Core.Models
             result.PropertyChanged = null;
             result.Changed = null;
             result.CreateChildren();
+            result.CreateFuncChildren();
             for (int i = 0; i < children.Count; i++)
                 result.children[i].Assert(children[i].Text);
             return result;
