@@ -310,10 +310,11 @@ namespace SolmeLin.Shell.Dialogs
 
         /// <summary>
         /// Fits the axes to the points' master range and to the curve (and, for Move, the points)
-        /// with a tenth of room above and below.
+        /// with a tenth of room above and below; true when the scale changed.
         /// </summary>
-        private void UpdateRange()
+        private bool UpdateRange()
         {
+            double[] old = { xmin, xmax, ymin, ymax };
             var items = Core.Items;
             xmin = items.Count > 0 ? items.First().X : 0;
             xmax = items.Count > 0 ? items.Last().X : 1;
@@ -332,6 +333,7 @@ namespace SolmeLin.Shell.Dialogs
             double room = (ymax - ymin) / 10;
             ymin -= room;
             ymax += room;
+            return !old.SequenceEqual(new[] { xmin, xmax, ymin, ymax });
         }
 
         /// <summary>
@@ -358,11 +360,8 @@ namespace SolmeLin.Shell.Dialogs
             if (Core == null || ActualWidth <= AxisMargin * 2 || ActualHeight <= AxisMargin * 2)
                 return;
             // The scale stays put while a point is dragged, so the point stays under the mouse.
-            if (movestatus != Status.Moving && movestatus != Status.Incling)
-            {
-                UpdateRange();
-                PlaceModifyLabel();
-            }
+            if (movestatus != Status.Moving && movestatus != Status.Incling && UpdateRange())
+                Dispatcher.BeginInvoke((Action)PlaceModifyLabel);
             double left = AxisMargin, right = ActualWidth - AxisMargin;
             double zero = ymin <= 0 && ymax >= 0 ? ToVisual(xmin, 0).Y : ActualHeight - AxisMargin;
             ctx.DrawLine(AxisPen, new Point(left, AxisMargin), new Point(left, ActualHeight - AxisMargin));
