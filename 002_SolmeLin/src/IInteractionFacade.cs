@@ -1,5 +1,7 @@
 using System;
+using SolmeLin.Core.Communication;
 using SolmeLin.Core.Models;
+using SolmeLin.Core.Simulate;
 
 namespace SolmeLin
 {
@@ -11,6 +13,8 @@ namespace SolmeLin
     {
         IProjectModel Project { get; }
         IValueManager ValueManager { get; }
+        ISimulateManager SimulateManager { get; }
+        ICommunicationManager CommunicationManager { get; }
 
         LocalizedMessageResult ShowError(string message);
         LocalizedMessageResult ShowWarning(string message);

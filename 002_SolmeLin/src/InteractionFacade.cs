@@ -1,5 +1,7 @@
 using System;
+using SolmeLin.Core.Communication;
 using SolmeLin.Core.Models;
+using SolmeLin.Core.Simulate;
 
 namespace SolmeLin
 {
@@ -11,14 +13,20 @@ namespace SolmeLin
     public abstract class InteractionFacade : IInteractionFacade
     {
         private IValueManager valuemanager;
+        private ISimulateManager simulatemanager;
+        private ICommunicationManager communicationmanager;
         private IProjectModel project;
 
         protected InteractionFacade()
         {
             valuemanager = new Core.Models.ValueManager();
+            simulatemanager = new SimulateManager(this);
+            communicationmanager = new CommunicationManager();
         }
 
         public IValueManager ValueManager { get { return valuemanager; } }
+        public ISimulateManager SimulateManager { get { return simulatemanager; } }
+        public ICommunicationManager CommunicationManager { get { return communicationmanager; } }
 
         /// <summary>
         /// Replacing the project disposes the one open before.

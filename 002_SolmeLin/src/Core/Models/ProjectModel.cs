@@ -43,6 +43,7 @@ namespace SolmeLin.Core.Models
             ladderxcapacity = 12;
             projectparams = new ProjectPropertyParams();
             diagrams = new ObservableCollection<LadderDiagramModel>();
+            valuebrpo = new ValueBrpoModel();
             LadderDiagramModel main = new LadderDiagramModel(this, "Main") { IsMainLadder = true };
             main.AddNMore(0, 1);
             diagrams.Add(main);
