@@ -31,6 +31,7 @@ namespace SolmeLin.Core.Generate
                 {
                     inst.Network = net.Network;
                     inst.Diagram = net.Diagram;
+                    _ToCArgs(inst);
                 }
             }
 
@@ -642,10 +643,8 @@ namespace SolmeLin.Core.Generate
                         if (isRT1061)
                             sw.Write("extern int8_t _global[];\n");
                         else
-                        {
                             sw.Write("extern int32_t* _global;\n");
-                            sw.Write("extern int16_t _global16[];\n");
-                        }
+                        sw.Write("extern int16_t _global16[];\n");
                         sw.Write("extern int32_t _stlrst[];\n");
                         sw.Write("extern int16_t _iter;\n");
                         sw.Write("extern float _buffer[];\n");

@@ -257,8 +257,8 @@ namespace SolmeLin.Core.Models
             if (ioaccessable == IOAccessables.None)
                 return cvar;
             // For example, a WORD with OutputSize 8 and offset 2 gives
-            // "*((int16_t*)(_output-8-2))".
-            return String.Format("*(({0}*)(_output-{1}-{2}))", this.ToCType(),
+            // "*((int16_t*)(_output-8+2))".
+            return String.Format("*(({0}*)(_output-{1}+{2}))", this.ToCType(),
                 call.Parent.Called.OutputSize, outputoffset);
         }
 
