@@ -2,6 +2,7 @@ using System;
 using SolmeLin.Core.Communication;
 using SolmeLin.Core.Models;
 using SolmeLin.Core.Simulate;
+using SolmeLin.Shell.Windows;
 
 namespace SolmeLin
 {
@@ -34,6 +35,16 @@ namespace SolmeLin
         void Navigate(LadderUnitModel unit);
         void ShowElementPropertyDialog(LadderUnitModel unit);
 
+        /// <summary>
+        /// Takes back the view of an SFC unit that its chart no longer shows.
+        /// </summary>
+        void DisposeSFCUnit(ISFCUnitViewModel view);
+
         object MainWindow { get; }
+
+        /// <summary>
+        /// Re-raises every event a shell window posts.
+        /// </summary>
+        event IWindowEventHandler PostIWindowEvent;
     }
 }
