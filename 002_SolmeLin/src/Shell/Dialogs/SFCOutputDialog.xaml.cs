@@ -1,8 +1,4 @@
-using SolmeLin.AppMain;
 using SolmeLin.Core.Models;
-using SolmeLin.Extend;
-using SolmeLin.Extend.WatchWindow;
-using SolmeLin.Shell.AppSetting;
 using SolmeLin.Shell.Dialogs;
 using SolmeLin.Utility;
 using System;
@@ -96,7 +92,10 @@ namespace SolmeLin.Shell.Dialogs
         {
             // Outputs are rebuilt from scratch in row order. An empty grid leaves the step with no
             // outputs.
-            core.Outputs.Clear();
+            // RemoveOutput narrows the step again as the last output goes, so AddOutput's widening
+            // does not pile up.
+            foreach (SFCUnitOutput output in core.Outputs.ToArray())
+                core.RemoveOutput(output);
             for (int i = 0; i < items.Count(); i++)
             {
                 // The row index is passed as the position, so output order always matches the

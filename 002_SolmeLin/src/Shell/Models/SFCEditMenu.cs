@@ -99,7 +99,7 @@ namespace SolmeLin.Shell.Models
             miCut.Icon = IFParent.CreateIcon(miCut, ToolbarItems.Cut, 16, 16);
             miCopy.Icon = IFParent.CreateIcon(miCopy, ToolbarItems.Copy, 16, 16);
             miPaste.Icon = IFParent.CreateIcon(miPaste, ToolbarItems.Paste, 16, 16);
-            miDelete.Icon = IFParent.CreateIcon(miPaste, ToolbarItems.Delete, 16, 16);
+            miDelete.Icon = IFParent.CreateIcon(miDelete, ToolbarItems.Delete, 16, 16);
 
             img = new Image();
             miRowInsert.Icon = IFParent.CreateIcon(miRowInsert, ToolbarItems.RowInsert, 16, 16);
@@ -124,7 +124,7 @@ namespace SolmeLin.Shell.Models
             miRowIEnd.Icon = img;
 
             miColInsert.Icon = IFParent.CreateIcon(miColInsert, ToolbarItems.ColInsert, 16, 16);
-            miColDelete.Icon = IFParent.CreateIcon(miColIBefore, ToolbarItems.ColDelete, 16, 16);
+            miColDelete.Icon = IFParent.CreateIcon(miColDelete, ToolbarItems.ColDelete, 16, 16);
 
             img = new Image();
             img.Source = new BitmapImage(new Uri("pack://application:,,,/Resources/Image/Toolbar/CC1_En.png"));

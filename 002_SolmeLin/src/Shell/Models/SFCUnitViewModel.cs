@@ -48,7 +48,6 @@ namespace SolmeLin.Shell.Models
 
         public SFCUnitViewModel(SFCUnitModel _core)
         {
-            Core = _core;
             dwframework = new SFCUnitViewDrawer(this, SFCUnitViewDrawer.DrawMode.Framework);
             dwproperty = new SFCUnitViewDrawer(this, SFCUnitViewDrawer.DrawMode.Property);
             dwcomment = new SFCUnitViewDrawer(this, SFCUnitViewDrawer.DrawMode.Comment);
@@ -63,6 +62,8 @@ namespace SolmeLin.Shell.Models
                 AddLogicalChild(drawer);
                 AddVisualChild(drawer);
             }
+            // Bound last: binding draws at once, so the drawers must exist.
+            Core = _core;
         }
 
         /// <summary>
