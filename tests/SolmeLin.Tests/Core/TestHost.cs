@@ -6,10 +6,6 @@ using Xunit;
 // build projects must not run side by side.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// Every TestHost installs itself as the one App.IFParent, so tests that build projects must not
-// run at the same time.
-[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
-
 namespace SolmeLin.Tests.Core
 {
 	/// <summary>

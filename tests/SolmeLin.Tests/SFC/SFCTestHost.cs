@@ -42,6 +42,10 @@ namespace SolmeLin.Tests.SFC
 			public void RemoveArg(LadderDiagramModel diagram, string name) { }
 			public void AddZRNR(ZRNRModel zrnr) { }
 			public void RemoveZRNR(ZRNRModel zrnr) { }
+			public void AsyncRead(EPIDModel epid) { }
+			public void AsyncRead(EPIDModel epid, int attribute) { }
+			public void AsyncWrite(EPIDModel epid) { }
+			public void OpenSelfTuning(EPIDModel epid) { }
 		}
 	}
 }
