@@ -1,5 +1,7 @@
 using System;
+using SolmeLin.Core.Communication;
 using SolmeLin.Core.Models;
+using SolmeLin.Core.Simulate;
 using SolmeLin.Shell.Windows;
 
 namespace SolmeLin
@@ -12,6 +14,8 @@ namespace SolmeLin
     {
         IProjectModel Project { get; }
         IValueManager ValueManager { get; }
+        ISimulateManager SimulateManager { get; }
+        ICommunicationManager CommunicationManager { get; }
 
         LocalizedMessageResult ShowError(string message);
         LocalizedMessageResult ShowWarning(string message);

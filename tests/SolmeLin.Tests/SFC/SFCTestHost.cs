@@ -42,10 +42,10 @@ namespace SolmeLin.Tests.SFC
 			public void RemoveArg(LadderDiagramModel diagram, string name) { }
 			public void AddZRNR(ZRNRModel zrnr) { }
 			public void RemoveZRNR(ZRNRModel zrnr) { }
-			public void AsyncRead(EPIDModel epid) { manager.AsyncRead(epid); }
-			public void AsyncRead(EPIDModel epid, int attribute) { manager.AsyncRead(epid, attribute); }
-			public void AsyncWrite(EPIDModel epid) { manager.AsyncWrite(epid); }
-			public void OpenSelfTuning(EPIDModel epid) { manager.OpenSelfTuning(epid); }
+			public void AsyncRead(EPIDModel epid) { }
+			public void AsyncRead(EPIDModel epid, int attribute) { }
+			public void AsyncWrite(EPIDModel epid) { }
+			public void OpenSelfTuning(EPIDModel epid) { }
 		}
 	}
 }
