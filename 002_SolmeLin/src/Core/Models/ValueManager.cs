@@ -157,8 +157,9 @@ namespace SolmeLin.Core.Models
         }
 
         /// <summary>
-        /// Block transfers go over the link to the PLC, which this program never connects: each
-        /// one ends at once with the link's error and leaves the loops as they are.
+        /// Block transfers go over the link to the PLC (IInteractionFacade.CommunicationManager),
+        /// which never connects here: each one ends at once with the link's error and leaves the
+        /// loops as they are.
         /// </summary>
         private void Transfer(EPIDModel epid)
         {
