@@ -1,6 +1,5 @@
 using System.Linq;
 using SolmeLin.Core.Models;
-using SolmeLin.Tests.Core;
 using Xunit;
 using Block = SolmeLin.Core.Models.FuncBlock;
 
@@ -30,9 +29,9 @@ namespace SolmeLin.Tests.FuncBlock
 		[Fact]
 		public void BuildReadsMacrosTypesFunctionsAndNestedScopes()
 		{
-			TestHost host = new TestHost();
-			FuncBlockModel model = new FuncBlockModel(host.Project, "Block");
-			host.Project.FuncBlocks.Add(model);
+			ProjectModel project = new ProjectModel(null);
+			FuncBlockModel model = new FuncBlockModel(project, "Block");
+			project.FuncBlocks.Add(model);
 			model.BuildAll(Code);
 			var top = model.Root.Childrens;
 
@@ -54,7 +53,7 @@ namespace SolmeLin.Tests.FuncBlock
 			Assert.Equal(2, func.ArgCount);
 			Assert.Equal("DWORD", func.GetArgType(1));
 			Assert.Equal("dst", func.GetArgName(1));
-			Assert.Same(func, host.Project.Funcs.Single());
+			Assert.Same(func, project.Funcs.Single());
 
 			FuncBlock_Local body = Assert.IsType<FuncBlock_Local>(top[5]);
 			Assert.Same(body, header.Block);
@@ -78,6 +77,42 @@ namespace SolmeLin.Tests.FuncBlock
 			int offset = Code.IndexOf("i++");
 			Assert.Same(loop.Childrens[1], model.GetBlock(offset));
 			Assert.Same(loop, loop.Childrens[1].Parent);
+		}
+
+		[Fact]
+		public void StatementsInFunctionsCarryABreakpointAtTheirAddressInTheCode()
+		{
+			FuncBlockModel model = new FuncBlockModel(null, "Block");
+			model.BuildAll(Code);
+			var statements = model.Root.Childrens.OfType<FuncBlock_Local>().Single().Childrens.OfType<FuncBlock_Statement>().ToList();
+			Assert.Equal(2, statements.Count);
+			foreach (FuncBlock_Statement statement in statements)
+			{
+				Assert.Equal(statement.IndexStart, statement.Breakpoint.Address);
+				Assert.Same(statement, statement.Breakpoint.Parent);
+			}
+			Assert.Equal(Code.IndexOf("return"), statements[1].Breakpoint.Address);
+			FuncBlock_Typedef typedef = model.Root.Childrens.OfType<FuncBlock_Typedef>().Single();
+			Assert.All(((FuncBlock_Struct)typedef.OldType).Childrens, member => Assert.Null(member.Breakpoint));
+
+			FuncBrpoModel old = statements[0].Breakpoint;
+			model.BuildAll(Code);
+			Assert.Null(old.Parent);
+			Assert.Null(statements[0].Breakpoint);
+		}
+
+		[Fact]
+		public void ACallOfAFunctionTakesOneRegisterOperandPerArgumentTypedAfterIt()
+		{
+			FuncBlockModel model = new FuncBlockModel(null, "Block");
+			model.BuildAll("void F(BIT* b, FLOAT* f, UDWORD* u) { }");
+			FuncModel func = model.Funcs.Single();
+			LadderUnitModel unit = LadderUnitModel.Create(null, LadderUnitModel.Types.CALLM);
+			unit.Parse(func, new[] { "F", "M1", "???", "D10" }, LadderUnitModel.Types.CALLM);
+			Assert.Same(func, unit.Func);
+			Assert.Equal(new[] { "F", "M1", "", "D10" }, unit.InstArgs);
+			Assert.Equal("STRING BOOL FLOAT UDWORD", string.Join(" ", unit.Children.Select(c => c.Type)));
+			Assert.Throws<ValueParseException>(() => unit.Parse(new[] { "F", "M1", "K1", "D10" }));
 		}
 	}
 }

@@ -1,6 +1,5 @@
 using System.Linq;
 using SolmeLin.Core.Models;
-using SolmeLin.Tests.Core;
 using Xunit;
 
 namespace SolmeLin.Tests.FuncBlock
@@ -9,9 +8,9 @@ namespace SolmeLin.Tests.FuncBlock
 	{
 		private static FuncBlock_Local Body(string attribute, string argtype, string body)
 		{
-			TestHost host = new TestHost();
-			FuncBlockModel model = new FuncBlockModel(host.Project, "Pulse");
-			host.Project.FuncBlocks.Add(model);
+			ProjectModel project = new ProjectModel(null);
+			FuncBlockModel model = new FuncBlockModel(project, "Pulse");
+			project.FuncBlocks.Add(model);
 			model.BuildAll("// " + attribute + " pulse table\nvoid SetParams(" + argtype + "* P)\n{" + body + "\n}\n");
 			return model.Root.Childrens.OfType<FuncBlock_Local>().Single();
 		}

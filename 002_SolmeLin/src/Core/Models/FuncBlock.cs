@@ -447,6 +447,7 @@ namespace SolmeLin.Core.Models
                 decl = p + m.Groups["name"].Index - (m.Groups["type"].Length - old.Length);
             }
             List<IFuncBlock_Type> newtypes = new List<IFuncBlock_Type>();
+            decl = Math.Min(decl, Math.Min(semi, end + 1));
             string decls = text.Substring(decl, Math.Min(semi, end + 1) - decl);
             foreach (int ps in SplitTopLevel(decls, ','))
             {

@@ -159,7 +159,16 @@ namespace SolmeLin.Shell.Models
         private void OnCodeKeyDown(object sender, KeyEventArgs e)
         {
             if (e.Key != Key.F2 || isedited || hintlayer.Info == null || hintlayer.Info.Word.Length == 0) return;
-            UserSegment[] segments = hintlayer.VariableSegments.OrderByDescending(s => s.Offset).ToArray();
+            UserSegment[] segments;
+            try
+            {
+                segments = hintlayer.VariableSegments.OrderByDescending(s => s.Offset).ToArray();
+            }
+            catch (InvalidOperationException)
+            {
+                // The hint layer's worker was refilling the list.
+                return;
+            }
             if (segments.Length == 0) return;
             e.Handled = true;
             TextRenameDialog dialog = new TextRenameDialog(this, hintlayer.Info.Word);
