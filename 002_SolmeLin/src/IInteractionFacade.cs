@@ -1,5 +1,6 @@
 using System;
 using SolmeLin.Core.Models;
+using SolmeLin.Shell.Windows;
 
 namespace SolmeLin
 {
@@ -30,6 +31,16 @@ namespace SolmeLin
         void Navigate(LadderUnitModel unit);
         void ShowElementPropertyDialog(LadderUnitModel unit);
 
+        /// <summary>
+        /// Takes back the view of an SFC unit that its chart no longer shows.
+        /// </summary>
+        void DisposeSFCUnit(ISFCUnitViewModel view);
+
         object MainWindow { get; }
+
+        /// <summary>
+        /// Re-raises every event a shell window posts.
+        /// </summary>
+        event IWindowEventHandler PostIWindowEvent;
     }
 }

@@ -35,6 +35,7 @@ namespace SolmeLin.Core.Models
         private PLCInstruction inst;
         private IViewModel view;
         private FuncModel func;
+        private ITextLineUnitInfo textview;
 
         #region Constructors
 
@@ -104,6 +105,7 @@ namespace SolmeLin.Core.Models
                 case Types.LINEI: return new LINEIModel(parent);
                 case Types.LINEEXTEND: return new LadderExtendLineSource(parent);
                 case Types.LINEEXTENDTARGET: return new LadderExtendLineTarget(parent);
+                case Types.EXPR: case Types.EXPRD: case Types.EXPRF: case Types.EXPRB: return new EXPRModel(parent, type);
                 case Types.UNITCOMMENT: return CreateUnitComment(parent);
                 case Types.LINECOMMENT: return CreateLineComment(parent);
                 default: return new LadderUnitModel(parent, type);
@@ -141,6 +143,7 @@ namespace SolmeLin.Core.Models
                 case Types.LINEI: return new LINEIModel(parent, reader, attr_len, name);
                 case Types.LINEEXTEND: return new LadderExtendLineSource(parent, reader, attr_len, name);
                 case Types.LINEEXTENDTARGET: return new LadderExtendLineTarget(parent, reader, attr_len, name);
+                case Types.EXPR: case Types.EXPRD: case Types.EXPRF: case Types.EXPRB: return new EXPRModel(parent, reader, attr_len, name);
                 default: return new LadderUnitModel(parent, reader, attr_len, name);
             }
         }
@@ -168,6 +171,7 @@ namespace SolmeLin.Core.Models
                 case Types.LINEI: return new LINEIModel(parent, xele);
                 case Types.LINEEXTEND: return new LadderExtendLineSource(parent, xele);
                 case Types.LINEEXTENDTARGET: return new LadderExtendLineTarget(parent, xele);
+                case Types.EXPR: case Types.EXPRD: case Types.EXPRF: case Types.EXPRB: return new EXPRModel(parent, xele);
                 default: return new LadderUnitModel(parent, xele);
             }
         }
@@ -195,6 +199,7 @@ namespace SolmeLin.Core.Models
                 case Types.LINEI: return new LINEIModel(parent, header);
                 case Types.LINEEXTEND: return new LadderExtendLineSource(parent, header);
                 case Types.LINEEXTENDTARGET: return new LadderExtendLineTarget(parent, header);
+                case Types.EXPR: case Types.EXPRD: case Types.EXPRF: case Types.EXPRB: return new EXPRModel(parent, header);
                 default: return new LadderUnitModel(parent, header);
             }
         }
@@ -358,6 +363,11 @@ namespace SolmeLin.Core.Models
         public virtual bool UsedPLSID { get { return false; } }
 
         public bool IsDisposed { get { return isdisposed; } }
+
+        /// <summary>
+        /// The cell of a text-line view that shows this unit.
+        /// </summary>
+        public ITextLineUnitInfo TextView { get { return textview; } set { textview = value; } }
 
         #endregion
 

@@ -29,6 +29,7 @@ namespace SolmeLin.Core.Models
         private ObservableCollection<LadderDiagramModel> diagrams;
         private ObservableCollection<FuncBlockModel> funcblocks;
         private IValueBrpoModel valuebrpo;
+        private ModbusTableModel modbus;
         private IViewModel view;
 
         /// <summary>
@@ -44,6 +45,7 @@ namespace SolmeLin.Core.Models
             ladderxcapacity = 12;
             projectparams = new ProjectPropertyParams();
             diagrams = new ObservableCollection<LadderDiagramModel>();
+            modbus = new ModbusTableModel(this);
             LadderDiagramModel main = new LadderDiagramModel(this, "Main") { IsMainLadder = true };
             main.AddNMore(0, 1);
             diagrams.Add(main);
@@ -103,6 +105,9 @@ namespace SolmeLin.Core.Models
         IEnumerable<ILadderDiagramModel> IProjectModel.Diagrams { get { return diagrams; } }
         public LadderDiagramModel MainDiagram { get { return diagrams.FirstOrDefault(d => d.IsMainLadder); } }
         ILadderDiagramModel IProjectModel.MainDiagram { get { return MainDiagram; } }
+
+        public ModbusTableModel Modbus { get { return modbus; } }
+        IModbusTableModel IProjectModel.Modbus { get { return modbus; } }
 
         public ProjectPropertyParams Params { get { return projectparams; } }
         IProjectPropertyParams IProjectModel.Params { get { return projectparams; } }
@@ -192,6 +197,9 @@ namespace SolmeLin.Core.Models
                 funcblock.Save(xfuncblock);
                 xele.Add(xfuncblock);
             }
+            XElement xmodbus = new XElement("Modbus");
+            modbus.Save(xmodbus);
+            xele.Add(xmodbus);
         }
 
         public void Load(XElement xele)
@@ -225,6 +233,8 @@ namespace SolmeLin.Core.Models
             }
             XElement xvalues = xele.Element("Values");
             if (xvalues != null) (valuemanager as ValueManager)?.Load(xvalues);
+            XElement xmodbus = xele.Element("Modbus");
+            if (xmodbus != null) modbus.Load(xmodbus);
             Relink();
             ismodified = false;
         }
@@ -247,6 +257,7 @@ namespace SolmeLin.Core.Models
             writer.Write(funcblocks.Count);
             foreach (FuncBlockModel funcblock in funcblocks)
                 funcblock.Save(writer);
+            modbus.Save(writer);
         }
 
         public void Load(BinaryReader reader)
@@ -276,6 +287,7 @@ namespace SolmeLin.Core.Models
                 funcblock.Load(reader);
                 funcblocks.Add(funcblock);
             }
+            modbus.Load(reader);
             Relink();
             ismodified = false;
         }
@@ -316,6 +328,7 @@ namespace SolmeLin.Core.Models
             if (isdisposed) return;
             isdisposed = true;
             Clear();
+            modbus.Dispose();
             PropertyChanged = null;
         }
 
