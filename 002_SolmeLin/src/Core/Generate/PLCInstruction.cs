@@ -20,6 +20,7 @@ namespace SolmeLin.Core.Generate
         private LadderNetworkModel network;
         private string stackcalc;
         private int globaladdr;
+        private FBDValueModel fbdvalue;
 
         /// <summary>
         /// Splits "MOV D0 D1" at white space.
@@ -117,6 +118,15 @@ namespace SolmeLin.Core.Generate
         {
             get { return globaladdr; }
             set { globaladdr = value; }
+        }
+
+        /// <summary>
+        /// The FBD pin an instruction made from an FBD diagram writes (its first operand).
+        /// </summary>
+        public FBDValueModel FBDValue
+        {
+            get { return fbdvalue; }
+            set { fbdvalue = value; }
         }
 
         public override string ToString()

@@ -61,8 +61,8 @@ namespace SolmeLin.Core.Models
             }
             for (int i = 2; i < Children.Count(); i++)
             {
-                var value = Children[i];
-                value.SetText_Back(value.Text);
+                var pin = Children[i];
+                pin.SetText_Back(pin.Text);
             }
             while (Children.Count() - 2 < Core.Children.Count() - 1)
             {

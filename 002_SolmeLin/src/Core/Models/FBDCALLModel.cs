@@ -79,11 +79,11 @@ namespace SolmeLin.Core.Models
             // pin count and the argument count.
             for(int i = 2; i < Math.Min(Children.Count(), Called.Args.Count() + 2); i++)
             {
-                var value = Children[i];
+                var pin = Children[i];
                 // 修改变量方式类型
                 var arg = Called.Args[i - 2];
-                value.VF = CALLModel.GetValueFormat(arg);
-                value.SetText_Back(value.Text);
+                pin.VF = CALLModel.GetValueFormat(arg);
+                pin.SetText_Back(pin.Text);
             }
             // Missing argument pins are appended; inputs and outputs are numbered separately, 1,
             // 2, … within each group.

@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Runtime.CompilerServices;
 
 using System.Windows;
 
@@ -118,12 +119,12 @@ namespace SolmeLin.Core.Models
             }
         }
 
-        private FBDViewTableLine view;
+        private object view;
         public FBDViewTableLine View
         {
             get
             {
-                return view;
+                return view as FBDViewTableLine;
             }
             set
             {
@@ -206,12 +207,12 @@ namespace SolmeLin.Core.Models
             _VisualRefDec();
             if (firstvalue?.VM?.Store != null)
             {
-                firstvalue.VM.Store.ValueChanged -= OnFirstValueChanged;
+                _HookStore(false);
             }
             firstvalue = value;
             if (firstvalue?.VM?.Store != null)
             {
-                firstvalue.VM.Store.ValueChanged += OnFirstValueChanged;
+                _HookStore(true);
             }
             _VisualRefInc();
 
@@ -253,6 +254,19 @@ namespace SolmeLin.Core.Models
                     IvProp(e.PropertyName);
                     break;
             }
+        }
+
+        /// <summary>
+        /// The store's event is a WPF delegate; it is joined here, apart, so that the methods that
+        /// call this load where WPF is missing.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void _HookStore(bool hook)
+        {
+            if (hook)
+                firstvalue.VM.Store.ValueChanged += OnFirstValueChanged;
+            else
+                firstvalue.VM.Store.ValueChanged -= OnFirstValueChanged;
         }
 
         private void OnFirstValueChanged(object sender, RoutedEventArgs e)

@@ -203,9 +203,9 @@ namespace SolmeLin.Core.Models
         }
 
         //-----view&viewex-----
-        private FBDSelectView view;
-        private FBDSelectViewEx viewex;
-        public FBDSelectView View { get { return view; } set
+        private IFBDSelectView view;
+        private IFBDSelectView viewex;
+        public FBDSelectView View { get { return view as FBDSelectView; } set
             {
                 // An FBDSelectViewEx assigned here goes to ViewEx and leaves View unchanged; only
                 // View receives Update calls in this class.
@@ -214,7 +214,7 @@ namespace SolmeLin.Core.Models
                 else
                     view = value;
             } }
-        public FBDSelectViewEx ViewEx { get { return viewex; } set { viewex = value; } }
+        public FBDSelectViewEx ViewEx { get { return viewex as FBDSelectViewEx; } set { viewex = value; } }
 
         //-----操作函数-----
         public event EventHandler Changed;

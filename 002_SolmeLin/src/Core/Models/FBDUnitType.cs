@@ -1111,8 +1111,8 @@ namespace SolmeLin.Core.Models
             a.Items.Add(new FBDValueFormat(a, 2, string.Empty, Enum_FBDValueIO.INPUT, 1, true, 0, false, 0, 2));
             a.Items.Add(new FBDValueFormat(a, 3, string.Empty, Enum_FBDValueIO.INPUT, 2, true, 1, false, 0, 3));
             List.Add(a);
-            // 104
-            a = new FBDUnitType(Enum_FBDUnitType.ATCH, "DTCH", Enum_FBDUnitShape.PLAIN, LadderUnitModel.Types.ATCH, 1, 3);
+            // 105
+            a = new FBDUnitType(Enum_FBDUnitType.DTCH, "DTCH", Enum_FBDUnitShape.PLAIN, LadderUnitModel.Types.DTCH, 1, 3);
             a.Items.Add(new FBDValueFormat(a, 0, string.Empty, Enum_FBDValueIO.BOOLEAN, 0, false, -1, true, 0, 1));
             a.Items.Add(new FBDValueFormat(a, 1, string.Empty, Enum_FBDValueIO.CALLABLE, 0, false, -1, true, 0, 1));
             a.Items.Add(new FBDValueFormat(a, 2, string.Empty, Enum_FBDValueIO.INPUT, 1, true, 0, false, 0, 2));

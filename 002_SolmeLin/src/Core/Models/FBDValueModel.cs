@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Xml.Linq;
 
@@ -535,7 +536,7 @@ namespace SolmeLin.Core.Models
             VisualRefDec();
             // 注销掉当前绑定事件。
             if (vm?.Store != null)
-                vm.Store.ValueChanged -= OnValueChanged;
+                _HookStore(false);
             // 脱离引用。
             vm?.ValueManager?.Remove(vm);
             // 卸下标签列表。
@@ -558,7 +559,7 @@ namespace SolmeLin.Core.Models
             vm?.ValueManager?.Add(vm);
             // 注册上当前绑定事件。
             if (vm?.Store != null)
-                vm.Store.ValueChanged += OnValueChanged;
+                _HookStore(true);
             // 增加到视图引用计数器。
             VisualRefInc();
             // 处理标签信息。
@@ -622,7 +623,7 @@ namespace SolmeLin.Core.Models
             VisualRefDec();
             // 注销掉当前绑定事件。
             if (vm?.Store != null)
-                vm.Store.ValueChanged -= OnValueChanged;
+                _HookStore(false);
             // 脱离引用。
             vm?.ValueManager?.Remove(vm);
 
@@ -636,7 +637,7 @@ namespace SolmeLin.Core.Models
             vm?.ValueManager?.Add(vm);
             // 注册上当前绑定事件。
             if (vm?.Store != null)
-                vm.Store.ValueChanged += OnValueChanged;
+                _HookStore(true);
             // 增加到视图引用计数器。
             VisualRefInc();
 
@@ -877,6 +878,19 @@ namespace SolmeLin.Core.Models
                     SetText_WithoutLabel(label.Label);
                     break;
             }
+        }
+
+        /// <summary>
+        /// The store's event is a WPF delegate; it is joined here, apart, so that the methods that
+        /// call this load where WPF is missing.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void _HookStore(bool hook)
+        {
+            if (hook)
+                vm.Store.ValueChanged += OnValueChanged;
+            else
+                vm.Store.ValueChanged -= OnValueChanged;
         }
 
         private void OnValueChanged(object sender, RoutedEventArgs e)

@@ -27,5 +27,20 @@ namespace SolmeLin.Core.Models
         /// Marks the project modified by a change of model.
         /// </summary>
         void InvokeModify(IModel model);
+
+        Enum_FBDShowMode FBDShowMode { get; set; }
+        Enum_FBDLadderMode FBDLadderMode { get; set; }
+
+        /// <summary>
+        /// The FBD labels of the project by name, each with the number of networks that use it.
+        /// </summary>
+        IDictionary<string, IFBDLabelTableItem> LabelTable { get; }
+        IFBDLabelTableItem CreateLabel(string labelname);
+        IFBDLabelTableItem RemoveLabel(string labelname);
+        IFBDLabelTableItem RemoveLabel(string labelname, int refdelta);
+        bool MoveLabel_Assert_Label(IFBDLabelTableItem item, string label);
+        bool MoveLabel_Assert_Address(IFBDLabelTableItem item, string address);
+        void MoveLabel_Begin(IFBDLabelTableItem item);
+        void MoveLabel_End(IFBDLabelTableItem item);
     }
 }

@@ -34,6 +34,7 @@ namespace SolmeLin.Core.Models
         private bool isdisposed;
         private PLCInstruction inst;
         private IViewModel view;
+        private FBDUnitModel fbdunit;
 
         #region Constructors
 
@@ -246,6 +247,15 @@ namespace SolmeLin.Core.Models
         {
             get { return view; }
             set { view = value; }
+        }
+
+        /// <summary>
+        /// The FBD block this unit is the core of.
+        /// </summary>
+        public FBDUnitModel FBDUnit
+        {
+            get { return fbdunit; }
+            set { fbdunit = value; }
         }
 
         public Types Type { get { return type; } }

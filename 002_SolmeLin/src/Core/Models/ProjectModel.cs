@@ -129,6 +129,101 @@ namespace SolmeLin.Core.Models
             IsModified = true;
         }
 
+        #region FBD labels
+
+        private Enum_FBDShowMode fbdshowmode = Enum_FBDShowMode.TABLE;
+        private Enum_FBDLadderMode fbdladdermode = Enum_FBDLadderMode.HORIZONTAL;
+        private Dictionary<string, IFBDLabelTableItem> labeltable = new Dictionary<string, IFBDLabelTableItem>();
+
+        public Enum_FBDShowMode FBDShowMode
+        {
+            get { return fbdshowmode; }
+            set { fbdshowmode = value; InvokePropertyChanged("FBDShowMode"); }
+        }
+
+        public Enum_FBDLadderMode FBDLadderMode
+        {
+            get { return fbdladdermode; }
+            set { fbdladdermode = value; InvokePropertyChanged("FBDLadderMode"); }
+        }
+
+        public IDictionary<string, IFBDLabelTableItem> LabelTable { get { return labeltable; } }
+
+        /// <summary>
+        /// One more reference to the label's entry, made on first use and bound to the address
+        /// whose alias the label is.
+        /// </summary>
+        public IFBDLabelTableItem CreateLabel(string labelname)
+        {
+            IFBDLabelTableItem item;
+            if (!labeltable.TryGetValue(labelname, out item))
+            {
+                IValueInfo info = valuemanager[labelname];
+                item = info != valuemanager.EmptyInfo && labelname.Equals(info.Alias)
+                    ? new FBDGlobalLabelTableItem(this, info) : new FBDGlobalLabelTableItem(this, labelname);
+                labeltable.Add(labelname, item);
+            }
+            item.RefCount++;
+            return item;
+        }
+
+        public IFBDLabelTableItem RemoveLabel(string labelname)
+        {
+            return RemoveLabel(labelname, 1);
+        }
+
+        /// <summary>
+        /// Drops refdelta references; an entry left with none leaves the table.
+        /// </summary>
+        public IFBDLabelTableItem RemoveLabel(string labelname, int refdelta)
+        {
+            IFBDLabelTableItem item;
+            if (labelname == null || !labeltable.TryGetValue(labelname, out item))
+                return null;
+            item.RefCount -= refdelta;
+            if (item.RefCount <= 0)
+            {
+                labeltable.Remove(labelname);
+                (item as IDisposable)?.Dispose();
+            }
+            return item;
+        }
+
+        /// <summary>
+        /// A label may not be empty nor another entry's.
+        /// </summary>
+        public bool MoveLabel_Assert_Label(IFBDLabelTableItem item, string label)
+        {
+            IFBDLabelTableItem other;
+            return !string.IsNullOrEmpty(label) && (!labeltable.TryGetValue(label, out other) || other == item);
+        }
+
+        /// <summary>
+        /// An address must name one, which no other entry is bound to.
+        /// </summary>
+        public bool MoveLabel_Assert_Address(IFBDLabelTableItem item, string address)
+        {
+            IValueInfo info = valuemanager[address];
+            return info != valuemanager.EmptyInfo &&
+                !labeltable.Values.Any(i => i != item && (i as FBDGlobalLabelTableItem)?.Core == info);
+        }
+
+        /// <summary>
+        /// The entry leaves the table while its label may change, and comes back under its label.
+        /// </summary>
+        public void MoveLabel_Begin(IFBDLabelTableItem item)
+        {
+            foreach (string key in labeltable.Where(p => p.Value == item).Select(p => p.Key).ToList())
+                labeltable.Remove(key);
+        }
+
+        public void MoveLabel_End(IFBDLabelTableItem item)
+        {
+            labeltable[item.Label] = item;
+        }
+
+        #endregion
+
         #region Save / Load
 
         public void Save(XElement xele)

@@ -1,5 +1,4 @@
 using SolmeLin.Core.Models;
-using SolmeLin.Shell.UIModels;
 using System;
 using System.Windows;
 using System.Windows.Controls;

@@ -889,6 +889,8 @@ namespace SolmeLin.Shell.Models
             None = 0,
             Select = 1 << 28,
             Word = 1,
+            Normal = Word,
+            Selected = Select,
             Comment = 2,
             WordSelect = Word | Select,
             CommentSelect = Comment | Select,
@@ -962,11 +964,11 @@ namespace SolmeLin.Shell.Models
             caretindex = _textbox.CaretIndex;
             selectionstart = _textbox.SelectionStart;
             selectionlength = _textbox.SelectionLength;
-            // Offset of the row from the visible start. With no row, half of XCount is used, which
-            // places it at the middle of the view.
-            xoffset = row != null ? row.ID - parent.XStart : parent.XCount / 2;
-            // With no column, half of YCount is used, the vertical middle.
-            yoffset = column != null ? column.ID - parent.YStart : parent.YCount / 2;
+            // Offset of the column from the visible start. With no column, half of XCount is used,
+            // which places it at the middle of the view.
+            xoffset = column != null ? column.ID - parent.XStart : parent.XCount / 2;
+            // With no row, half of YCount is used, the vertical middle.
+            yoffset = row != null ? row.ID - parent.YStart : parent.YCount / 2;
         }
 
         /// <summary>

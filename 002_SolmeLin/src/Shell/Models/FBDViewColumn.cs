@@ -3,10 +3,7 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using SolmeLin.Core;
 using SolmeLin.Core.Models;
-using SolmeLin.Core.Instructions;
 using SolmeLin.Utility;
-using SolmeLin.Extend.Utility;
-using SolmeLin.AppMain.Project;
 
 namespace SolmeLin.Shell.Models
 {

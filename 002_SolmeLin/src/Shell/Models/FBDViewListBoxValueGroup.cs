@@ -1,5 +1,5 @@
 using SolmeLin.Core.Models;
-using SolmeLin.Core.Models.ValueModel;
+using static SolmeLin.Core.Models.ValueModel;
 
 namespace SolmeLin.Shell.Models
 {

@@ -5,10 +5,7 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using SolmeLin.Core;
 using SolmeLin.Core.Models;
-using SolmeLin.Core.Instructions;
 using SolmeLin.Utility;
-using SolmeLin.Extend.Utility;
-using SolmeLin.AppMain.Project;
 
 namespace SolmeLin.Shell.Models
 {

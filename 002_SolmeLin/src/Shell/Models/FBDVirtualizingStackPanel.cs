@@ -27,9 +27,9 @@ namespace SolmeLin.Shell.Models
                 if (p is FBDDiagramViewModel)
                 {
                     parent = p as FBDDiagramViewModel;
-                    if (this is FBDHorizontalStackPanel)
+                    if (this is FBDVerticalStackPanel)
                     {
-                        parent.HPanel = this as FBDHorizontalStackPanel;
+                        parent.VPanel = this as FBDVerticalStackPanel;
                         if (parent.TextBoxCore?.Row != null)
                         {
                             var row0 = parent.TextBoxCore.Row;
@@ -40,13 +40,13 @@ namespace SolmeLin.Shell.Models
                                 // Places the text box's row YOffset away from the view start,
                                 // clamped at 0. Example: ID 40 and YOffset 10 give offset 30; ID 5
                                 // and YOffset 10 give 0.
-                                SetHorizontalOffset(Math.Max(0, (row.ID - parent.TextBoxCore.YOffset)));
+                                SetVerticalOffset(Math.Max(0, (row.ID - parent.TextBoxCore.YOffset)));
                             }
                         }
                     }
-                    if (this is FBDVerticalStackPanel)
+                    if (this is FBDHorizontalStackPanel)
                     {
-                        parent.VPanel = this as FBDVerticalStackPanel;
+                        parent.HPanel = this as FBDHorizontalStackPanel;
                         if (parent.TextBoxCore?.Column != null)
                         {
                             var core = parent.TextBoxCore.Column;

@@ -31,7 +31,7 @@ namespace SolmeLin.Shell.Models {
     /// Draws the selection rectangle over the diagram canvas. It covers area fill and stroke, the
     /// move-handle corners, and its size and position are taken from FBDSelectModel.
     /// </summary>
-    public class FBDSelectView : UserControl {
+    public class FBDSelectView : UserControl, IFBDSelectView {
         private Rectangle rect;
         public static Brush AreaFill = new SolidColorBrush(Color.FromArgb(0xFF, 0x00, 0x78, 0xD7));
         public static Brush SelectStroke = new SolidColorBrush(Color.FromArgb(0xFF, 0x40, 0x40, 0x40));

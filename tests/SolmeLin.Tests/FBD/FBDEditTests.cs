@@ -1,0 +1,63 @@
+using System.Linq;
+using SolmeLin.Core.Models;
+using SolmeLin.Utility;
+using Xunit;
+using static SolmeLin.Tests.FBD.FBDTestNetwork;
+
+namespace SolmeLin.Tests.FBD
+{
+	[Collection("FBD")]
+	public class FBDEditTests
+	{
+		[Fact]
+		public void PlacingMovingAndWideningAreUndoneAndRedone()
+		{
+			FBDDiagramModel diagram = NewDiagram(2);
+			FBDNetworkModel net0 = diagram.Children[0], net1 = diagram.Children[1];
+			FBDUnitModel unit = Add(net0, FBDUnitType.AND, 1, 1);
+			diagram.Undo();
+			Assert.Null(net0.GetChild(1, 1));
+			diagram.Redo();
+			Assert.Same(unit, net0.GetChild(1, 2));
+
+			diagram.Execute(new FBDMoveUnitCommand(diagram, unit, net0, net1) { NewX = 3, NewY = 0 });
+			Assert.Null(net0.GetChild(1, 1));
+			Assert.Same(unit, net1.GetChild(3, 1));
+			diagram.Undo();
+			Assert.Same(unit, net0.GetChild(1, 1));
+			Assert.Empty(net1.Children);
+
+			diagram.InsertC(net0, 0, 2);
+			Assert.Same(unit, net0.GetChild(3, 1));
+			Assert.Equal(FBDNetworkModel.DefaultWidth + 2, net0.Width);
+			diagram.Undo();
+			Assert.Same(unit, net0.GetChild(1, 1));
+			Assert.Equal(FBDNetworkModel.DefaultWidth, net0.Width);
+		}
+
+		/// <summary>
+		/// Two networks use the label Motor: one global entry, bound to an address from either.
+		/// </summary>
+		[Fact]
+		public void GlobalLabelIsSharedAcrossNetworks()
+		{
+			FBDDiagramModel diagram = NewDiagram(2);
+			FBDUnitModel a = Add(diagram.Children[0], Type(Enum_FBDUnitType.LD), 0, 0, null, null, "Motor");
+			FBDUnitModel b = Add(diagram.Children[1], Type(Enum_FBDUnitType.LD), 0, 0, null, null, "Motor");
+			IProjectModel project = App.IFParent.Project;
+			IFBDLabelTableItem global = project.LabelTable["Motor"];
+			Assert.Equal(2, global.RefCount);
+			Assert.NotSame(a.Children[2].Label, b.Children[2].Label);
+
+			diagram.Children[0].Labels[0].Address = "X7";
+			Assert.Equal("X7", b.Children[2].Label.Address);
+			Assert.Equal("Motor", b.Children[2].Text);
+
+			a.Children[2].Text = string.Empty;
+			Assert.Empty(diagram.Children[0].Labels);
+			Assert.Equal(1, global.RefCount);
+			b.Children[2].Text = "X8";
+			Assert.False(project.LabelTable.ContainsKey("Motor"));
+		}
+	}
+}

@@ -1,0 +1,106 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using SolmeLin.Core.Generate;
+using SolmeLin.Core.Models;
+using Xunit;
+using static SolmeLin.Tests.FBD.FBDTestNetwork;
+
+namespace SolmeLin.Tests.FBD
+{
+	[Collection("FBD")]
+	public class FBDNetworkTests
+	{
+		[Fact]
+		public void EachShapeGetsItsBlockAndTheCatalogueKeepsDTCHApart()
+		{
+			FBDNetworkModel net = NewDiagram().Children[0];
+			Assert.IsType<FBDHLineModel>(FBDUnitModel.Create(net, FBDUnitType.HLINE, 0, 0));
+			Assert.IsType<FBDVLineModel>(FBDUnitModel.Create(net, FBDUnitType.VLINE, 0, 0));
+			Assert.IsType<FBDInputModel>(FBDUnitModel.Create(net, Type(Enum_FBDUnitType.LD), 0, 0));
+			Assert.IsType<FBDRectModel>(FBDUnitModel.Create(net, FBDUnitType.AND, 0, 0));
+			Assert.IsType<FBDCALLModel>(FBDUnitModel.Create(net, Type(Enum_FBDUnitType.CALL), 0, 0));
+			Assert.Equal("ATCH", Type(Enum_FBDUnitType.ATCH).Name);
+			Assert.Equal(LadderUnitModel.Types.DTCH, Type(Enum_FBDUnitType.DTCH).PT);
+		}
+
+		/// <summary>
+		/// X0 and X1 in series, X2 in parallel to them (wired round by lines), into coil Y0; a
+		/// gate with a named output.
+		/// </summary>
+		[Fact]
+		public void ContactsAndGatesBecomeExpressionsInstructionsAndOutputs()
+		{
+			FBDNetworkModel net = NewDiagram().Children[0];
+			FBDUnitModel x0 = Add(net, Type(Enum_FBDUnitType.LD), 0, 0, null, null, "X0");
+			FBDUnitModel x1 = Add(net, Type(Enum_FBDUnitType.LD), 1, 0, null, null, "X1");
+			FBDUnitModel x2 = Add(net, Type(Enum_FBDUnitType.LD), 0, 2, null, null, "X2");
+			Add(net, FBDUnitType.HLINE, 1, 3);
+			net.Parent.AddV(net, 1, 1);
+			net.Parent.AddV(net, 1, 2);
+			FBDUnitModel y0 = Add(net, FBDUnitType.OUT, 2, 0, null, null, "Y0");
+			FBDUnitModel and = Add(net, FBDUnitType.AND, 4, 0, "M0", "M1", "Y1");
+
+			net.CreateLogicalGraph();
+			FBDLogicalExpression e = y0.LGV0.GetExpression();
+			Assert.Same(FBDUnitType.OR, e.Type);
+			Assert.Same(FBDUnitType.AND, e.Items[0].Type);
+			Assert.Equal(new[] { x0, x1 }, e.Items[0].Items.Select(i => i.Unit));
+			Assert.Same(x2, e.Items[1].Unit);
+
+			List<PLCInstruction> insts = new List<PLCInstruction>();
+			Assert.Null(net.GenInst(insts));
+			Assert.Equal(new[] { "OUT", "OUT Y1" }, insts.Select(i => i.ToString()));
+			Assert.Same(y0.Core, insts[0].ProtoType);
+			Assert.Same(and.Children[2], insts[1].FBDValue);
+
+			List<FBDUnitModel> outputs = new List<FBDUnitModel>();
+			net.GenOutput(outputs);
+			Assert.Same(y0, outputs[0]);
+			Assert.Equal("Y1", outputs[1].Children[2].Text);
+		}
+
+		/// <summary>
+		/// A gate's output wired back to its own input is a short; a coil fed by nothing is open.
+		/// </summary>
+		[Fact]
+		public void WiringErrorsAreReported()
+		{
+			FBDNetworkModel net = NewDiagram().Children[0];
+			Add(net, FBDUnitType.AND, 1, 1, null, "M1");
+			Add(net, FBDUnitType.HLINE, 1, 0);
+			net.Parent.AddV(net, 0, 0);
+			net.Parent.AddV(net, 1, 0);
+			Assert.Same(FBDLogicalGraphError.Short, net.GenInst(new List<PLCInstruction>()));
+
+			net = NewDiagram().Children[0];
+			Add(net, FBDUnitType.OUT, 1, 0, null, null, "Y0");
+			Assert.Same(FBDLogicalGraphError.Open, net.GenInst(new List<PLCInstruction>()));
+		}
+
+		[Fact]
+		public void NetworkSavesAndLoadsToAnEqualOne()
+		{
+			FBDNetworkModel net = NewDiagram().Children[0];
+			Add(net, Type(Enum_FBDUnitType.LDP), 0, 0, null, null, "X3");
+			Add(net, FBDUnitType.HLINE, 1, 1);
+			Add(net, FBDUnitType.AND, 2, 1, null, "M4", "Y2");
+			net.Parent.AddV(net, 3, 1);
+			net.Comment = "pump";
+			MemoryStream stream = new MemoryStream();
+			net.Save(new BinaryWriter(stream));
+
+			FBDNetworkModel copy = NewDiagram().Children[0];
+			stream.Position = 0;
+			copy.Load(new BinaryReader(stream));
+			Assert.Equal("pump", copy.Comment);
+			Assert.Equal(Describe(net), Describe(copy));
+		}
+
+		private static IEnumerable<string> Describe(FBDNetworkModel net)
+		{
+			return net.Children.OrderBy(u => u.Y).ThenBy(u => u.X).Select(u => string.Format("{0} {1},{2} {3}x{4} {5}",
+				u.Type.E, u.X, u.Y, u.Width, u.Height, string.Join("|", u.Children.Select(v => v.Y + ":" + v.Text))));
+		}
+	}
+}

@@ -1,0 +1,39 @@
+using SolmeLin.Core.Models;
+using SolmeLin.Tests.Core;
+
+namespace SolmeLin.Tests.FBD
+{
+	/// <summary>
+	/// An FBD program over a ladder program outside the project (so operands bind to no value
+	/// store, which needs WPF), in a window-less host whose project keeps the labels.
+	/// </summary>
+	internal static class FBDTestNetwork
+	{
+		public static FBDDiagramModel NewDiagram(int networks = 1)
+		{
+			new TestHost();
+			LadderDiagramModel core = new LadderDiagramModel(null, "FBD");
+			core.AddNMore(0, networks);
+			return new FBDDiagramModel(core);
+		}
+
+		/// <summary>
+		/// Places a block through the diagram (an undoable command) and types the texts into its
+		/// pins, in pin order; null leaves a pin as it is.
+		/// </summary>
+		public static FBDUnitModel Add(FBDNetworkModel net, FBDUnitType type, int x, int y, params string[] texts)
+		{
+			FBDUnitModel unit = FBDUnitModel.Create(net, type, x, y);
+			net.Parent.AddU(net, x, y, unit);
+			for (int i = 0; i < texts.Length; i++)
+				if (texts[i] != null)
+					unit.Children[i].Text = texts[i];
+			return unit;
+		}
+
+		public static FBDUnitType Type(Enum_FBDUnitType e)
+		{
+			return FBDUnitType.GetType(e);
+		}
+	}
+}
