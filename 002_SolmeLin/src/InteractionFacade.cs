@@ -1,5 +1,8 @@
 using System;
+using SolmeLin.Core.Communication;
 using SolmeLin.Core.Models;
+using SolmeLin.Core.Simulate;
+using SolmeLin.Shell.Windows;
 
 namespace SolmeLin
 {
@@ -11,14 +14,20 @@ namespace SolmeLin
     public abstract class InteractionFacade : IInteractionFacade
     {
         private IValueManager valuemanager;
+        private ISimulateManager simulatemanager;
+        private ICommunicationManager communicationmanager;
         private IProjectModel project;
 
         protected InteractionFacade()
         {
             valuemanager = new Core.Models.ValueManager();
+            simulatemanager = new SimulateManager(this);
+            communicationmanager = new CommunicationManager();
         }
 
         public IValueManager ValueManager { get { return valuemanager; } }
+        public ISimulateManager SimulateManager { get { return simulatemanager; } }
+        public ICommunicationManager CommunicationManager { get { return communicationmanager; } }
 
         /// <summary>
         /// Replacing the project disposes the one open before.
@@ -42,6 +51,16 @@ namespace SolmeLin
             LanguageChanged?.Invoke(this, EventArgs.Empty);
         }
 
+        public event IWindowEventHandler PostIWindowEvent;
+
+        /// <summary>
+        /// Hands on an event posted by a shell window to every PostIWindowEvent listener.
+        /// </summary>
+        protected void InvokePostIWindowEvent(IWindow sender, IWindowEventArgs e)
+        {
+            PostIWindowEvent?.Invoke(sender, e);
+        }
+
         public abstract LocalizedMessageResult ShowError(string message);
         public abstract LocalizedMessageResult ShowWarning(string message);
         public abstract LocalizedMessageResult ShowInfo(string message);
@@ -49,5 +68,13 @@ namespace SolmeLin
         public abstract void Navigate(LadderUnitModel unit);
         public abstract void ShowElementPropertyDialog(LadderUnitModel unit);
         public abstract object MainWindow { get; }
+
+        /// <summary>
+        /// Takes the view off its chart's canvas.
+        /// </summary>
+        public virtual void DisposeSFCUnit(ISFCUnitViewModel view)
+        {
+            view.CVParent = null;
+        }
     }
 }

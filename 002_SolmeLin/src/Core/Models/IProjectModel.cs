@@ -16,12 +16,17 @@ namespace SolmeLin.Core.Models
         string Password { get; set; }
         bool PasswordIsEnable { get; set; }
         int LadderXCapacity { get; }
+        IModbusTableModel Modbus { get; }
         IEnumerable<ILadderDiagramModel> Diagrams { get; }
         ILadderDiagramModel MainDiagram { get; }
         IProjectPropertyParams Params { get; }
         bool IsRT1061 { get; }
         bool IsModified { get; }
         IValueBrpoModel ValueBrpo { get; }
+        IEnumerable<IFuncBlockModel> FuncBlocks { get; }
+        IFuncBlockModel LibFuncBlock { get; }
+        IEnumerable<IFuncModel> Funcs { get; }
+        IEnumerable<IPLSBlockModel> PLSBlocks { get; }
 
         /// <summary>
         /// Marks the project modified by a change of model.

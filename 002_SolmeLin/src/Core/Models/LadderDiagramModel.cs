@@ -36,6 +36,10 @@ namespace SolmeLin.Core.Models
         private ObservableCollection<LadderNetworkModel> children;
         private ObservableCollection<LadderDiagramArgument> args;
         private IViewModel view;
+        private SFCLadderModel sfcladder;
+        private ITextLineDiagramInfo textinfo;
+        private double horizontaloffset;
+        private double verticaloffset;
 
         public LadderDiagramModel(IProjectModel _parent, string _name)
         {
@@ -87,11 +91,24 @@ namespace SolmeLin.Core.Models
             set { ismainladder = value; InvokePropertyChanged("IsMainLadder"); }
         }
 
+        /// <summary>
+        /// An SFC diagram gets its chart when it becomes one.
+        /// </summary>
         public LadderTypes LadderType
         {
             get { return laddertype; }
-            set { laddertype = value; InvokePropertyChanged("LadderType"); }
+            set
+            {
+                laddertype = value;
+                if (laddertype == LadderTypes.SFC && sfcladder == null) sfcladder = new SFCLadderModel(this);
+                InvokePropertyChanged("LadderType");
+            }
         }
+
+        /// <summary>
+        /// The SFC chart; null unless the diagram is an SFC diagram.
+        /// </summary>
+        public SFCLadderModel SFCLadder { get { return sfcladder; } }
 
         public LadderModes LadderMode
         {
@@ -140,6 +157,22 @@ namespace SolmeLin.Core.Models
         IEnumerable<ILadderNetworkModel> ILadderDiagramModel.Children { get { return children; } }
         public int NetworkCount { get { return children.Count; } }
         public bool IsDisposed { get { return isdisposed; } }
+
+        /// <summary>
+        /// The text-line view showing this diagram, if its view is one.
+        /// </summary>
+        public ITextLineDiagramViewModel TextView { get { return view as ITextLineDiagramViewModel; } }
+
+        /// <summary>
+        /// Text-view data; a text-line view attaches it while it shows this diagram.
+        /// </summary>
+        public ITextLineDiagramInfo TextInfo { get { return textinfo; } set { textinfo = value; } }
+
+        /// <summary>
+        /// Scroll position of the view, kept so that a reopened view returns to it.
+        /// </summary>
+        public double HorizontalOffset { get { return horizontaloffset; } set { horizontaloffset = value; } }
+        public double VerticalOffset { get { return verticaloffset; } set { verticaloffset = value; } }
 
         #endregion
 
@@ -284,6 +317,12 @@ namespace SolmeLin.Core.Models
                 network.Save(xnet);
                 xele.Add(xnet);
             }
+            if (sfcladder != null)
+            {
+                XElement xsfc = new XElement("SFC");
+                sfcladder.Save(xsfc);
+                xele.Add(xsfc);
+            }
         }
 
         public void Load(XElement xele)
@@ -309,6 +348,12 @@ namespace SolmeLin.Core.Models
                 network.Load(xnet);
                 children.Add(network);
             }
+            XElement xsfc = xele.Element("SFC");
+            if (xsfc != null)
+            {
+                sfcladder = new SFCLadderModel(this);
+                sfcladder.Load(xsfc);
+            }
         }
 
         public void Save(BinaryWriter writer)
@@ -325,6 +370,8 @@ namespace SolmeLin.Core.Models
             foreach (LadderDiagramArgument arg in args) arg.Save(writer);
             writer.Write(children.Count);
             foreach (LadderNetworkModel network in children) network.Save(writer);
+            writer.Write(sfcladder != null);
+            sfcladder?.Save(writer);
         }
 
         public void Load(BinaryReader reader)
@@ -352,6 +399,11 @@ namespace SolmeLin.Core.Models
                 network.Load(reader);
                 children.Add(network);
             }
+            if (reader.ReadBoolean())
+            {
+                sfcladder = new SFCLadderModel(this);
+                sfcladder.Load(reader);
+            }
         }
 
         private void Clear()
@@ -360,6 +412,8 @@ namespace SolmeLin.Core.Models
             children.Clear();
             args.Clear();
             folderpasswords.Clear();
+            sfcladder?.Dispose();
+            sfcladder = null;
         }
 
         #endregion
@@ -379,6 +433,7 @@ namespace SolmeLin.Core.Models
             isdisposed = true;
             foreach (LadderNetworkModel network in children) network.Dispose();
             children.Clear();
+            sfcladder?.Dispose();
             foreach (LadderDiagramArgument arg in args.ToList()) arg.Dispose();
             args.CollectionChanged -= OnArgsCollectionChanged;
             parent = null;

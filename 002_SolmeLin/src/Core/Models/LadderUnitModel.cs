@@ -35,6 +35,8 @@ namespace SolmeLin.Core.Models
         private PLCInstruction inst;
         private IViewModel view;
         private FBDUnitModel fbdunit;
+        private FuncModel func;
+        private ITextLineUnitInfo textview;
 
         #region Constructors
 
@@ -97,6 +99,7 @@ namespace SolmeLin.Core.Models
                 case Types.HMIPLINE: return new HMIPLINEModel(parent);
                 case Types.DPLSRD: return new PLSRModel(parent);
                 case Types.DVIT: return new DVITModel(parent);
+                case Types.EPID: return new EPIDModel(parent);
                 case Types.TECAM_DATASET: return new TECAMDataSetModel(parent);
                 case Types.ARCF: return new ARCHFModel(parent);
                 case Types.ARCI: return new ARCHIModel(parent);
@@ -104,6 +107,7 @@ namespace SolmeLin.Core.Models
                 case Types.LINEI: return new LINEIModel(parent);
                 case Types.LINEEXTEND: return new LadderExtendLineSource(parent);
                 case Types.LINEEXTENDTARGET: return new LadderExtendLineTarget(parent);
+                case Types.EXPR: case Types.EXPRD: case Types.EXPRF: case Types.EXPRB: return new EXPRModel(parent, type);
                 case Types.UNITCOMMENT: return CreateUnitComment(parent);
                 case Types.LINECOMMENT: return CreateLineComment(parent);
                 default: return new LadderUnitModel(parent, type);
@@ -134,6 +138,7 @@ namespace SolmeLin.Core.Models
                 case Types.HMIPLINE: return new HMIPLINEModel(parent, reader, attr_len, name);
                 case Types.DPLSRD: return new PLSRModel(parent, reader, attr_len);
                 case Types.DVIT: return new DVITModel(parent, reader, attr_len, name);
+                case Types.EPID: return new EPIDModel(parent, reader, attr_len, name);
                 case Types.TECAM_DATASET: return new TECAMDataSetModel(parent, reader, attr_len, name);
                 case Types.ARCF: return new ARCHFModel(parent, reader, attr_len, name);
                 case Types.ARCI: return new ARCHIModel(parent, reader, attr_len, name);
@@ -141,6 +146,7 @@ namespace SolmeLin.Core.Models
                 case Types.LINEI: return new LINEIModel(parent, reader, attr_len, name);
                 case Types.LINEEXTEND: return new LadderExtendLineSource(parent, reader, attr_len, name);
                 case Types.LINEEXTENDTARGET: return new LadderExtendLineTarget(parent, reader, attr_len, name);
+                case Types.EXPR: case Types.EXPRD: case Types.EXPRF: case Types.EXPRB: return new EXPRModel(parent, reader, attr_len, name);
                 default: return new LadderUnitModel(parent, reader, attr_len, name);
             }
         }
@@ -161,6 +167,7 @@ namespace SolmeLin.Core.Models
                 case Types.HMIPLINE: return new HMIPLINEModel(parent, xele);
                 case Types.DPLSRD: return new PLSRModel(parent, xele);
                 case Types.DVIT: return new DVITModel(parent, xele);
+                case Types.EPID: return new EPIDModel(parent, xele);
                 case Types.TECAM_DATASET: return new TECAMDataSetModel(parent, xele);
                 case Types.ARCF: return new ARCHFModel(parent, xele);
                 case Types.ARCI: return new ARCHIModel(parent, xele);
@@ -168,6 +175,7 @@ namespace SolmeLin.Core.Models
                 case Types.LINEI: return new LINEIModel(parent, xele);
                 case Types.LINEEXTEND: return new LadderExtendLineSource(parent, xele);
                 case Types.LINEEXTENDTARGET: return new LadderExtendLineTarget(parent, xele);
+                case Types.EXPR: case Types.EXPRD: case Types.EXPRF: case Types.EXPRB: return new EXPRModel(parent, xele);
                 default: return new LadderUnitModel(parent, xele);
             }
         }
@@ -188,6 +196,7 @@ namespace SolmeLin.Core.Models
                 case Types.HMIPLINE: return new HMIPLINEModel(parent, header);
                 case Types.DPLSRD: return new PLSRModel(parent, header);
                 case Types.DVIT: return new DVITModel(parent, header);
+                case Types.EPID: return new EPIDModel(parent, header);
                 case Types.TECAM_DATASET: return new TECAMDataSetModel(parent, header);
                 case Types.ARCF: return new ARCHFModel(parent, header);
                 case Types.ARCI: return new ARCHIModel(parent, header);
@@ -195,6 +204,7 @@ namespace SolmeLin.Core.Models
                 case Types.LINEI: return new LINEIModel(parent, header);
                 case Types.LINEEXTEND: return new LadderExtendLineSource(parent, header);
                 case Types.LINEEXTENDTARGET: return new LadderExtendLineTarget(parent, header);
+                case Types.EXPR: case Types.EXPRD: case Types.EXPRF: case Types.EXPRB: return new EXPRModel(parent, header);
                 default: return new LadderUnitModel(parent, header);
             }
         }
@@ -368,6 +378,11 @@ namespace SolmeLin.Core.Models
 
         public bool IsDisposed { get { return isdisposed; } }
 
+        /// <summary>
+        /// The cell of a text-line view that shows this unit.
+        /// </summary>
+        public ITextLineUnitInfo TextView { get { return textview; } set { textview = value; } }
+
         #endregion
 
         #region Operands
@@ -404,6 +419,43 @@ namespace SolmeLin.Core.Models
             isnew = true;
             InvokePropertyChanged("InstArgs");
             InvokeChanged(LadderUnitAction.UPDATE);
+        }
+
+        /// <summary>
+        /// The C function a CALLM unit calls, null for other units.
+        /// </summary>
+        public FuncModel Func { get { return func; } }
+
+        /// <summary>
+        /// Makes this a call of the function: after the name, one operand for each argument,
+        /// typed after it (BIT, WORD, UWORD, DWORD, UDWORD, FLOAT) and passed by address, so it
+        /// must be a register. Texts that do not fit (such as the placeholder "???") stay empty.
+        /// </summary>
+        public void Parse(FuncModel _func, string[] _args, Types _type)
+        {
+            IValueManager manager = ValueManager;
+            if (manager != null)
+                foreach (ValueModel child in children) manager.Remove(child);
+            func = _func;
+            type = _type;
+            CreateChildren();
+            CreateFuncChildren();
+            if (manager != null)
+                foreach (ValueModel child in children) manager.Add(child);
+            Parse(_args, true, true);
+        }
+
+        private void CreateFuncChildren()
+        {
+            for (int i = 0; func != null && i < func.ArgCount; i++)
+            {
+                string argtype = func.GetArgType(i).Trim().ToUpper();
+                Kind kind = kinds[argtype == "BIT" ? 'o' : argtype.EndsWith("DWORD") ? 'D' : argtype == "FLOAT" ? 'F' : 'W'];
+                ValueModel.Types vtype = argtype == "UWORD" ? ValueModel.Types.UWORD : argtype == "UDWORD" ? ValueModel.Types.UDWORD : kind.Type;
+                string argname = func.GetArgName(i);
+                children.Add(new ValueModel(this, new ValueFormat(argname, vtype, kind.CanRead, kind.CanWrite, children.Count,
+                    kind.Regexs, null, argname, argname)));
+            }
         }
 
         private static string Arg(string[] args, int i)
@@ -451,6 +503,7 @@ namespace SolmeLin.Core.Models
             result.PropertyChanged = null;
             result.Changed = null;
             result.CreateChildren();
+            result.CreateFuncChildren();
             for (int i = 0; i < children.Count; i++)
                 result.children[i].Assert(children[i].Text);
             return result;

@@ -27,7 +27,9 @@ namespace SolmeLin.Core.Models
         private bool isdisposed;
         private ProjectPropertyParams projectparams;
         private ObservableCollection<LadderDiagramModel> diagrams;
+        private ObservableCollection<FuncBlockModel> funcblocks;
         private IValueBrpoModel valuebrpo;
+        private ModbusTableModel modbus;
         private IViewModel view;
 
         /// <summary>
@@ -43,9 +45,12 @@ namespace SolmeLin.Core.Models
             ladderxcapacity = 12;
             projectparams = new ProjectPropertyParams();
             diagrams = new ObservableCollection<LadderDiagramModel>();
+            valuebrpo = new ValueBrpoModel();
+            modbus = new ModbusTableModel(this);
             LadderDiagramModel main = new LadderDiagramModel(this, "Main") { IsMainLadder = true };
             main.AddNMore(0, 1);
             diagrams.Add(main);
+            funcblocks = new ObservableCollection<FuncBlockModel>();
         }
 
         #region Properties
@@ -102,6 +107,9 @@ namespace SolmeLin.Core.Models
         public LadderDiagramModel MainDiagram { get { return diagrams.FirstOrDefault(d => d.IsMainLadder); } }
         ILadderDiagramModel IProjectModel.MainDiagram { get { return MainDiagram; } }
 
+        public ModbusTableModel Modbus { get { return modbus; } }
+        IModbusTableModel IProjectModel.Modbus { get { return modbus; } }
+
         public ProjectPropertyParams Params { get { return projectparams; } }
         IProjectPropertyParams IProjectModel.Params { get { return projectparams; } }
 
@@ -112,6 +120,39 @@ namespace SolmeLin.Core.Models
         {
             get { return valuebrpo; }
             set { valuebrpo = value; }
+        }
+
+        /// <summary>
+        /// The C source files; the library block, when there is one, is among them.
+        /// </summary>
+        public IList<FuncBlockModel> FuncBlocks { get { return funcblocks; } }
+        IEnumerable<IFuncBlockModel> IProjectModel.FuncBlocks { get { return funcblocks; } }
+        public FuncBlockModel LibFuncBlock { get { return funcblocks.FirstOrDefault(f => f.IsLibrary); } }
+        IFuncBlockModel IProjectModel.LibFuncBlock { get { return LibFuncBlock; } }
+
+        /// <summary>
+        /// The functions of every function block, which the ladder can call.
+        /// </summary>
+        public IEnumerable<FuncModel> Funcs { get { return funcblocks.SelectMany(f => f.Funcs); } }
+        IEnumerable<IFuncModel> IProjectModel.Funcs { get { return Funcs; } }
+
+        /// <summary>
+        /// An editor model for each pulse parameter function ([PLSRParams], [PTOParams], ...).
+        /// </summary>
+        public IEnumerable<IPLSBlockModel> PLSBlocks
+        {
+            get
+            {
+                foreach (FuncBlockModel funcblock in funcblocks)
+                    foreach (FuncBlock_Local body in funcblock.Root.Childrens.OfType<FuncBlock_Local>())
+                    {
+                        if (PLSRParamsModel.Assert(body)) yield return new PLSRParamsModel(body);
+                        else if (DPLSRParamsModel.Assert(body)) yield return new DPLSRParamsModel(body);
+                        else if (EPLSRParamsModel.Assert(body)) yield return new EPLSRParamsModel(body);
+                        else if (PTOParamsModel.Assert(body)) yield return new PTOParamsModel(body);
+                        else if (FOLLOWParamsModel.Assert(body)) yield return new FOLLOWParamsModel(body);
+                    }
+            }
         }
 
         public bool IsDisposed { get { return isdisposed; } }
@@ -246,6 +287,15 @@ namespace SolmeLin.Core.Models
                 diagram.Save(xdiagram);
                 xele.Add(xdiagram);
             }
+            foreach (FuncBlockModel funcblock in funcblocks)
+            {
+                XElement xfuncblock = new XElement("FuncBlock");
+                funcblock.Save(xfuncblock);
+                xele.Add(xfuncblock);
+            }
+            XElement xmodbus = new XElement("Modbus");
+            modbus.Save(xmodbus);
+            xele.Add(xmodbus);
         }
 
         public void Load(XElement xele)
@@ -271,8 +321,16 @@ namespace SolmeLin.Core.Models
                 diagrams.Add(diagram);
                 diagram.Load(xdiagram);
             }
+            foreach (XElement xfuncblock in xele.Elements("FuncBlock"))
+            {
+                FuncBlockModel funcblock = new FuncBlockModel(this, null);
+                funcblock.Load(xfuncblock);
+                funcblocks.Add(funcblock);
+            }
             XElement xvalues = xele.Element("Values");
             if (xvalues != null) (valuemanager as ValueManager)?.Load(xvalues);
+            XElement xmodbus = xele.Element("Modbus");
+            if (xmodbus != null) modbus.Load(xmodbus);
             Relink();
             ismodified = false;
         }
@@ -292,6 +350,10 @@ namespace SolmeLin.Core.Models
             writer.Write(diagrams.Count);
             foreach (LadderDiagramModel diagram in diagrams)
                 diagram.Save(writer);
+            writer.Write(funcblocks.Count);
+            foreach (FuncBlockModel funcblock in funcblocks)
+                funcblock.Save(writer);
+            modbus.Save(writer);
         }
 
         public void Load(BinaryReader reader)
@@ -314,6 +376,14 @@ namespace SolmeLin.Core.Models
                 diagrams.Add(diagram);
                 diagram.Load(reader);
             }
+            count = reader.ReadInt32();
+            for (int i = 0; i < count; i++)
+            {
+                FuncBlockModel funcblock = new FuncBlockModel(this, null);
+                funcblock.Load(reader);
+                funcblocks.Add(funcblock);
+            }
+            modbus.Load(reader);
             Relink();
             ismodified = false;
         }
@@ -334,6 +404,8 @@ namespace SolmeLin.Core.Models
         {
             foreach (LadderDiagramModel diagram in diagrams) diagram.Dispose();
             diagrams.Clear();
+            foreach (FuncBlockModel funcblock in funcblocks) funcblock.Dispose();
+            funcblocks.Clear();
         }
 
         #endregion
@@ -352,6 +424,7 @@ namespace SolmeLin.Core.Models
             if (isdisposed) return;
             isdisposed = true;
             Clear();
+            modbus.Dispose();
             PropertyChanged = null;
         }
 
