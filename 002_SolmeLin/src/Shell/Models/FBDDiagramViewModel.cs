@@ -40,6 +40,7 @@ namespace SolmeLin.Shell.Models
         private FBDViewToolTip tooltip;
         private FBDViewListBox listbox;
         private List<FBDUnitModel> shownunits;
+        private bool islinking;
 
         public FBDDiagramViewModel()
         {
@@ -553,6 +554,7 @@ namespace SolmeLin.Shell.Models
             }
             _Select(row, column, Keyboard.Modifiers.HasFlag(ModifierKeys.Shift));
             CaptureMouse();
+            _LinkStart(row, column);
         }
 
         protected override void OnMouseMove(MouseEventArgs e)
@@ -563,7 +565,7 @@ namespace SolmeLin.Shell.Models
             FBDViewRowCore row;
             FBDViewColumnCore column;
             bool hit = _HitTest(e.GetPosition(this), out row, out column);
-            if (IsMouseCaptured && e.LeftButton == MouseButtonState.Pressed && hit)
+            if (IsMouseCaptured && e.LeftButton == MouseButtonState.Pressed && hit && !islinking)
                 _Select(row, column, true);
             FBDUnitModel unit = hit && column != null && row.Type == Enum_FBDViewRowType.Unit ? row.Network.GetChild(column.ID, row.Row) : null;
             object value = unit?.GetPosValue(column.ID, row.Row) ?? (object)unit?.Children.FirstOrDefault(v => v.Format?.IsEn() == false && unit.Y + v.Y == row.Row);
@@ -578,6 +580,11 @@ namespace SolmeLin.Shell.Models
         {
             base.OnMouseLeftButtonUp(e);
             ReleaseMouseCapture();
+            if (islinking)
+            {
+                _LinkEnd(e.GetPosition(this));
+                return;
+            }
             FBDSelectModel sel = core?.Select;
             if (sel?.Status != Enum_FBDSelectStatus.MOVELINE || sel.MoveUnit == null || sel.Owner == null)
                 return;
@@ -596,6 +603,68 @@ namespace SolmeLin.Shell.Models
             }
             else
                 sel.SelectClick(unit.Parent, unit.X, unit.Y);
+            InvalidateVisual();
+        }
+
+        /// <summary>
+        /// A press on the free cell a pin links through starts a wire: the points it may end on
+        /// are shown.
+        /// </summary>
+        private void _LinkStart(FBDViewRowCore row, FBDViewColumnCore column)
+        {
+            if (row.Type != Enum_FBDViewRowType.Unit || column == null || row.Network.GetChild(column.ID, row.Row) != null)
+                return;
+            FBDViewPosition posi = new FBDViewPosition(row, column, 0, 0);
+            FBDValueModel val = posi.GetLeftLinkPoint() ?? posi.GetRightLinkPoint();
+            if (val == null || !val.CanRoute() || val.IsRouteOccupied)
+                return;
+            FBDViewLinkPoint point = FBDUnitViewModel.LinkPoint;
+            point.Val = val;
+            point.Column = column;
+            point.Row = row;
+            islinking = true;
+            for (int i = ystart; i <= YEnd; i++)
+                rowitems[i].LinkPoint_Linking_Start();
+        }
+
+        /// <summary>
+        /// Released on another point of the same network: the wire runs along the start row to
+        /// the further column, then up or down to the end row, as one undoable step.
+        /// </summary>
+        private void _LinkEnd(Point p)
+        {
+            islinking = false;
+            FBDViewLinkPoint start = FBDUnitViewModel.LinkPoint;
+            FBDNetworkModel net = start.Row?.Network;
+            int c0 = start.Column?.ID ?? -1, r0 = start.Row?.Row ?? -1;
+            FBDViewRowCore row;
+            FBDViewColumnCore column;
+            bool hit = _HitTest(p, out row, out column);
+            FBDViewLinkPoint end = hit ? row.LinkPoints.FirstOrDefault(l => l.Column == column) : null;
+            for (int i = 0; i < rowitems.Count; i++)
+                rowitems[i].LinkPoint_Linking_End();
+            FBDUnitViewModel.LinkPoint_Remove();
+            if (net == null || end == null || row.Network != net || (column.ID == c0 && row.Row == r0))
+                return;
+            int c1 = column.ID, r1 = row.Row;
+            if (c1 < c0)
+            {
+                int t = c0; c0 = c1; c1 = t;
+                t = r0; r0 = r1; r1 = t;
+            }
+            for (int c = c0; c <= c1; c++)
+            {
+                FBDUnitModel unit = net.GetChild(c, r0);
+                if (unit != null && !(unit is FBDHLineModel) && !((c == c0 || c == c1) && unit == end.Unit))
+                    return;
+            }
+            int count = 0;
+            for (int c = c0; c <= c1; c++, count++)
+                core.AddH(net, c, r0);
+            for (int r = Math.Min(r0, r1); r < Math.Max(r0, r1); r++, count++)
+                core.AddV(net, c1, r);
+            core.BackGroup(count);
+            core.Select.SelectClick(net, c1, r1);
             InvalidateVisual();
         }
 
