@@ -5,6 +5,7 @@ using System.Collections.Specialized;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
+using System.Text;
 using System.Xml.Linq;
 using SolmeLin.Shell.Models;
 using SolmeLin.Utility;
@@ -289,6 +290,92 @@ namespace SolmeLin.Core.Models
                 args[i].OutputOffset = offset;
                 offset += args[i].ToCSize();
             }
+        }
+
+        #endregion
+
+        #region C Support
+
+        /// <summary>
+        /// The C prototype of the function this routine compiles to.
+        /// </summary>
+        public string ToCFunc()
+        {
+            return string.Format("void {0}()", name);
+        }
+
+        /// <summary>
+        /// C that opens this routine's argument frame on _output and copies the registers of the
+        /// call into the arguments the routine reads.
+        /// </summary>
+        public string ToCInput(CALLModel call)
+        {
+            return ToCInput(call.Items.Select(i => Tuple.Create(i.Argument, i.Register, i.Argument?.ToCCall(i.Model, i))));
+        }
+
+        public string ToCInput(HSCSItem item)
+        {
+            return ToCInput(item.Args.Select(a => Tuple.Create(a.Argument, a.Register, ToCSlot(a.Argument))));
+        }
+
+        /// <summary>
+        /// C that calls this routine, copies the arguments it writes back into the registers of the
+        /// call and closes the frame; it is the same in simulation and download.
+        /// </summary>
+        public string ToCOutput(CALLModel call, bool simumode)
+        {
+            return ToCOutput(call.Items.Select(i => Tuple.Create(i.Argument, i.Register, i.Argument?.ToCCall(i.Model, i))));
+        }
+
+        public string ToCOutput(HSCSItem item, bool simumode)
+        {
+            return ToCOutput(item.Args.Select(a => Tuple.Create(a.Argument, a.Register, ToCSlot(a.Argument))));
+        }
+
+        /// <summary>
+        /// The place of an argument in the frame, as LadderDiagramArgument.ToCCall gives it.
+        /// </summary>
+        private string ToCSlot(LadderDiagramArgument arg)
+        {
+            if (arg == null) return null;
+            return string.Format("*(({0}*)(_output-{1}+{2}))", arg.ToCType(), OutputSize, arg.OutputOffset);
+        }
+
+        /// <summary>
+        /// The C of the register a call gives an argument with IO access, null when there is none.
+        /// </summary>
+        private static string ToCRegister(LadderDiagramArgument arg, string register)
+        {
+            if (arg == null || arg.IOAccessable == IOAccessables.None || string.IsNullOrEmpty(register)) return null;
+            ValueModel vmodel = new ValueModel(null, CALLModel.GetValueFormat(arg));
+            return vmodel.Assert(register) == null ? Generate.InstHelper.ToCValue(vmodel) : null;
+        }
+
+        private string ToCInput(IEnumerable<Tuple<LadderDiagramArgument, string, string>> items)
+        {
+            StringBuilder s = new StringBuilder();
+            s.AppendFormat("_output += {0};\n", OutputSize);
+            foreach (var item in items)
+            {
+                string register = ToCRegister(item.Item1, item.Item2);
+                if (register != null && item.Item1.IOAccessable != IOAccessables.W)
+                    s.AppendFormat("{0} = {1};\n", item.Item3, register);
+            }
+            return s.ToString();
+        }
+
+        private string ToCOutput(IEnumerable<Tuple<LadderDiagramArgument, string, string>> items)
+        {
+            StringBuilder s = new StringBuilder();
+            s.AppendFormat("{0}();\n", name);
+            foreach (var item in items)
+            {
+                string register = ToCRegister(item.Item1, item.Item2);
+                if (register != null && (item.Item1.IOAccessable == IOAccessables.W || item.Item1.IOAccessable == IOAccessables.RW))
+                    s.Append(Generate.InstHelper.ToCAssign(register, item.Item3)).Append("\n");
+            }
+            s.AppendFormat("_output -= {0};\n", OutputSize);
+            return s.ToString();
         }
 
         #endregion
