@@ -1,9 +1,10 @@
 using SolmeLin.Core.Models;
 using SolmeLin.Utility;
+using Xunit;
 
-// Every TestHost installs itself as the one App.IFParent, so tests that build projects must not
-// run at the same time.
-[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+// App.IFParent is one for the process, and every TestHost installs itself there: tests that
+// build projects must not run side by side.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace SolmeLin.Tests.Core
 {
