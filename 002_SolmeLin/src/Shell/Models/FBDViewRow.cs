@@ -35,7 +35,7 @@ namespace SolmeLin.Shell.Models
         public static double TableResizeWidth = 6;
         public static Pen TableBorderPen = new Pen(new SolidColorBrush(Color.FromArgb(255, 128, 128, 128)), 0.75);
         public static Pen TableSelectPen = new Pen(new SolidColorBrush(Color.FromArgb(255, 0, 0, 0)), 0.75);
-        public static ImageSource BookLabel = new BitmapImage(new Uri("pack://application:,,,/SolmeLin.Program;component/Resources/Image/BookLabel.png"));
+        public static ImageSource BookLabel = new BitmapImage(new Uri("pack://application:,,,/SolmeLin;component/Resources/Image/BookLabel.png"));
         public static Brush TitleLineBrush = new LinearGradientBrush(
             new GradientStopCollection()
             {

@@ -1,0 +1,20 @@
+using System.Windows;
+
+namespace SolmeLin.Program
+{
+    /// <summary>
+    /// The IDE's start: it creates the façade with a new project, installs it as
+    /// SolmeLin.Utility.App.IFParent and shows the main window. Named App in SolmeLin.Program,
+    /// which encloses neither SolmeLin.Core nor SolmeLin.Shell, so every unqualified
+    /// App.IFParent there still finds SolmeLin.Utility.App.
+    /// </summary>
+    public partial class App : Application
+    {
+        protected override void OnStartup(StartupEventArgs e)
+        {
+            base.OnStartup(e);
+            MainFacade facade = new MainFacade();
+            facade.ShowMainWindow();
+        }
+    }
+}

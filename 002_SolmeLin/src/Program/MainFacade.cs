@@ -1,0 +1,206 @@
+using System;
+using System.Globalization;
+using System.Threading;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media.Imaging;
+using SolmeLin.Core.Models;
+using SolmeLin.Shell;
+using SolmeLin.Shell.Dialogs;
+
+namespace SolmeLin.Program
+{
+    /// <summary>
+    /// The IDE's façade: a new project on the selected PLC device, installed as
+    /// SolmeLin.Utility.App.IFParent, with the window members done through WPF. It keeps no WPF
+    /// object in a field (the main window is the application's), so it loads without WPF.
+    /// </summary>
+    public class MainFacade : InteractionFacade
+    {
+        /// <summary>
+        /// The toolbar icon strip: square icons side by side, as high as the strip.
+        /// </summary>
+        private const string IconStrip = "pack://application:,,,/Resources/Image/Toolbar/Toolbar.png";
+
+        public MainFacade()
+        {
+            Project = new ProjectModel(this);
+            Utility.App.IFParent = this;
+        }
+
+        /// <summary>
+        /// Opens the main window on the main program and relays the events its windows post.
+        /// </summary>
+        public void ShowMainWindow()
+        {
+            MainWindow window = new MainWindow(this);
+            Application.Current.MainWindow = window;
+            window.Post += InvokePostIWindowEvent;
+            window.ArgumentWindow.Post += InvokePostIWindowEvent;
+            window.Show();
+            window.Open((LadderDiagramModel)Project.MainDiagram);
+        }
+
+        public override object MainWindow
+        {
+            get { return Application.Current?.MainWindow; }
+        }
+
+        private MainWindow Main
+        {
+            get { return Application.Current?.MainWindow as MainWindow; }
+        }
+
+        #region Messages
+
+        public override LocalizedMessageResult ShowError(string message)
+        {
+            return Show(message, MessageBoxButton.OK, MessageBoxImage.Error);
+        }
+
+        public override LocalizedMessageResult ShowWarning(string message)
+        {
+            return Show(message, MessageBoxButton.YesNo, MessageBoxImage.Warning);
+        }
+
+        public override LocalizedMessageResult ShowInfo(string message)
+        {
+            return Show(message, MessageBoxButton.OK, MessageBoxImage.Information);
+        }
+
+        /// <summary>
+        /// LocalizedMessageResult takes the values of MessageBoxResult.
+        /// </summary>
+        private LocalizedMessageResult Show(string message, MessageBoxButton button, MessageBoxImage image)
+        {
+            Window owner = Application.Current?.MainWindow;
+            MessageBoxResult result = owner != null && owner.IsVisible
+                ? MessageBox.Show(owner, message, "SolmeLin", button, image)
+                : MessageBox.Show(message, "SolmeLin", button, image);
+            return (LocalizedMessageResult)result;
+        }
+
+        #endregion
+
+        /// <summary>
+        /// Cuts icon number iconIndex out of the toolbar strip, shown at width × height.
+        /// </summary>
+        public override object CreateIcon(object owner, int iconIndex, int width, int height)
+        {
+            BitmapImage strip = new BitmapImage(new Uri(IconStrip));
+            int size = strip.PixelHeight;
+            return new Image
+            {
+                Source = new CroppedBitmap(strip, new Int32Rect(iconIndex * size, 0, size, size)),
+                Width = width,
+                Height = height
+            };
+        }
+
+        /// <summary>
+        /// Switches the UI culture (and with it the string tables and App.CultureIsZH_CN), then
+        /// tells the LanguageChanged listeners.
+        /// </summary>
+        public void ChangeLanguage(CultureInfo culture)
+        {
+            Thread.CurrentThread.CurrentUICulture = culture;
+            CultureInfo.DefaultThreadCurrentUICulture = culture;
+            Properties.Resources.Culture = culture;
+            Shell.Properties.Resources.Culture = culture;
+            InvokeLanguageChanged();
+        }
+
+        public override void Navigate(LadderUnitModel unit)
+        {
+            Main?.Navigate(unit);
+        }
+
+        /// <summary>
+        /// Edits a copy of the unit in the dialog of its kind; on the dialog's OK the copy takes
+        /// the unit's place in its network, otherwise it is dropped. Units of other kinds have no
+        /// dialog.
+        /// </summary>
+        public override void ShowElementPropertyDialog(LadderUnitModel unit)
+        {
+            LadderNetworkModel network = unit?.Parent;
+            if (network == null) return;
+            IProjectModel project = unit.Project;
+            LadderUnitModel edit = null;
+            CustomDialog dialog = null;
+            bool ensured = false;
+            RoutedEventHandler ensure = (s, e) => { ensured = true; dialog.Close(); };
+            RoutedEventHandler cancel = (s, e) => dialog.Close();
+            if (unit is CALLModel)
+            {
+                // CALL and ATCH (ATCHModel clones as an ATCHModel).
+                CALLDialog call = new CALLDialog { Core = ((CALLModel)unit).Clone() };
+                call.Yes += ensure;
+                call.No += cancel;
+                edit = call.Core;
+                dialog = call;
+            }
+            else if (unit is HSCSModel)
+            {
+                // HSCS and EHSCS; the dialog writes its boxes into the copy before Ensure.
+                HSCSUnitDialog hscs = new HSCSUnitDialog(((HSCSModel)unit).Clone());
+                hscs.Ensure += ensure;
+                edit = hscs.Core;
+                dialog = hscs;
+            }
+            else if (unit is ECAMModel)
+            {
+                ECAMDialog ecam = new ECAMDialog { Core = ((ECAMModel)unit).Clone() };
+                ecam.Yes += (s, e) => { if (ecam.CoreSave()) ensure(s, e); };
+                ecam.No += cancel;
+                edit = ecam.Core;
+                dialog = ecam;
+            }
+            else if (unit is EPIDModel)
+            {
+                EPIDDialog epid = new EPIDDialog { Core = ((EPIDModel)unit).Clone() };
+                epid.Yes += ensure;
+                epid.No += cancel;
+                edit = epid.Core;
+                dialog = epid;
+            }
+            else if (unit is PLSRModel)
+            {
+                PLSRDialog plsr = new PLSRDialog { Core = ((PLSRModel)unit).Clone() };
+                plsr.Yes += ensure;
+                plsr.No += cancel;
+                edit = plsr.Core;
+                dialog = plsr;
+            }
+            else if (unit is HMIPLINEModel)
+            {
+                // Nothing writes the boxes back but the owner.
+                HMIPLINEDialog hmipline = new HMIPLINEDialog { Core = ((HMIPLINEModel)unit).Clone() };
+                hmipline.Ensure += (s, e) => { hmipline.Save(); ensure(s, e); };
+                hmipline.Cancel += cancel;
+                edit = hmipline.Core;
+                dialog = hmipline;
+            }
+            else if (unit is TECAMDataSetModel)
+            {
+                TECAMDialog tecam = new TECAMDialog { Core = ((TECAMDataSetModel)unit).Clone() };
+                tecam.Yes += ensure;
+                tecam.No += cancel;
+                edit = tecam.Core;
+                dialog = tecam;
+            }
+            else
+                return;
+            Window owner = Application.Current?.MainWindow;
+            if (owner != null && owner.IsVisible) dialog.Owner = owner;
+            dialog.ShowDialog();
+            ((IDisposable)dialog).Dispose();
+            if (ensured)
+            {
+                network.Add(edit);
+                project?.InvokeModify(edit);
+            }
+            else
+                edit.Dispose();
+        }
+    }
+}
