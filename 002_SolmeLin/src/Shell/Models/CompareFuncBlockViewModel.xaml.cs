@@ -172,6 +172,15 @@ namespace SolmeLin.Shell.Models
         }
 
         /// <summary>
+        /// 编辑框中的代码
+        /// </summary>
+        public string Code
+        {
+            get { return CodeTextBox.Text; }
+            set { CodeTextBox.Text = value; }
+        }
+
+        /// <summary>
         /// 编辑框的文本区域
         /// </summary>
         TextArea TextArea { get { return CodeTextBox?.TextArea; } }
