@@ -264,12 +264,14 @@ namespace SolmeLin.Core.Generate
             // member into only one of the two enums shifts every later pairing by one. For
             // example, MOD is mapped to whatever LadderUnitModel.Types sits at the same distance
             // from WTOD.
+            // The contacts among them (LDPB, WON, LDCALL, EXPRB, ...) load (LD...) or go in series.
             for (int i = (int)Types.WTOD; i < (int)Types.ANDB; ++i)
             {
+                LadderUnitFormat unitformat = LadderUnitModel.Formats[(int)LadderUnitModel.Types.WTOD + (i - (int)Types.WTOD)];
                 Formats[i] = new PLCInstFormat(
                     (Types)i, (LadderUnitModel.Types)(LadderUnitModel.Types.WTOD + (i - (int)Types.WTOD)),
-                    Actions.OUT,
-                    LadderUnitModel.Formats[(int)LadderUnitModel.Types.WTOD + (i - (int)Types.WTOD)].Name
+                    unitformat.Shape != LadderUnitModel.Shapes.Input ? Actions.OUT : unitformat.Name.StartsWith("LD") ? Actions.LD : Actions.AND,
+                    unitformat.Name
                 );
             }
             // ANDB, ORB and the stack instructions MPS, MRD, MPP and POP have no ladder element of

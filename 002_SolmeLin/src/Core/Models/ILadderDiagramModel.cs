@@ -22,5 +22,6 @@ namespace SolmeLin.Core.Models
         IEnumerable<ILadderNetworkModel> Children { get; }
         ITextLineDiagramViewModel TextView { get; }
         ITextLineDiagramInfo TextInfo { get; }
+        IInstructionDiagramModel Inst { get; }
     }
 }

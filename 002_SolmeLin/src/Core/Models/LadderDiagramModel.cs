@@ -40,6 +40,9 @@ namespace SolmeLin.Core.Models
         private ITextLineDiagramInfo textinfo;
         private double horizontaloffset;
         private double verticaloffset;
+        private InstructionDiagramModel inst;
+        private List<KeyValuePair<Action, Action>> undos;
+        private List<KeyValuePair<Action, Action>> redos;
 
         public LadderDiagramModel(IProjectModel _parent, string _name)
         {
@@ -54,6 +57,9 @@ namespace SolmeLin.Core.Models
             children = new ObservableCollection<LadderNetworkModel>();
             args = new ObservableCollection<LadderDiagramArgument>();
             args.CollectionChanged += OnArgsCollectionChanged;
+            inst = new InstructionDiagramModel(this);
+            undos = new List<KeyValuePair<Action, Action>>();
+            redos = new List<KeyValuePair<Action, Action>>();
         }
 
         #region Properties
@@ -173,6 +179,65 @@ namespace SolmeLin.Core.Models
         /// </summary>
         public double HorizontalOffset { get { return horizontaloffset; } set { horizontaloffset = value; } }
         public double VerticalOffset { get { return verticaloffset; } set { verticaloffset = value; } }
+
+        /// <summary>
+        /// The diagram's instruction list, one InstructionNetworkModel per network.
+        /// </summary>
+        public InstructionDiagramModel Inst { get { return inst; } }
+        IInstructionDiagramModel ILadderDiagramModel.Inst { get { return inst; } }
+
+        #endregion
+
+        #region Edit history
+
+        public bool CanUndo { get { return undos.Count > 0; } }
+        public bool CanRedo { get { return redos.Count > 0; } }
+
+        /// <summary>
+        /// Does an edit (redo) and keeps it with the action that takes it back (undo); the edits
+        /// undone before are dropped.
+        /// </summary>
+        public void Execute(Action redo, Action undo)
+        {
+            Run(redo);
+            undos.Add(new KeyValuePair<Action, Action>(redo, undo));
+            redos.Clear();
+        }
+
+        public void Undo()
+        {
+            if (undos.Count == 0) return;
+            KeyValuePair<Action, Action> edit = undos[undos.Count - 1];
+            undos.RemoveAt(undos.Count - 1);
+            Run(edit.Value);
+            redos.Add(edit);
+        }
+
+        public void Redo()
+        {
+            if (redos.Count == 0) return;
+            KeyValuePair<Action, Action> edit = redos[redos.Count - 1];
+            redos.RemoveAt(redos.Count - 1);
+            Run(edit.Key);
+            undos.Add(edit);
+        }
+
+        /// <summary>
+        /// Runs an edit as one: the instruction list is told of the changes when it is done.
+        /// </summary>
+        private void Run(Action action)
+        {
+            isexecuting = true;
+            try
+            {
+                action();
+            }
+            finally
+            {
+                isexecuting = false;
+            }
+            inst.InvokeChildrenChanged();
+        }
 
         #endregion
 
@@ -431,6 +496,7 @@ namespace SolmeLin.Core.Models
         {
             if (isdisposed) return;
             isdisposed = true;
+            inst.Dispose();
             foreach (LadderNetworkModel network in children) network.Dispose();
             children.Clear();
             sfcladder?.Dispose();

@@ -30,6 +30,7 @@ namespace SolmeLin.Core.Models
         private List<LadderRowModel> rows;
         private IViewModel view;
         private ITextLineNetworkInfo textinfo;
+        private InstructionNetworkModel inst;
 
         public LadderNetworkModel(LadderDiagramModel _parent, int _id)
         {
@@ -42,6 +43,7 @@ namespace SolmeLin.Core.Models
             vlines = new Dictionary<long, LadderUnitModel>();
             rows = new List<LadderRowModel>();
             RowCount = 1;
+            inst = new InstructionNetworkModel(this);
         }
 
         private static long Key(int x, int y)
@@ -139,6 +141,11 @@ namespace SolmeLin.Core.Models
         /// Text-view data; a text-line view attaches it while it shows this network.
         /// </summary>
         public ITextLineNetworkInfo TextInfo { get { return textinfo; } set { textinfo = value; } }
+
+        /// <summary>
+        /// The network's instruction list, compiled by its Update.
+        /// </summary>
+        public InstructionNetworkModel Inst { get { return inst; } }
 
         #endregion
 
@@ -305,6 +312,7 @@ namespace SolmeLin.Core.Models
         {
             if (isdisposed) return;
             isdisposed = true;
+            inst.Dispose();
             Clear();
             foreach (LadderRowModel row in rows) row.Dispose();
             rows.Clear();

@@ -13,7 +13,6 @@ using SolmeLin.Core.Models;
 using SolmeLin.Core.Generate;
 using SolmeLin.Utility;
 using SolmeLin.Core.Simulate;
-using SolmeLin.Shell.Simulate;
 namespace SolmeLin.Shell.Models
 {
     public class InstructionRowQuickInfo : IDisposable, INotifyPropertyChanged

@@ -1,0 +1,11 @@
+using System;
+
+namespace SolmeLin.Core.Generate
+{
+    /// <summary>
+    /// Arguments of RangeChangedEvent.
+    /// </summary>
+    public class RangeChangedEventArgs : EventArgs
+    {
+    }
+}
