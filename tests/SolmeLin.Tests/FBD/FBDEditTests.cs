@@ -6,7 +6,6 @@ using static SolmeLin.Tests.FBD.FBDTestNetwork;
 
 namespace SolmeLin.Tests.FBD
 {
-	[Collection("FBD")]
 	public class FBDEditTests
 	{
 		[Fact]

@@ -8,7 +8,6 @@ using static SolmeLin.Tests.FBD.FBDTestNetwork;
 
 namespace SolmeLin.Tests.FBD
 {
-	[Collection("FBD")]
 	public class FBDNetworkTests
 	{
 		[Fact]
