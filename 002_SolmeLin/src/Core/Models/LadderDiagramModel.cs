@@ -194,17 +194,6 @@ namespace SolmeLin.Core.Models
         public bool CanUndo { get { return undos.Count > 0; } }
         public bool CanRedo { get { return redos.Count > 0; } }
 
-        /// <summary>
-        /// Does an edit (redo) and keeps it with the action that takes it back (undo); the edits
-        /// undone before are dropped.
-        /// </summary>
-        public void Execute(Action redo, Action undo)
-        {
-            Run(redo);
-            undos.Add(new KeyValuePair<Action, Action>(redo, undo));
-            redos.Clear();
-        }
-
         public void Undo()
         {
             if (undos.Count == 0) return;
