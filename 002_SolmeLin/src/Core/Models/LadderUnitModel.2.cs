@@ -295,7 +295,7 @@ namespace SolmeLin.Core.Models
             "I_S|R|w:S W:D|Integer to string", "DI_S|R|d:S W:D|Double integer to string", "R_S|R|f:S W:D|Float to string",
             "EDRVI|R|d:n d:V Y:Y Y:DIR|Relative positioning, extended", "EDRVA|R|d:n d:V Y:Y Y:DIR|Absolute positioning, extended",
             "DESTIP|R|w:S|Set IP address", "MBUSTCP|R|w:S1 w:S2 W:D1 W:D2|Modbus TCP master",
-            "TECAM_DATASET|R|k:n a:S1 a:S2 a:D|Table cam data set", "TECAM|R|k:n a:S|Table cam",
+            "TECAM_DATASET|R|k:n a:S1 a:S2 m:D|Table cam data set", "TECAM|R|k:n a:S|Table cam",
             "SPD|R|x:S w:n W:D|Pulse density", "DVIT|R|d:n d:V Y:Y Y:DIR|Interrupt positioning",
             "EHSCS|R|C:C k:P|High-speed counter compare, extended", "MOD|R|w:S1 w:S2 W:D|Word modulo", "MODD|R|d:S1 d:S2 D:D|Double word modulo",
             "A|O||Output action", "A2|I||Branch start",
