@@ -181,13 +181,13 @@ namespace SolmeLin.Core.Models
             try
             {
                 // Operand order: argument register, frequency with base prefix (e.g. "K200" or
-                // "D0"), pulse output, then direction output. Example: IArg 100 with defaults
-                // gives D100, K200, Y0, Y2777.
+                // "D0"), pulse output, then direction output, Y offsets written in octal as Parse
+                // reads them. Example: IArg 100 with defaults gives D100, K200, Y0, Y2777.
                 Parse(new string[] {
                     string.Format("D{0}", iarg),
                     string.Format("{0}{1}", tac, iac),
-                    string.Format("Y{0}", iout),
-                    usedir ? string.Format("Y{0}", idir) : "Y2777"
+                    string.Format("Y{0}", Convert.ToString(iout, 8)),
+                    usedir ? string.Format("Y{0}", Convert.ToString(idir, 8)) : "Y2777"
                 },true);
             }
             finally
