@@ -110,7 +110,7 @@ namespace SolmeLin.Tests.FuncBlock
 			LadderUnitModel unit = LadderUnitModel.Create(null, LadderUnitModel.Types.CALLM);
 			unit.Parse(func, new[] { "F", "M1", "???", "D10" }, LadderUnitModel.Types.CALLM);
 			Assert.Same(func, unit.Func);
-			Assert.Equal(new[] { "F", "M1", "", "D10" }, unit.InstArgs);
+			Assert.Equal(new[] { "F", "M1", "???", "D10" }, unit.InstArgs);
 			Assert.Equal("STRING BOOL FLOAT UDWORD", string.Join(" ", unit.Children.Select(c => c.Type)));
 			Assert.Throws<ValueParseException>(() => unit.Parse(new[] { "F", "M1", "K1", "D10" }));
 		}

@@ -43,6 +43,10 @@ namespace SolmeLin.Tests.TECAM
 		public void EachProfileKindRoundTripsThroughHeadersAndTheStream()
 		{
 			LadderNetworkModel network = new TestHost().Project.MainDiagram.Children[0];
+			// Without a profile the operands go back to the unset placeholder.
+			var blank = new TECAMDataSetModel(network);
+			blank.ParseBack();
+			Assert.Equal(new[] { "???", "???", "???", "???" }, blank.Children.Select(c => c.Text));
 			foreach (TECAMParams profile in Profiles())
 			{
 				var unit = new TECAMDataSetModel(network);

@@ -429,7 +429,7 @@ namespace SolmeLin.Core.Models
         /// <summary>
         /// Makes this a call of the function: after the name, one operand for each argument,
         /// typed after it (BIT, WORD, UWORD, DWORD, UDWORD, FLOAT) and passed by address, so it
-        /// must be a register. Texts that do not fit (such as the placeholder "???") stay empty.
+        /// must be a register. Texts that do not fit stay empty; the placeholder "???" stays as it is.
         /// </summary>
         public void Parse(FuncModel _func, string[] _args, Types _type)
         {

@@ -271,9 +271,11 @@ namespace SolmeLin.Core.Models
         protected virtual void Parse(string text)
         {
             text = text.Trim();
-            if (text.Length == 0)
+            // "???" is the placeholder of an operand not yet set (TECAMDataSetModel.ParseBack,
+            // HSCSUnitDialog): kept as it is, like an empty one.
+            if (text.Length == 0 || text == "???")
             {
-                SetParts(string.Empty, Bases.NULL, 0, Bases.NULL, 0, null, false);
+                SetParts(text, Bases.NULL, 0, Bases.NULL, 0, null, false);
                 return;
             }
             if (format != null && format.Match(text) == null)
