@@ -24,38 +24,6 @@ namespace SolmeLin.Core.Models
             owner = _owner;
         }
 
-        public object Owner { get { return owner; } }
-
-        public float EndX
-        {
-            get { return endx; }
-            set { endx = value; }
-        }
-
-        public float EndY
-        {
-            get { return endy; }
-            set { endy = value; }
-        }
-
-        public float CenterX
-        {
-            get { return centerx; }
-            set { centerx = value; }
-        }
-
-        public float CenterY
-        {
-            get { return centery; }
-            set { centery = value; }
-        }
-
-        public bool IsClockwise
-        {
-            get { return isclockwise; }
-            set { isclockwise = value; }
-        }
-
         public void Dispose()
         {
             owner = null;

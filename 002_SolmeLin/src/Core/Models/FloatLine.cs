@@ -21,20 +21,6 @@ namespace SolmeLin.Core.Models
             owner = _owner;
         }
 
-        public object Owner { get { return owner; } }
-
-        public float EndX
-        {
-            get { return endx; }
-            set { endx = value; }
-        }
-
-        public float EndY
-        {
-            get { return endy; }
-            set { endy = value; }
-        }
-
         public void Dispose()
         {
             owner = null;

@@ -21,20 +21,6 @@ namespace SolmeLin.Core.Models
             owner = _owner;
         }
 
-        public object Owner { get { return owner; } }
-
-        public int EndX
-        {
-            get { return endx; }
-            set { endx = value; }
-        }
-
-        public int EndY
-        {
-            get { return endy; }
-            set { endy = value; }
-        }
-
         public void Dispose()
         {
             owner = null;
