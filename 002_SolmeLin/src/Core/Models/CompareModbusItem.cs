@@ -15,7 +15,7 @@ namespace SolmeLin.Core.Models
         /// 0x10 each appear twice, first as word and then as double word. The list is rebuilt on
         /// every read.
         /// </summary>
-        private static string[] SELECTEDHADNLECODES
+        internal static string[] SELECTEDHADNLECODES
         {
             get
             {

@@ -10,31 +10,6 @@ namespace SolmeLin.Core.Models
     /// </summary>
     public class ModbusItem : IModbusItem
     {
-        /// <summary>
-        /// The function codes in HandleCodeIndex order; 0x03, 0x04, 0x06 and 0x10 appear twice,
-        /// first for words and then for double words.
-        /// </summary>
-        private static string[] HandleCodes
-        {
-            get
-            {
-                return new string[] {
-                    string.Format("0x01({0})({1})", Properties.Resources.Read_Bit, Properties.Resources.Modbus_ReadCoil),
-                    string.Format("0x02({0})({1})", Properties.Resources.Read_Bit, Properties.Resources.Modbus_ReadDisperse),
-                    string.Format("0x03({0})({1})", Properties.Resources.Read_Word, Properties.Resources.Modbus_ReadHold),
-                    string.Format("0x03({0})({1})", Properties.Resources.Read_DWord, Properties.Resources.Modbus_ReadHold),
-                    string.Format("0x04({0})({1})", Properties.Resources.Read_Word, Properties.Resources.Modbus_ReadInput),
-                    string.Format("0x04({0})({1})", Properties.Resources.Read_DWord, Properties.Resources.Modbus_ReadInput),
-                    string.Format("0x05({0})({1})", Properties.Resources.Write_Bit, Properties.Resources.Modbus_WriteSingleCoil),
-                    string.Format("0x06({0})({1})", Properties.Resources.Write_Word, Properties.Resources.Modbus_WriteSingleValue),
-                    string.Format("0x06({0})({1})", Properties.Resources.Write_DWord, Properties.Resources.Modbus_WriteSingleValue),
-                    string.Format("0x0F({0})({1})", Properties.Resources.Write_Bits, Properties.Resources.Modbus_WriteMultipleCoil),
-                    string.Format("0x10({0})({1})", Properties.Resources.Write_Words, Properties.Resources.Modbus_WriteMultipleValue),
-                    string.Format("0x10({0})({1})", Properties.Resources.Write_DWords, Properties.Resources.Modbus_WriteMultipleValue)
-                };
-            }
-        }
-
         private bool isdisposed;
         private ModbusModel parent;
         private string itemid;
@@ -104,10 +79,15 @@ namespace SolmeLin.Core.Models
         /// </summary>
         public string HandleCode
         {
-            get { return handlecodeindex >= 0 && handlecodeindex < HandleCodes.Length ? HandleCodes[handlecodeindex] : string.Empty; }
+            get
+            {
+                // The function-code texts, in HandleCodeIndex order, are the compare model's list.
+                string[] codes = CompareModbusItem.SELECTEDHADNLECODES;
+                return handlecodeindex >= 0 && handlecodeindex < codes.Length ? codes[handlecodeindex] : string.Empty;
+            }
             set
             {
-                int index = System.Array.IndexOf(HandleCodes, value);
+                int index = System.Array.IndexOf(CompareModbusItem.SELECTEDHADNLECODES, value);
                 if (index >= 0) HandleCodeIndex = index;
             }
         }
