@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using System.IO;
 using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
@@ -40,6 +41,75 @@ namespace SolmeLin.Program
             window.Show();
             window.Open((LadderDiagramModel)Project.MainDiagram);
         }
+
+        #region Project file
+
+        private string projectpath;
+
+        /// <summary>
+        /// The file of the project in front; null until it is saved or opened.
+        /// </summary>
+        public string ProjectPath { get { return projectpath; } }
+
+        /// <summary>
+        /// Raised after another project took the place of the one in front.
+        /// </summary>
+        public event EventHandler ProjectChanged;
+
+        public void NewProject()
+        {
+            Replace(() => new ProjectModel(this), null);
+        }
+
+        /// <summary>
+        /// Opens a project file in place of the project in front. A file that can't be read is
+        /// reported, and a new project takes the place.
+        /// </summary>
+        public void OpenProject(string path)
+        {
+            try
+            {
+                Replace(() => Load(path), path);
+            }
+            catch (Exception e)
+            {
+                ShowError(string.Format("{0}\n{1}", path, e.Message));
+                NewProject();
+            }
+        }
+
+        private ProjectModel Load(string path)
+        {
+            ProjectModel project = new ProjectModel(this);
+            using (BinaryReader reader = new BinaryReader(File.OpenRead(path)))
+                project.Load(reader);
+            return project;
+        }
+
+        public void SaveProject(string path)
+        {
+            ProjectModel project = (ProjectModel)Project;
+            using (BinaryWriter writer = new BinaryWriter(File.Create(path)))
+                project.Save(writer);
+            projectpath = path;
+            project.IsModified = false;
+        }
+
+        /// <summary>
+        /// The project in front lets go of its operands before the next one registers its own, so
+        /// that the shared value manager keeps only the next one's comments and aliases.
+        /// </summary>
+        private void Replace(Func<ProjectModel> make, string path)
+        {
+            Project = null;
+            ((ValueManager)ValueManager).Clear();
+            projectpath = null;
+            Project = make();
+            projectpath = path;
+            ProjectChanged?.Invoke(this, EventArgs.Empty);
+        }
+
+        #endregion
 
         public override object MainWindow
         {

@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using SolmeLin.Core.Models;
 using SolmeLin.Device;
@@ -47,6 +48,39 @@ namespace SolmeLin.Tests.Start
 			Assert.Same(ld.Children[0], x0.Values.Single());
 			network.Remove(ld);
 			Assert.Empty(x0.Values);
+		}
+
+		/// <summary>
+		/// File > Save writes the project in front; New and Open put another in its place, which
+		/// keeps none of the one before's comments.
+		/// </summary>
+		[Fact]
+		public void SavedProjectOpensInPlaceOfTheOneInFront()
+		{
+			MainFacade facade = new MainFacade();
+			int changes = 0;
+			facade.ProjectChanged += (s, e) => changes++;
+			ProjectModel first = (ProjectModel)facade.Project;
+			first.Diagrams.Add(new LadderDiagramModel(first, "SUB"));
+			facade.ValueManager["D0"].Comment = "speed";
+			string path = Path.GetTempFileName();
+			try
+			{
+				facade.SaveProject(path);
+				Assert.False(first.IsModified);
+				facade.NewProject();
+				Assert.True(first.IsDisposed);
+				Assert.Null(facade.ProjectPath);
+				Assert.Equal("", facade.ValueManager["D0"].Comment);
+				facade.OpenProject(path);
+				Assert.Equal(new[] { "Main", "SUB" }, facade.Project.Diagrams.Select(d => d.Name));
+				Assert.Equal(path, facade.ProjectPath);
+				Assert.Equal(2, changes);
+			}
+			finally
+			{
+				File.Delete(path);
+			}
 		}
 	}
 }

@@ -167,6 +167,14 @@ namespace SolmeLin.Core.Models
         }
 
         /// <summary>
+        /// Forgets every address with its comment and alias, once no project's operands use them.
+        /// </summary>
+        public void Clear()
+        {
+            infos.Clear();
+        }
+
+        /// <summary>
         /// Writes the comments and aliases; addresses without either are left out.
         /// </summary>
         public void Save(XElement xele)
