@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.Linq;
+using SolmeLin.Core.Generate;
 using SolmeLin.Core.Models;
 using SolmeLin.Utility;
 using Xunit;
@@ -32,6 +34,38 @@ namespace SolmeLin.Tests.FBD
 			diagram.Undo();
 			Assert.Same(unit, net0.GetChild(1, 1));
 			Assert.Equal(FBDNetworkModel.DefaultWidth, net0.Width);
+		}
+
+		/// <summary>
+		/// X0 and X1 into an AND (X1 wired up by a line and a vertical line) into a coil: columns
+		/// inserted before the AND keep both joined, and undoing puts everything back.
+		/// </summary>
+		[Fact]
+		public void InsertedColumnsKeepLinesJoined()
+		{
+			FBDDiagramModel diagram = NewDiagram();
+			FBDNetworkModel net = diagram.Children[0];
+			Add(net, Type(Enum_FBDUnitType.LD), 0, 0, null, null, "X0");
+			Add(net, Type(Enum_FBDUnitType.LD), 0, 2, null, null, "X1");
+			diagram.AddH(net, 1, 1);
+			diagram.AddH(net, 1, 3);
+			diagram.AddV(net, 1, 2);
+			Add(net, FBDUnitType.AND, 2, 1);
+			Add(net, FBDUnitType.OUT, 3, 0, null, null, "Y0");
+			string[] code = { "LD X0", "AND X1", "OUT Y0", "POP" };
+			Assert.Equal(code, Compile(net));
+			diagram.InsertC(net, 2, 1);
+			Assert.Equal(code, Compile(net));
+			diagram.Undo();
+			Assert.Equal(1, net.GetVLine(1, 2).X);
+			Assert.Equal(code, Compile(net));
+		}
+
+		private static IEnumerable<string> Compile(FBDNetworkModel net)
+		{
+			List<PLCInstruction> insts = new List<PLCInstruction>();
+			Assert.Null(net.GenInst(insts));
+			return insts.Select(i => i.ToString());
 		}
 
 		/// <summary>

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using SolmeLin.Core.Generate;
 using SolmeLin.Core.Models;
+using SolmeLin.Utility;
 using Xunit;
 using static SolmeLin.Tests.FBD.FBDTestNetwork;
 
@@ -49,14 +50,63 @@ namespace SolmeLin.Tests.FBD
 
 			List<PLCInstruction> insts = new List<PLCInstruction>();
 			Assert.Null(net.GenInst(insts));
-			Assert.Equal(new[] { "OUT", "OUT Y1" }, insts.Select(i => i.ToString()));
-			Assert.Same(y0.Core, insts[0].ProtoType);
-			Assert.Same(and.Children[2], insts[1].FBDValue);
+			Assert.Equal(new[] { "LD X0", "AND X1", "OR X2", "OUT Y0", "POP", "LD M0", "AND M1", "OUT Y1", "POP" },
+				insts.Select(i => i.ToString()));
+			Assert.Same(x0.Core, insts[0].ProtoType);
+			Assert.Same(y0.Core, insts[3].ProtoType);
+			Assert.Same(and.Children[0], insts[5].FBDValue);
+			Assert.Same(and.Children[2], insts[7].FBDValue);
 
 			List<FBDUnitModel> outputs = new List<FBDUnitModel>();
 			net.GenOutput(outputs);
 			Assert.Same(y0, outputs[0]);
 			Assert.Equal("Y1", outputs[1].Children[2].Text);
+		}
+
+		/// <summary>
+		/// A compare block takes no wire: its result starts a line, into an OR beside X0 and
+		/// straight into a coil. (A constant operand gets a value store, which needs WPF.)
+		/// </summary>
+		[Fact]
+		public void CompareBlockStartsALine()
+		{
+			FBDDiagramModel diagram = NewDiagram(2);
+			FBDNetworkModel net = diagram.Children[0];
+			Add(net, Type(Enum_FBDUnitType.INVW_G), 0, 0, null, "D1", "D2");
+			Add(net, Type(Enum_FBDUnitType.LD), 0, 1, null, null, "X0");
+			diagram.AddV(net, 0, 0);
+			Add(net, FBDUnitType.OR, 1, 1);
+			Add(net, FBDUnitType.OUT, 2, 0, null, null, "Y0");
+			List<PLCInstruction> insts = new List<PLCInstruction>();
+			Assert.Null(net.GenInst(insts));
+			Assert.Equal(new[] { "LDW> D1 D2", "OR X0", "OUT Y0", "POP" }, insts.Select(i => i.ToString()));
+
+			net = diagram.Children[1];
+			Add(net, Type(Enum_FBDUnitType.INVW_G), 0, 0, null, "D1", "D2");
+			diagram.AddV(net, 0, 0);
+			Add(net, FBDUnitType.OUT, 1, 0, null, null, "Y1");
+			insts.Clear();
+			Assert.Null(net.GenInst(insts));
+			Assert.Equal(new[] { "LDW> D1 D2", "OUT Y1", "POP" }, insts.Select(i => i.ToString()));
+		}
+
+		/// <summary>
+		/// Pins naming the labels StartBtn and Lamp, the aliases of X7 and Y7, load X7 and write Y7.
+		/// </summary>
+		[Fact]
+		public void PinNamingALabelTakesItsAddress()
+		{
+			FBDNetworkModel net = NewDiagram().Children[0];
+			App.IFParent.Project.ValueManager["X7"].Alias = "StartBtn";
+			App.IFParent.Project.ValueManager["Y7"].Alias = "Lamp";
+			FBDUnitModel contact = Add(net, Type(Enum_FBDUnitType.LD), 0, 0, null, null, "StartBtn");
+			FBDUnitModel coil = Add(net, FBDUnitType.OUT, 1, 0, null, null, "Lamp");
+			Assert.Null(contact.Children[2].Error);
+			Assert.Equal("X7", contact.Core.Children[0].Text);
+			Assert.Equal("StartBtn", contact.Children[2].Text);
+			List<PLCInstruction> insts = new List<PLCInstruction>();
+			Assert.Null(net.GenInst(insts));
+			Assert.Equal(new[] { "LD X7", "OUT Y7", "POP" }, insts.Select(i => i.ToString()));
 		}
 
 		/// <summary>

@@ -14,7 +14,8 @@ namespace SolmeLin.Tests.FBD
 			new TestHost();
 			LadderDiagramModel core = new LadderDiagramModel(null, "FBD");
 			core.AddNMore(0, networks);
-			return new FBDDiagramModel(core);
+			core.LadderType = LadderTypes.FBD;
+			return core.FBD;
 		}
 
 		/// <summary>

@@ -204,8 +204,9 @@ namespace SolmeLin.Core.Generate
         }
 
         /// <summary>
-        /// This works depth-first. Upstream output blocks are emitted before this node's own
-        /// instruction, so instructions follow data-flow order.
+        /// This works depth-first. The nodes that feed this one are emitted first, so instructions
+        /// follow data-flow order; then this node's circuit: its expression loaded, the blocks and
+        /// pins it drives, and POP.
         /// </summary>
         public void GenInst(IList<PLCInstruction> insts)
         {
@@ -216,31 +217,27 @@ namespace SolmeLin.Core.Generate
             args[0] = 1;
             foreach (var lge in backedges)
             {
-                if (lge.Unit?.Core?.Shape == Models.LadderUnitModel.Shapes.Output ||
-                    lge.Unit?.Core?.Shape == Models.LadderUnitModel.Shapes.OutputRect)
-                {
-                    lge.From.GenInst(insts);
-                    insts.Add(new PLCInstruction(lge.Unit.Core.InstName, lge.Unit.Core));
-                }
-                // A direct OUT is added only for a routable output value that is free and named,
-                // and only when the source value's IOID is 0.
-                if (lge.Val1?.Format?.IsOutput() == true &&
-                    lge.Val1?.Format?.CanRoute == true &&
-                    !lge.Val1.IsRouteOccupied && lge.Val1.Text.Length > 0)
-                {
-                    if (lge.Val0?.Format?.IOID == 0)
-                    {
-                        insts.Add(new PLCInstruction(string.Format("OUT {0}", lge.Val1.Text)) { FBDValue = lge.Val1 });
-                    }
-                }
-                // This is updated on each edge and ends as the instruction count after the last
-                // back edge. It stays -1 when there are no back edges.
-                instindex = insts.Count();
+                lge.From.GenInst(insts);
             }
-            if (unitnext != null)
+            List<Models.FBDUnitModel> units = _GetOutputUnits();
+            List<Models.FBDValueModel> vals = _GetOutputValues();
+            if (expr == null || units.Count + vals.Count == 0)
             {
-                insts.Add(new PLCInstruction(unitnext.Core.InstName, unitnext.Core));
+                return;
             }
+            _Load(expr, insts);
+            foreach (var outunit in units)
+            {
+                insts.Add(Models.InstructionNetworkModel.NewInst(outunit.Core.InstName, outunit.Core));
+            }
+            foreach (var outval in vals)
+            {
+                insts.Add(new PLCInstruction(string.Format("OUT {0}", outval.Operand)) { FBDValue = outval });
+            }
+            // This is the instruction count after the node's outputs; it stays -1 for a node
+            // that drives none.
+            instindex = insts.Count();
+            insts.Add(new PLCInstruction("POP"));
         }
 
         /// <summary>
@@ -256,30 +253,126 @@ namespace SolmeLin.Core.Generate
             args[0] = 2;
             foreach (var lge in backedges)
             {
-                if (lge.Unit?.Core?.Shape == Models.LadderUnitModel.Shapes.Output ||
-                    lge.Unit?.Core?.Shape == Models.LadderUnitModel.Shapes.OutputRect)
-                {
-                    lge.From.GenOutput(outputs);
-                    outputs.Add(lge.Unit);
-                }
-                if (lge.Val1?.Format?.IsOutput() == true &&
-                    lge.Val1?.Format?.CanRoute == true &&
-                    !lge.Val1.IsRouteOccupied && lge.Val1.Text.Length > 0)
-                {
-                    if (lge.Val0?.Format?.IOID == 0)
-                    {
-                        // A synthetic OUT unit is built for the routed value. Children[2] holds
-                        // its operand text.
-                        var fbdunit = Models.FBDUnitModel.Create(lge.Val1.Parent.Parent, Models.FBDUnitType.OUT, 0, 0);
-                        fbdunit.Children[2].Text = lge.Val1.Text;
-                        outputs.Add(fbdunit);
-                    }
-                }
+                lge.From.GenOutput(outputs);
             }
-            if (unitnext != null)
+            foreach (var outunit in _GetOutputUnits())
             {
-                outputs.Add(unitnext);
+                outputs.Add(outunit);
             }
+            foreach (var outval in _GetOutputValues())
+            {
+                // A synthetic OUT unit is built for the routed value. Children[2] holds its
+                // operand text.
+                var fbdunit = Models.FBDUnitModel.Create(outval.Parent.Parent, Models.FBDUnitType.OUT, 0, 0);
+                fbdunit.Children[2].Text = outval.Text;
+                outputs.Add(fbdunit);
+            }
+        }
+
+        /// <summary>
+        /// The output blocks this node's line enables (each from the node of its first input),
+        /// and the block with nothing to wire on its right that is emitted after it.
+        /// </summary>
+        private List<Models.FBDUnitModel> _GetOutputUnits()
+        {
+            List<Models.FBDUnitModel> units = nextedges
+                .Where(lge => _IsOutput(lge.Unit) && lge.Unit.LGV0 == this)
+                .Select(lge => lge.Unit).Distinct().ToList();
+            if (unitnext != null && !units.Contains(unitnext))
+            {
+                units.Add(unitnext);
+            }
+            return units;
+        }
+
+        /// <summary>
+        /// A direct OUT is added only for a routable output value that is free and named, and only
+        /// once, through the edge from the block's first input (IOID 0) or from a compare block's
+        /// own node.
+        /// </summary>
+        private List<Models.FBDValueModel> _GetOutputValues()
+        {
+            return backedges
+                .Where(lge => lge.Val1?.Format?.IsOutput() == true && lge.Val1.Format.CanRoute &&
+                    !lge.Val1.IsRouteOccupied && lge.Val1.Text.Length > 0 && (lge.Val0?.Format?.IOID ?? 0) == 0)
+                .Select(lge => lge.Val1).Distinct().ToList();
+        }
+
+        private static bool _IsOutput(Models.FBDUnitModel unit)
+        {
+            return unit?.Core?.Shape == Models.LadderUnitModel.Shapes.Output ||
+                unit?.Core?.Shape == Models.LadderUnitModel.Shapes.OutputRect;
+        }
+
+        /// <summary>
+        /// Pushes an expression: a leaf's load form, the items of a node joined by its operator,
+        /// or the one item a routed block acts on (INV, MEP and MEF act on the result so far;
+        /// IMME and LD pass it on).
+        /// </summary>
+        private static void _Load(FBDLogicalExpression e, IList<PLCInstruction> insts)
+        {
+            if (e.Items.Count == 0)
+            {
+                _Leaf(e, PLCOriginInst.Actions.LD, insts);
+                return;
+            }
+            _Load(e.Items[0], insts);
+            if (e.Type?.IsRoutedBase() == true)
+            {
+                if (e.Type.PT != Models.LadderUnitModel.Types.NULL)
+                {
+                    insts.Add(Models.InstructionNetworkModel.NewInst(
+                        Models.InstructionNetworkModel.Mnemonic(e.Unit.Core, PLCOriginInst.Actions.AND), e.Unit.Core));
+                }
+                return;
+            }
+            foreach (var item in e.Items.Skip(1))
+            {
+                _Join(e.Type, item, insts);
+            }
+        }
+
+        /// <summary>
+        /// Joins an item to the top of the stack: AND or OR of a leaf, or the item pushed and
+        /// ANDB, ORB or XORB.
+        /// </summary>
+        private static void _Join(Models.FBDUnitType op, FBDLogicalExpression e, IList<PLCInstruction> insts)
+        {
+            bool isand = op == Models.FBDUnitType.AND;
+            bool isor = op == Models.FBDUnitType.OR;
+            if (e.Items.Count == 0 && (isand || isor) &&
+                _Leaf(e, isand ? PLCOriginInst.Actions.AND : PLCOriginInst.Actions.OR, insts))
+            {
+                return;
+            }
+            _Load(e, insts);
+            insts.Add(new PLCInstruction(isand ? "ANDB" : isor ? "ORB" : "XORB"));
+        }
+
+        /// <summary>
+        /// A pin's text as LD, AND or OR; a block in the form of the action, a block with no load
+        /// form as A2 and its series form. False if the block has no form of the action.
+        /// </summary>
+        private static bool _Leaf(FBDLogicalExpression e, PLCOriginInst.Actions action, IList<PLCInstruction> insts)
+        {
+            if (e.Val != null)
+            {
+                insts.Add(new PLCInstruction(string.Format("{0} {1}", action, e.Val.Operand)) { FBDValue = e.Val });
+                return true;
+            }
+            Models.LadderUnitModel core = e.Unit?.Core;
+            string name = core != null ? Models.InstructionNetworkModel.Mnemonic(core, action) : null;
+            if (name == null && action == PLCOriginInst.Actions.LD && core != null)
+            {
+                insts.Add(new PLCInstruction("A2"));
+                name = Models.InstructionNetworkModel.Mnemonic(core, PLCOriginInst.Actions.AND) ?? core.InstName;
+            }
+            if (name == null)
+            {
+                return false;
+            }
+            insts.Add(Models.InstructionNetworkModel.NewInst(name, core));
+            return true;
         }
 
         #endregion

@@ -186,9 +186,15 @@ namespace SolmeLin.Core.Models
             Execute(new FBDResizeNetworkCommand(net, x, 0, w, 0));
         }
 
+        /// <summary>
+        /// The project is modified, and the instruction list of each network is out of date.
+        /// </summary>
         private void _InvokeModify()
         {
             Project?.InvokeModify(core);
+            if (core != null)
+                foreach (LadderNetworkModel network in core.Children)
+                    network.InvokeChanged(LadderNetworkActions.UPDATE);
         }
 
         #endregion

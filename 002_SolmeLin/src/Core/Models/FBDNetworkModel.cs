@@ -275,7 +275,9 @@ namespace SolmeLin.Core.Models
                     else if (unit.X > x)
                         unit.X += w;
                 }
-                else if (unit.X >= x)
+                // A vertical line on the edge of the place stands before the blocks it joins on its
+                // right, and goes with them; the lines that join it on the left grow.
+                else if (unit.X >= (unit is FBDVLineModel ? x - 1 : x))
                     unit.InsertColumnX(x, w);
                 else if (x < unit.X + unit.Width && !unit.InsertColumn(x, w))
                     unit.InsertColumnX(x, w);
@@ -285,8 +287,9 @@ namespace SolmeLin.Core.Models
         }
 
         /// <summary>
-        /// Deletes the columns x to x+w-1, which hold no block: blocks to the right move left,
-        /// horizontal lines across them shrink.
+        /// Deletes the columns x to x+w-1, which hold no block: blocks to the right, and the
+        /// vertical line on the right edge of the place, move left; horizontal lines across them
+        /// shrink.
         /// </summary>
         public void DeleteColumn(int x, int w)
         {
@@ -300,6 +303,11 @@ namespace SolmeLin.Core.Models
                         unit.X -= w;
                     else if (unit.X + unit.Width > x && unit.RemoveColumn(x, w) && unit.X > x)
                         unit.X = x;
+                }
+                else if (unit is FBDVLineModel)
+                {
+                    if (unit.X >= x + w - 1)
+                        unit.X -= w;
                 }
                 else if (unit.X >= x + w)
                     unit.RemoveColumnX(x, w);
@@ -463,6 +471,18 @@ namespace SolmeLin.Core.Models
                 List<FBDValueModel> outs = unit.Children.Where(v => IsLinkable(v) && v.Format.IsOutput()).ToList();
                 unit.LGV0 = ins.FirstOrDefault()?.LGV;
                 unit.LGV1 = outs.FirstOrDefault()?.LGV;
+                // A compare block takes no wire: its result starts from a node of its own.
+                if (ins.Count == 0 && unit.Type.IsCompareBase())
+                {
+                    FBDLogicalGraphVertex source = new FBDLogicalGraphVertex(unit, null);
+                    lgvs.Add(source);
+                    foreach (FBDValueModel vout in outs)
+                    {
+                        FBDLogicalGraphEdge lge = new FBDLogicalGraphEdge(source, vout.LGV, unit, null, vout);
+                        source.NextEdges.Add(lge);
+                        vout.LGV.BackEdges.Add(lge);
+                    }
+                }
                 foreach (FBDValueModel vin in ins)
                     foreach (FBDValueModel vout in outs)
                     {

@@ -309,6 +309,18 @@ namespace SolmeLin.Core.Models
         }
 
         /// <summary>
+        /// What the pin names: the address its label is bound to, else its text.
+        /// </summary>
+        public string Operand
+        {
+            get
+            {
+                string address = label?.Address;
+                return string.IsNullOrEmpty(address) ? Text : address;
+            }
+        }
+
+        /// <summary>
         /// 计算公式编译错误。
         /// </summary>
         public ValueParseException Error
@@ -631,7 +643,7 @@ namespace SolmeLin.Core.Models
             // the label table, so the label that raised this change stays bound and is not created
             // again. Unlike _SetText, no Change event is posted to the parent unit.
             text = value;
-            error = vm?.Assert(text);
+            error = vm?.Assert(Operand);
 
             // 重新建立与计算公式表的引用关系。
             vm?.ValueManager?.Add(vm);
@@ -677,6 +689,10 @@ namespace SolmeLin.Core.Models
                 error = vm.Assert(value);
 
             _VMChange_End();
+
+            // A label is bound only now: the operand is its address, not its name.
+            if (vm != null && label != null)
+                SetText_WithoutLabel(value);
 
             SetText_Back(value);
 

@@ -14,7 +14,8 @@ namespace SolmeLin.Core.Models
     /// the path from the node that dominates it, a node reached several ways holding the OR of
     /// those ways. The outputs' conditions share their first terms in a tree, whose forks become
     /// MPS/MRD/MPP; each circuit of the network ends with POP, and a label wired straight to the
-    /// rail (LBL, FOR, NEXT, STL, STLE) stands alone.
+    /// rail (LBL, FOR, NEXT, STL, STLE) stands alone. A network of an FBD diagram is compiled from
+    /// its FBD network instead.
     /// </summary>
     public partial class InstructionNetworkModel
     {
@@ -53,7 +54,7 @@ namespace SolmeLin.Core.Models
         /// The mnemonic of a unit used as a load (LD), in series (AND), in parallel (OR) or as an
         /// output (OUT); null where the instruction list has none.
         /// </summary>
-        private static string Mnemonic(LadderUnitModel unit, PLCOriginInst.Actions action)
+        internal static string Mnemonic(LadderUnitModel unit, PLCOriginInst.Actions action)
         {
             if (mnemonics == null)
             {
@@ -139,6 +140,8 @@ namespace SolmeLin.Core.Models
 
         private ErrorType Compile()
         {
+            if (parent.Parent?.FBD != null)
+                return CompileFBD(parent.Parent.FBD);
             int width = parent.Width;
             List<LadderUnitModel> units = parent.Children.Where(u => u.X >= 0 && u.X < width).ToList();
             int rows = Math.Max(parent.RowCount, units.Select(u => u.Y + 1).DefaultIfEmpty(0).Max());
@@ -241,6 +244,22 @@ namespace SolmeLin.Core.Models
                 Emit("POP", null);
             }
             return code.Any(i => i.ProtoType != null && code.Count(j => j.ProtoType == i.ProtoType) > 1) ? ErrorType.HybridLink : ErrorType.None;
+        }
+
+        /// <summary>
+        /// A network of an FBD diagram gives what the FBD network of its index generates; a
+        /// network that has none gives nothing.
+        /// </summary>
+        private ErrorType CompileFBD(FBDDiagramModel fbd)
+        {
+            if (parent.ID >= fbd.Children.Count) return ErrorType.None;
+            FBDNetworkModel network = fbd.Children[parent.ID];
+            FBDLogicalGraphError fault = network.GenInst(code);
+            if (fault != null)
+                return fault == FBDLogicalGraphError.Short ? ErrorType.Short : fault == FBDLogicalGraphError.Open ? ErrorType.Open : ErrorType.HybridLink;
+            if (code.Count == 0)
+                return network.Children.Any() ? ErrorType.Open : ErrorType.Empty;
+            return ErrorType.None;
         }
 
         #region The circuit
@@ -352,6 +371,14 @@ namespace SolmeLin.Core.Models
 
         private void Emit(string name, LadderUnitModel unit)
         {
+            code.Add(NewInst(name, unit));
+        }
+
+        /// <summary>
+        /// An instruction of the unit, its operands the unit's; the unit keeps it as its Inst.
+        /// </summary>
+        internal static PLCInstruction NewInst(string name, LadderUnitModel unit)
+        {
             PLCInstruction inst = new PLCInstruction(name, unit);
             if (unit != null)
             {
@@ -359,7 +386,7 @@ namespace SolmeLin.Core.Models
                     inst[i + 1] = unit.Children[i].Text;
                 unit.Inst = inst;
             }
-            code.Add(inst);
+            return inst;
         }
 
         /// <summary>

@@ -38,6 +38,7 @@ namespace SolmeLin.Core.Models
         private ObservableCollection<LadderDiagramArgument> args;
         private IViewModel view;
         private SFCLadderModel sfcladder;
+        private FBDDiagramModel fbd;
         private ITextLineDiagramInfo textinfo;
         private double horizontaloffset;
         private double verticaloffset;
@@ -99,7 +100,7 @@ namespace SolmeLin.Core.Models
         }
 
         /// <summary>
-        /// An SFC diagram gets its chart when it becomes one.
+        /// An SFC diagram gets its chart when it becomes one, an FBD diagram its blocks.
         /// </summary>
         public LadderTypes LadderType
         {
@@ -108,9 +109,15 @@ namespace SolmeLin.Core.Models
             {
                 laddertype = value;
                 if (laddertype == LadderTypes.SFC && sfcladder == null) sfcladder = new SFCLadderModel(this);
+                if (laddertype == LadderTypes.FBD && fbd == null) fbd = new FBDDiagramModel(this);
                 InvokePropertyChanged("LadderType");
             }
         }
+
+        /// <summary>
+        /// The FBD networks, one for each network; null unless the diagram is an FBD diagram.
+        /// </summary>
+        public FBDDiagramModel FBD { get { return fbd; } }
 
         /// <summary>
         /// The SFC chart; null unless the diagram is an SFC diagram.
@@ -555,6 +562,8 @@ namespace SolmeLin.Core.Models
             folderpasswords.Clear();
             sfcladder?.Dispose();
             sfcladder = null;
+            fbd?.Dispose();
+            fbd = null;
         }
 
         #endregion
@@ -576,6 +585,7 @@ namespace SolmeLin.Core.Models
             foreach (LadderNetworkModel network in children) network.Dispose();
             children.Clear();
             sfcladder?.Dispose();
+            fbd?.Dispose();
             foreach (LadderDiagramArgument arg in args.ToList()) arg.Dispose();
             args.CollectionChanged -= OnArgsCollectionChanged;
             parent = null;

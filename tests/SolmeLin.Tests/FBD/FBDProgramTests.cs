@@ -1,0 +1,56 @@
+using System.IO;
+using System.Linq;
+using SolmeLin.Core.Generate;
+using SolmeLin.Core.Models;
+using SolmeLin.Utility;
+using Xunit;
+using static SolmeLin.Tests.FBD.FBDTestNetwork;
+
+namespace SolmeLin.Tests.FBD
+{
+	/// <summary>
+	/// An FBD program as the instruction list, the simulation and the project file reach it.
+	/// </summary>
+	public class FBDProgramTests
+	{
+		/// <summary>
+		/// X0 AND X1 into the coil Y0 (X1 wired up by a vertical line).
+		/// </summary>
+		private static void AndIntoCoil(FBDNetworkModel net)
+		{
+			Add(net, Type(Enum_FBDUnitType.LD), 0, 0, null, null, "X0");
+			Add(net, Type(Enum_FBDUnitType.LD), 0, 2, null, null, "X1");
+			net.Parent.AddV(net, 0, 2);
+			Add(net, FBDUnitType.AND, 1, 1);
+			Add(net, FBDUnitType.OUT, 2, 0, null, null, "Y0");
+		}
+
+		/// <summary>
+		/// The program's networks compile from its blocks into its instruction list, which the
+		/// simulation takes: Y0 follows X0 and X1, and an edit makes the list out of date.
+		/// </summary>
+		[Fact]
+		public void ProgramNetworksCompileTheirBlocksForTheSimulation()
+		{
+			FBDNetworkModel net = NewDiagram().Children[0];
+			LadderDiagramModel program = net.Parent.Core;
+			AndIntoCoil(net);
+			InstructionNetworkModel network = program.Inst.Children.Single();
+			network.Update();
+			Assert.False(network.Invalid);
+			Assert.Equal(new[] { "LD X0", "AND X1", "OUT Y0", "POP" }, network.Insts.Select(i => i.Inst.ToString()));
+			Assert.Same(program, network.Insts[0].Inst.Diagram);
+
+			string cfile = Path.GetTempFileName();
+			using (StreamWriter sw = new StreamWriter(cfile))
+				InstHelper.InstToSimuCode(sw, App.IFParent.Project, new[] { new PLCInstNetwork(program.Name, program, program.Children[0], network.Insts.Select(i => i.Inst)) });
+			string code = File.ReadAllText(cfile);
+			File.Delete(cfile);
+			Assert.Contains("_stack_0 = _stack_0 && (XBit[1]);", code);
+			Assert.DoesNotContain("YBit[0] = 1;", code);
+
+			Add(net, FBDUnitType.HLINE, 3, 3);
+			Assert.True(network.IsModified);
+		}
+	}
+}
