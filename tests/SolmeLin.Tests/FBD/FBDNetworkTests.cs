@@ -145,11 +145,5 @@ namespace SolmeLin.Tests.FBD
 			Assert.Equal("pump", copy.Comment);
 			Assert.Equal(Describe(net), Describe(copy));
 		}
-
-		private static IEnumerable<string> Describe(FBDNetworkModel net)
-		{
-			return net.Children.OrderBy(u => u.Y).ThenBy(u => u.X).Select(u => string.Format("{0} {1},{2} {3}x{4} {5}",
-				u.Type.E, u.X, u.Y, u.Width, u.Height, string.Join("|", u.Children.Select(v => v.Y + ":" + v.Text))));
-		}
 	}
 }

@@ -2,6 +2,7 @@ using System.IO;
 using System.Linq;
 using SolmeLin.Core.Generate;
 using SolmeLin.Core.Models;
+using SolmeLin.Tests.Core;
 using SolmeLin.Utility;
 using Xunit;
 using static SolmeLin.Tests.FBD.FBDTestNetwork;
@@ -51,6 +52,40 @@ namespace SolmeLin.Tests.FBD
 
 			Add(net, FBDUnitType.HLINE, 3, 3);
 			Assert.True(network.IsModified);
+		}
+
+		/// <summary>
+		/// A project saved and opened again: its FBD main program keeps its blocks, and its CALL of
+		/// Sub, which is loaded after it, finds Sub and gives the argument pins their kinds.
+		/// </summary>
+		[Fact]
+		public void OpenedProjectKeepsBlocksAndCallsFindTheirRoutine()
+		{
+			TestHost host = new TestHost();
+			ProjectModel project = host.Project;
+			LadderDiagramModel sub = new LadderDiagramModel(project, "Sub");
+			project.Diagrams.Add(sub);
+			sub.Args.Add(new LadderDiagramArgument { Name = "a", ValueType = ValueModel.Types.WORD, IOAccessable = IOAccessables.Input });
+			sub.Args.Add(new LadderDiagramArgument { Name = "b", ValueType = ValueModel.Types.BOOL, IOAccessable = IOAccessables.W });
+			project.MainDiagram.LadderType = LadderTypes.FBD;
+			FBDNetworkModel net = project.MainDiagram.FBD.Children[0];
+			((FBDCALLModel)Add(net, Type(Enum_FBDUnitType.CALL), 2, 0)).CallName = "Sub";
+			Add(net, FBDUnitType.AND, 4, 0);
+			Add(net, FBDUnitType.HLINE, 0, 1);
+			string[] blocks = Describe(net).ToArray();
+			MemoryStream stream = new MemoryStream();
+			project.Save(new BinaryWriter(stream));
+
+			host.Project = null;
+			ProjectModel opened = new ProjectModel(host);
+			stream.Position = 0;
+			opened.Load(new BinaryReader(stream));
+			host.Project = opened;
+			FBDNetworkModel loaded = opened.MainDiagram.FBD.Children.Single();
+			Assert.Equal(blocks, Describe(loaded));
+			FBDCALLModel call = loaded.Children.OfType<FBDCALLModel>().Single();
+			Assert.Same(opened.Diagrams[1], call.Called);
+			Assert.Equal(new[] { Enum_FBDValueIO.Input, Enum_FBDValueIO.Output }, call.Children.Skip(2).Select(v => v.Format.IO).ToArray());
 		}
 	}
 }

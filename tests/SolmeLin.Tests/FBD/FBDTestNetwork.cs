@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using SolmeLin.Core.Models;
 using SolmeLin.Tests.Core;
 
@@ -35,6 +37,15 @@ namespace SolmeLin.Tests.FBD
 		public static FBDUnitType Type(Enum_FBDUnitType e)
 		{
 			return FBDUnitType.GetType(e);
+		}
+
+		/// <summary>
+		/// Each block of the network: type, place, size and its pins' rows and texts.
+		/// </summary>
+		public static IEnumerable<string> Describe(FBDNetworkModel net)
+		{
+			return net.Children.OrderBy(u => u.Y).ThenBy(u => u.X).Select(u => string.Format("{0} {1},{2} {3}x{4} {5}",
+				u.Type.E, u.X, u.Y, u.Width, u.Height, string.Join("|", u.Children.Select(v => v.Y + ":" + v.Text))));
 		}
 	}
 }

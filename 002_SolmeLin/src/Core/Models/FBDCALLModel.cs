@@ -64,6 +64,10 @@ namespace SolmeLin.Core.Models
                 return;
             if (Children is null)
                 return;
+            // A core just loaded knows its callee by name only: it is found before the pins are
+            // made.
+            if (Called is null)
+                CallCore.Called = (LadderDiagramModel)CallCore.CanCalls.FirstOrDefault(d => d.Name.Equals(CallCore.Children[0].Text));
             if (Called is null)
                 return;
             int stackCount = 0;
@@ -76,12 +80,15 @@ namespace SolmeLin.Core.Models
                 Children.RemoveAt(Children.Count() - 1);
             }
             // Existing argument pins get the format of the matching argument, bounded by both the
-            // pin count and the argument count.
+            // pin count and the argument count; a pin loaded before its callee was found gets its
+            // kind too.
             for(int i = 2; i < Math.Min(Children.Count(), Called.Args.Count() + 2); i++)
             {
                 var pin = Children[i];
                 // 修改变量方式类型
                 var arg = Called.Args[i - 2];
+                if (pin.Format == null)
+                    pin.Format = _ArgFormat(pin.ID, arg, ref stackCount, ref nonstackCount);
                 pin.VF = CALLModel.GetValueFormat(arg);
                 pin.SetText_Back(pin.Text);
             }
@@ -97,18 +104,7 @@ namespace SolmeLin.Core.Models
                 // on load overrides it.
                 FBDValueModel fbdValue = new FBDValueModel(this, frontc, 0, frontc);
                 // 修改变量格式
-                if (arg.IOAccessable == IOAccessables.Input || arg.IOAccessable == IOAccessables.RetentiveInput)
-                {
-                    fbdValue.Format = new FBDValueFormat(Type, fbdValue.ID, string.Empty, Enum_FBDValueIO.INPUT,
-                        stackCount + 1, false, -1, false, 0, stackCount + 2);
-                    stackCount++;
-                }
-                else
-                {
-                    fbdValue.Format = new FBDValueFormat(Type, fbdValue.ID, string.Empty, Enum_FBDValueIO.OUTPUT,
-                        nonstackCount + 1, false, -1, false, 0, nonstackCount + 2);
-                    nonstackCount++;
-                }
+                fbdValue.Format = _ArgFormat(fbdValue.ID, arg, ref stackCount, ref nonstackCount);
                 // 修改变量方式类型
                 fbdValue.VF = CALLModel.GetValueFormat(arg);
                 fbdValue.Text = ele.Register;
@@ -120,6 +116,17 @@ namespace SolmeLin.Core.Models
             }
             // Ys read on load apply once, to the first core set after Load.
             loadys = null;
+        }
+
+        /// <summary>
+        /// An input argument is an input pin, any other an output pin, numbered 1, 2, … within
+        /// each group.
+        /// </summary>
+        private FBDValueFormat _ArgFormat(int id, LadderDiagramArgument arg, ref int stackCount, ref int nonstackCount)
+        {
+            if (arg.IOAccessable == IOAccessables.Input || arg.IOAccessable == IOAccessables.RetentiveInput)
+                return new FBDValueFormat(Type, id, string.Empty, Enum_FBDValueIO.INPUT, stackCount + 1, false, -1, false, 0, ++stackCount + 1);
+            return new FBDValueFormat(Type, id, string.Empty, Enum_FBDValueIO.OUTPUT, nonstackCount + 1, false, -1, false, 0, ++nonstackCount + 1);
         }
 
         protected virtual void _SetCallName(string value)

@@ -520,6 +520,9 @@ namespace SolmeLin.Core.Models
             foreach (LadderNetworkModel network in children) network.Save(writer);
             writer.Write(sfcladder != null);
             sfcladder?.Save(writer);
+            writer.Write(fbd?.Children.Count ?? -1);
+            if (fbd != null)
+                foreach (FBDNetworkModel network in fbd.Children) network.Save(writer);
         }
 
         public void Load(BinaryReader reader)
@@ -551,6 +554,13 @@ namespace SolmeLin.Core.Models
             {
                 sfcladder = new SFCLadderModel(this);
                 sfcladder.Load(reader);
+            }
+            // The FBD networks, -1 if none: each the one of the network of its index.
+            count = reader.ReadInt32();
+            if (count >= 0)
+            {
+                fbd = new FBDDiagramModel(this);
+                for (int i = 0; i < count; i++) fbd.Children[i].Load(reader);
             }
         }
 

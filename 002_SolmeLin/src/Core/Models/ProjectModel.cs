@@ -395,9 +395,15 @@ namespace SolmeLin.Core.Models
         private void Relink()
         {
             foreach (LadderDiagramModel diagram in diagrams)
+            {
                 foreach (LadderNetworkModel network in diagram.Children)
                     foreach (LadderUnitModel unit in network.Children)
                         unit.Parent = network;
+                // An FBD call block takes its core again: it finds its routine and makes its pins.
+                if (diagram.FBD != null)
+                    foreach (FBDCALLModel call in diagram.FBD.Children.SelectMany(n => n.Children).OfType<FBDCALLModel>().ToList())
+                        call.Core = call.Core;
+            }
         }
 
         private void Clear()
