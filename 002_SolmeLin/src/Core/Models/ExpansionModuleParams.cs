@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 
 namespace SolmeLin.Core.Models
 {
@@ -19,5 +20,17 @@ namespace SolmeLin.Core.Models
         }
 
         public IEnumerable<ExpansionUnitModuleParams> Children { get { return children; } }
+
+        public void Save(BinaryWriter writer)
+        {
+            foreach (ExpansionUnitModuleParams unit in children)
+                unit.Save(writer);
+        }
+
+        public void Load(BinaryReader reader)
+        {
+            foreach (ExpansionUnitModuleParams unit in children)
+                unit.Load(reader);
+        }
     }
 }

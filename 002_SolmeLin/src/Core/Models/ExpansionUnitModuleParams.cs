@@ -1,4 +1,5 @@
 using System.ComponentModel;
+using System.IO;
 
 namespace SolmeLin.Core.Models
 {
@@ -15,6 +16,20 @@ namespace SolmeLin.Core.Models
         public bool IsEnabled { get { return isenabled; } set { isenabled = value; InvokePropertyChanged("IsEnabled"); } }
         public bool IsFilterUsed { get { return isfilterused; } set { isfilterused = value; InvokePropertyChanged("IsFilterUsed"); } }
         public int FilterTime { get { return filtertime; } set { filtertime = value; InvokePropertyChanged("FilterTime"); } }
+
+        public void Save(BinaryWriter writer)
+        {
+            writer.Write(isenabled);
+            writer.Write(isfilterused);
+            writer.Write(filtertime);
+        }
+
+        public void Load(BinaryReader reader)
+        {
+            IsEnabled = reader.ReadBoolean();
+            IsFilterUsed = reader.ReadBoolean();
+            FilterTime = reader.ReadInt32();
+        }
 
         public event PropertyChangedEventHandler PropertyChanged;
 

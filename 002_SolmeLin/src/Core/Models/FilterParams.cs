@@ -1,4 +1,5 @@
 using System.ComponentModel;
+using System.IO;
 
 namespace SolmeLin.Core.Models
 {
@@ -27,6 +28,24 @@ namespace SolmeLin.Core.Models
         public int InputIndex { get { return inputindex; } set { inputindex = value; InvokePropertyChanged("InputIndex"); } }
         public bool IsHardware { get { return ishardware; } set { ishardware = value; InvokePropertyChanged("IsHardware"); } }
         public int HardwareIndex { get { return hardwareindex; } set { hardwareindex = value; InvokePropertyChanged("HardwareIndex"); } }
+
+        public void Save(BinaryWriter writer)
+        {
+            writer.Write(mode);
+            writer.Write(time);
+            writer.Write(inputindex);
+            writer.Write(ishardware);
+            writer.Write(hardwareindex);
+        }
+
+        public void Load(BinaryReader reader)
+        {
+            Mode = reader.ReadInt32();
+            Time = reader.ReadInt32();
+            InputIndex = reader.ReadInt32();
+            IsHardware = reader.ReadBoolean();
+            HardwareIndex = reader.ReadInt32();
+        }
 
         public event PropertyChangedEventHandler PropertyChanged;
 

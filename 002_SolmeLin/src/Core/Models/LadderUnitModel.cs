@@ -633,7 +633,21 @@ namespace SolmeLin.Core.Models
             x = (int?)xele.Attribute("X") ?? 0;
             y = (int?)xele.Attribute("Y") ?? 0;
             isrisingedge = (bool?)xele.Attribute("IsRisingEdge") ?? false;
-            Parse(xele.Elements("Arg").Select(e => e.Value).ToArray(), true, true);
+            ParseLoaded(xele.Elements("Arg").Select(e => e.Value).ToArray());
+        }
+
+        /// <summary>
+        /// A CALLM finds its function again by the name in its first operand (the project loads
+        /// its functions before its diagrams), so the operands of the arguments come back too.
+        /// </summary>
+        private void ParseLoaded(string[] args)
+        {
+            FuncModel loaded = type != Types.CALLM || args.Length == 0 ? null
+                : (FuncModel)Project?.Funcs.FirstOrDefault(f => f.Name.Equals(args[0]));
+            if (loaded != null)
+                Parse(loaded, args, type);
+            else
+                Parse(args, true, true);
         }
 
         /// <summary>
@@ -672,7 +686,7 @@ namespace SolmeLin.Core.Models
                 string[] args = new string[attrs.ReadInt32()];
                 for (int i = 0; i < args.Length; i++)
                     args[i] = attrs.ReadString();
-                Parse(args, true, true);
+                ParseLoaded(args);
             }
         }
 

@@ -315,17 +315,18 @@ namespace SolmeLin.Core.Models
                 other.IsUseWDG = (bool)xother.Attribute("IsUseWDG");
                 other.WDG_Time = (int)xother.Attribute("WDG_Time");
             }
-            foreach (XElement xdiagram in xele.Elements("Diagram"))
-            {
-                LadderDiagramModel diagram = new LadderDiagramModel(this, null);
-                diagrams.Add(diagram);
-                diagram.Load(xdiagram);
-            }
+            // The functions come first, so that the units calling them find them.
             foreach (XElement xfuncblock in xele.Elements("FuncBlock"))
             {
                 FuncBlockModel funcblock = new FuncBlockModel(this, null);
                 funcblock.Load(xfuncblock);
                 funcblocks.Add(funcblock);
+            }
+            foreach (XElement xdiagram in xele.Elements("Diagram"))
+            {
+                LadderDiagramModel diagram = new LadderDiagramModel(this, null);
+                diagrams.Add(diagram);
+                diagram.Load(xdiagram);
             }
             XElement xvalues = xele.Element("Values");
             if (xvalues != null) (valuemanager as ValueManager)?.Load(xvalues);
@@ -342,17 +343,15 @@ namespace SolmeLin.Core.Models
             writer.Write(isrt1061);
             writer.Write(password);
             writer.Write(passwordisenable);
-            OtherParams other = projectparams.Other;
-            writer.Write(other.IsRTCBCD);
-            writer.Write(other.RealTime_Format);
-            writer.Write(other.IsUseWDG);
-            writer.Write(other.WDG_Time);
-            writer.Write(diagrams.Count);
-            foreach (LadderDiagramModel diagram in diagrams)
-                diagram.Save(writer);
+            projectparams.Save(writer);
+            ((ValueManager)valuemanager).Save(writer);
+            // The functions come first, so that the units calling them find them on loading.
             writer.Write(funcblocks.Count);
             foreach (FuncBlockModel funcblock in funcblocks)
                 funcblock.Save(writer);
+            writer.Write(diagrams.Count);
+            foreach (LadderDiagramModel diagram in diagrams)
+                diagram.Save(writer);
             modbus.Save(writer);
         }
 
@@ -364,24 +363,21 @@ namespace SolmeLin.Core.Models
             isrt1061 = reader.ReadBoolean();
             password = reader.ReadString();
             passwordisenable = reader.ReadBoolean();
-            OtherParams other = projectparams.Other;
-            other.IsRTCBCD = reader.ReadBoolean();
-            other.RealTime_Format = reader.ReadInt32();
-            other.IsUseWDG = reader.ReadBoolean();
-            other.WDG_Time = reader.ReadInt32();
+            projectparams.Load(reader);
+            ((ValueManager)valuemanager).Load(reader);
             int count = reader.ReadInt32();
-            for (int i = 0; i < count; i++)
-            {
-                LadderDiagramModel diagram = new LadderDiagramModel(this, null);
-                diagrams.Add(diagram);
-                diagram.Load(reader);
-            }
-            count = reader.ReadInt32();
             for (int i = 0; i < count; i++)
             {
                 FuncBlockModel funcblock = new FuncBlockModel(this, null);
                 funcblock.Load(reader);
                 funcblocks.Add(funcblock);
+            }
+            count = reader.ReadInt32();
+            for (int i = 0; i < count; i++)
+            {
+                LadderDiagramModel diagram = new LadderDiagramModel(this, null);
+                diagrams.Add(diagram);
+                diagram.Load(reader);
             }
             modbus.Load(reader);
             Relink();

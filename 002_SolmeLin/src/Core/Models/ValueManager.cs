@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Xml.Linq;
@@ -189,6 +190,34 @@ namespace SolmeLin.Core.Models
                 if (info == emptyinfo) continue;
                 info.Comment = (string)xinfo.Attribute("Comment");
                 info.Alias = (string)xinfo.Attribute("Alias");
+            }
+        }
+
+        /// <summary>
+        /// The same entries as Save(XElement): a count, then name, comment and alias of each.
+        /// </summary>
+        public void Save(BinaryWriter writer)
+        {
+            ValueInfo[] named = infos.Values.Where(vi => vi.Comment.Length > 0 || vi.Alias.Length > 0).ToArray();
+            writer.Write(named.Length);
+            foreach (ValueInfo info in named)
+            {
+                writer.Write(info.Name);
+                writer.Write(info.Comment);
+                writer.Write(info.Alias);
+            }
+        }
+
+        public void Load(BinaryReader reader)
+        {
+            for (int count = reader.ReadInt32(); count > 0; count--)
+            {
+                IValueInfo info = this[reader.ReadString()];
+                string comment = reader.ReadString();
+                string alias = reader.ReadString();
+                if (info == emptyinfo) continue;
+                info.Comment = comment;
+                info.Alias = alias;
             }
         }
     }
