@@ -155,6 +155,32 @@ namespace SolmeLin.Core.Models
             return pmodel;
         }
         /// <summary>
+        /// The segments follow the unit's own data: their count, then ID, frequency and pulse
+        /// count of each.
+        /// </summary>
+        public override void Save(BinaryWriter writer)
+        {
+            base.Save(writer);
+            writer.Write(items.Count);
+            foreach (PLSRItem item in items)
+            {
+                writer.Write(item.ID);
+                writer.Write(item.Freq);
+                writer.Write(item.Num);
+            }
+        }
+
+        /// <summary>
+        /// Runs from the base constructor, before the constructor makes the list.
+        /// </summary>
+        public override void Load(BinaryReader reader, int attr_len)
+        {
+            base.Load(reader, attr_len);
+            items = new List<PLSRItem>();
+            for (int count = reader.ReadInt32(); count > 0; count--)
+                items.Add(new PLSRItem(this) { ID = reader.ReadInt32(), Freq = reader.ReadInt32(), Num = reader.ReadInt32() });
+        }
+        /// <summary>
         /// 默认初始化 20180809
         /// </summary>
         public void ResetDefault()
