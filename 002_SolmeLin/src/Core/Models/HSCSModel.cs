@@ -132,6 +132,23 @@ namespace SolmeLin.Core.Models
             get { return true; }
         }
 
+        /// <summary>
+        /// Placed in a network, each row finds its routine again by name among the diagrams of
+        /// the project, as CALLModel does; ProjectModel.Relink does this once every diagram is
+        /// loaded. Mappings are kept by position.
+        /// </summary>
+        public override LadderNetworkModel Parent
+        {
+            get { return base.Parent; }
+            set
+            {
+                base.Parent = value;
+                if (value == null || items == null) return;
+                foreach (var item in items)
+                    item.Called = item.CanCalls?.FirstOrDefault(d => d.Name.Equals(item.S_CallName));
+            }
+        }
+
         private InvokeModes invokemode;
         /// <summary>
         /// 中断调用方式
@@ -748,6 +765,10 @@ namespace SolmeLin.Core.Models
             writer.Write(target);
             writer.Write(callname.Length);
             writer.Write(callname);
+            // The registers given to the routine's arguments follow the record.
+            writer.Write(args.Count);
+            foreach (var arg in args)
+                writer.Write(arg.Register ?? string.Empty);
         }
 
         /// <summary>
@@ -792,6 +813,15 @@ namespace SolmeLin.Core.Models
                 catch (Exception)
                 {
                 }
+            }
+            // As in Load(HSCSTableHeader), mappings are made for the registers of a routine not
+            // found yet; the HSCS unit finds it again once the project is loaded (Parent).
+            Int32 argcount = reader.ReadInt32();
+            for (int i = 0; i < argcount; i++)
+            {
+                while (i >= this.args.Count())
+                    this.args.Add(new HSCSArg(this) { ID = this.args.Count() });
+                this.args[i].Register = reader.ReadString();
             }
         }
 
