@@ -1114,7 +1114,7 @@ namespace SolmeLin.Core.Models
         {
             // The record is the name length, the name bytes, then fixed 4-byte fields in exactly
             // the order Load reads them. Any change here must be made in Load too, or older files
-            // will misread. CI, CD, RoundAmplify and RoundInflict are not part of this record.
+            // will misread.
             bw.Write(name.GetLength());
             bw.Write(name.GetBytes(false));
             bw.Write(target);
@@ -1141,6 +1141,10 @@ namespace SolmeLin.Core.Models
             bw.Write(pidmode);
             bw.Write((int)stabcheck);
             bw.Write((int)adjustst);
+            bw.Write(ci);
+            bw.Write(cd);
+            bw.Write(roundamplify);
+            bw.Write(roundinflict);
         }
 
         /// <summary>
@@ -1183,6 +1187,10 @@ namespace SolmeLin.Core.Models
             pidmode = br.ReadInt32();
             stabcheck = (Enum_EPIDStabCheck)br.ReadInt32();
             adjustst = (Enum_EPIDSelfAdjustStatus)br.ReadInt32();
+            ci = br.ReadSingle();
+            cd = br.ReadSingle();
+            roundamplify = br.ReadInt32();
+            roundinflict = br.ReadInt32();
         }
     }
 
@@ -1292,7 +1300,9 @@ namespace SolmeLin.Core.Models
             nsp = that.nsp;
             kb = that.kb;
             ti = that.ti;
+            ci = that.ci;
             td = that.td;
+            cd = that.cd;
             dz = that.dz;
             ts = that.ts;
             v0 = that.v0;
