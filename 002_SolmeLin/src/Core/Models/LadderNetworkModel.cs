@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Xml.Linq;
 using SolmeLin.Global;
 using SolmeLin.Shell.Models;
@@ -267,6 +268,36 @@ namespace SolmeLin.Core.Models
             writer.Write(children.Count + vlines.Count);
             foreach (LadderUnitModel unit in children.Values.Concat(vlines.Values))
                 unit.Save(writer);
+            writer.Write(rows.Count);
+            foreach (LadderRowModel row in rows)
+                SaveComments(row, writer);
+        }
+
+        /// <summary>
+        /// A row's comments, which LadderCommentEditDialog edits: whether it has a line comment
+        /// and its text, then the count of unit comments and the column and text of each. The
+        /// comment classes cache WPF text; kept apart so that Save and Load stay free of them.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static void SaveComments(LadderRowModel row, BinaryWriter writer)
+        {
+            writer.Write(row.LineCmt != null);
+            if (row.LineCmt != null) writer.Write(row.LineCmt.Text);
+            writer.Write(row.UnitCmts.Count);
+            foreach (LadderUnitComment cmt in row.UnitCmts)
+            {
+                writer.Write(cmt.X);
+                writer.Write(cmt.Text);
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void LoadComments(LadderRowModel row, BinaryReader reader)
+        {
+            if (reader.ReadBoolean())
+                row.LineCmt = new LadderLineComment(this) { Y = row.ID, Text = reader.ReadString() };
+            for (int count = reader.ReadInt32(); count > 0; count--)
+                row.UnitCmts.Add(new LadderUnitComment(this) { X = reader.ReadInt32(), Y = row.ID, Text = reader.ReadString() });
         }
 
         public void Load(BinaryReader reader)
@@ -280,6 +311,9 @@ namespace SolmeLin.Core.Models
             int count = reader.ReadInt32();
             for (int i = 0; i < count; i++)
                 Add(LadderUnitModel.Create(this, reader));
+            count = reader.ReadInt32();
+            for (int y = 0; y < count; y++)
+                LoadComments(GetRow(y), reader);
         }
 
         private void Clear()
