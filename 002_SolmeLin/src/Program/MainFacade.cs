@@ -111,6 +111,33 @@ namespace SolmeLin.Program
 
         #endregion
 
+        #region Programs
+
+        /// <summary>
+        /// A program made from the New program dialog's choices (name, type, count of empty
+        /// networks, comment), after the project's others.
+        /// </summary>
+        public LadderDiagramModel CreateProgram(string name, LadderTypes type, int networks, string comment)
+        {
+            ProjectModel project = (ProjectModel)Project;
+            LadderDiagramModel diagram = new LadderDiagramModel(project, name) { LadderType = type, Description = comment };
+            diagram.AddNMore(0, networks);
+            project.Diagrams.Add(diagram);
+            project.InvokeModify(diagram);
+            return diagram;
+        }
+
+        /// <summary>
+        /// The program takes another type (an SFC program gets its chart).
+        /// </summary>
+        public void ConvertProgram(LadderDiagramModel diagram, LadderTypes type)
+        {
+            diagram.LadderType = type;
+            Project.InvokeModify(diagram);
+        }
+
+        #endregion
+
         public override object MainWindow
         {
             get { return Application.Current?.MainWindow; }
