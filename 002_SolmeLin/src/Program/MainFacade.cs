@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
+using System.Text;
 using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
@@ -107,6 +110,155 @@ namespace SolmeLin.Program
             Project = make();
             projectpath = path;
             ProjectChanged?.Invoke(this, EventArgs.Empty);
+        }
+
+        #endregion
+
+        #region Function blocks and Modbus
+
+        /// <summary>
+        /// Adds the function block that CreateFuncBlockDialog names: its author and version in a
+        /// comment on top, then an empty body for each function signature.
+        /// </summary>
+        public FuncBlockModel CreateFuncBlock(string name, string author, string version, IEnumerable<string> funcs)
+        {
+            StringBuilder code = new StringBuilder();
+            code.AppendFormat("// Author: {0}\n// Version: {1}\n", author, version);
+            foreach (string func in funcs)
+                code.AppendFormat("\n{0}\n{{\n}}\n", func);
+            ProjectModel project = (ProjectModel)Project;
+            FuncBlockModel block = new FuncBlockModel(project, name);
+            block.BuildAll(code.ToString());
+            project.FuncBlocks.Add(block);
+            project.InvokeModify(block);
+            return block;
+        }
+
+        /// <summary>
+        /// Adds the ladder function that NewLadderFuncDialog names to its block.
+        /// </summary>
+        public FuncBlock_Local NewLadderFunc(string funcname, string blockname)
+        {
+            return AddFunc(blockname, funcname, string.Format("void {0}()", funcname));
+        }
+
+        /// <summary>
+        /// The attribute and argument of the function that fills the parameter table of each
+        /// pulse instruction with no dialog of its own, as its parameter model asserts them, and
+        /// the model that ProjectModel.PLSBlocks gives for it.
+        /// </summary>
+        private static readonly Dictionary<LadderUnitModel.Types, Tuple<Type, string>> PLSParamsFuncs =
+            new Dictionary<LadderUnitModel.Types, Tuple<Type, string>>
+            {
+                { LadderUnitModel.Types.EPLSR, Tuple.Create(typeof(EPLSRParamsModel), "// [EPLSRParams]\nvoid {0}(DWORD* P)") },
+                { LadderUnitModel.Types.PTO, Tuple.Create(typeof(PTOParamsModel), "// [PTOParams]\nvoid {0}(DWORD* P)") },
+                { LadderUnitModel.Types.FOLLOW, Tuple.Create(typeof(FOLLOWParamsModel), "// [FOLLOWParams]\nvoid {0}(WORD* P)") }
+            };
+
+        /// <summary>
+        /// The body of the project's first parameter function of the pulse instruction's kind;
+        /// null when there is none or the instruction takes no such function.
+        /// </summary>
+        public FuncBlock_Local FindPLSParamsFunc(LadderUnitModel.Types type)
+        {
+            Tuple<Type, string> kind;
+            if (!PLSParamsFuncs.TryGetValue(type, out kind)) return null;
+            return Project.PLSBlocks.FirstOrDefault(b => b.GetType() == kind.Item1)?.Prototype;
+        }
+
+        /// <summary>
+        /// Adds the parameter function of the pulse instruction that NewPLSParamsFuncDialog names
+        /// to its block.
+        /// </summary>
+        public FuncBlock_Local NewPLSParamsFunc(LadderUnitModel.Types type, string funcname, string blockname)
+        {
+            return AddFunc(blockname, funcname, string.Format(PLSParamsFuncs[type].Item2, funcname));
+        }
+
+        /// <summary>
+        /// Appends an empty function to the end of the user block named, made first when there is
+        /// none (the dialogs leave library blocks out), and returns its body.
+        /// </summary>
+        private FuncBlock_Local AddFunc(string blockname, string funcname, string head)
+        {
+            ProjectModel project = (ProjectModel)Project;
+            FuncBlockModel block = project.FuncBlocks.FirstOrDefault(f => !f.IsLibrary && f.Name == blockname);
+            if (block == null)
+            {
+                block = new FuncBlockModel(project, blockname);
+                project.FuncBlocks.Add(block);
+            }
+            if (block.View != null) block.Code = block.View.Code;
+            block.BuildAll(string.Format("{0}\n{1}\n{{\n}}\n", block.Code, head));
+            if (block.View != null) block.View.Code = block.Code;
+            project.InvokeModify(block);
+            return block.Root.Childrens.OfType<FuncBlock_FuncHeader>().Last(h => h.FuncModel.Name == funcname).Block;
+        }
+
+        /// <summary>
+        /// Shows the C function that fills the pulse instruction's parameter table in its block's
+        /// tab; when the project has none, NewPLSParamsFuncDialog makes one first. Other units
+        /// are left alone.
+        /// </summary>
+        private void OpenPLSParamsFunc(LadderUnitModel unit)
+        {
+            if (!PLSParamsFuncs.ContainsKey(unit.Type)) return;
+            FuncBlock_Local func = FindPLSParamsFunc(unit.Type);
+            if (func == null)
+            {
+                NewPLSParamsFuncDialog dialog = new NewPLSParamsFuncDialog(this, unit.Type);
+                dialog.Ensure += (s, e) => { func = NewPLSParamsFunc(unit.Type, dialog.NewFuncName, dialog.FuncBlockName); dialog.Close(); };
+                dialog.Cancel += (s, e) => dialog.Close();
+                Window owner = Application.Current?.MainWindow;
+                if (owner != null && owner.IsVisible) dialog.Owner = owner;
+                dialog.ShowDialog();
+                dialog.Dispose();
+            }
+            if (func != null) Main?.OpenFuncBlock(func.Model, func.FuncHeader.IndexStart);
+        }
+
+        /// <summary>
+        /// Adds a Modbus table with no rows, named after its key.
+        /// </summary>
+        public ModbusModel NewModbusTable()
+        {
+            ModbusTableModel tables = ((ProjectModel)Project).Modbus;
+            int keyid = tables.Children.Count;
+            ModbusModel table = new ModbusModel(tables, keyid, "Table_" + keyid);
+            tables.Children.Add(table);
+            Project.InvokeModify(table);
+            return table;
+        }
+
+        /// <summary>
+        /// Adds a row with the defaults of a new one at the end of the table.
+        /// </summary>
+        public ModbusItem NewModbusRow(ModbusModel table)
+        {
+            ModbusItem item = new ModbusItem(table, table.Children.Count);
+            table.Children.Add(item);
+            Project.InvokeModify(table);
+            return item;
+        }
+
+        /// <summary>
+        /// Gives the rows the values that ModbusMultiplyModifyDialog has ticked; null leaves a
+        /// value as it is. The dialog names a function code by its number ("0x03"): a row keeps
+        /// its code when that has the number, else takes the first code that has it.
+        /// </summary>
+        public void ModifyModbusRows(IEnumerable<ModbusItem> rows, string slaveid, string handlecode,
+            string slaveregister, string slavecount, string masteregister)
+        {
+            foreach (ModbusItem row in rows)
+            {
+                if (slaveid != null) row.SlaveID = slaveid;
+                if (handlecode != null && !row.HandleCode.StartsWith(handlecode + "("))
+                    row.HandleCode = CompareModbusItem.SELECTEDHADNLECODES.FirstOrDefault(c => c.StartsWith(handlecode + "("));
+                if (slaveregister != null) row.SlaveRegister = slaveregister;
+                if (slavecount != null) row.SlaveCount = slavecount;
+                if (masteregister != null) row.MasteRegister = masteregister;
+                Project.InvokeModify(row);
+            }
         }
 
         #endregion
@@ -259,7 +411,10 @@ namespace SolmeLin.Program
                 dialog = tecam;
             }
             else
+            {
+                OpenPLSParamsFunc(unit);
                 return;
+            }
             Window owner = Application.Current?.MainWindow;
             if (owner != null && owner.IsVisible) dialog.Owner = owner;
             dialog.ShowDialog();

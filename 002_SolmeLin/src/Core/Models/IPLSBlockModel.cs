@@ -5,5 +5,9 @@ namespace SolmeLin.Core.Models
     /// </summary>
     public interface IPLSBlockModel
     {
+        /// <summary>
+        /// The body of the function.
+        /// </summary>
+        FuncBlock_Local Prototype { get; }
     }
 }
