@@ -137,11 +137,16 @@ namespace SolmeLin.Tests.SFC
 			chart.DeleteColumn(0, 0);
 			Assert.Equal(before, Sig(chart, true));
 
-			// Deleting S2's column takes S2 and the branch and merge columns above and below it.
-			chart.DeleteColumn(2, 2);
-			Assert.Null(chart.GetChild(2, 2));
-			Assert.Equal(new[] { 0 }, ((SFCBranchModel)chart.GetChild(0, 1)).Children[0].Children.Select(a => a.X));
+			// Deleting S2's column takes S2 and the branch and merge columns above and below it,
+			// also after a column inserted inside them moved it.
+			chart.InsertColumn(1, 1);
+			SFCBranchModel branch = (SFCBranchModel)chart.GetChild(0, 1);
+			Assert.Equal(new[] { 4, 4 }, new[] { branch.Width, merge.Width });
+			chart.DeleteColumn(3, 3);
+			Assert.Null(chart.GetChild(3, 2));
+			Assert.Equal(new[] { 0 }, branch.Children[0].Children.Select(a => a.X));
 			Assert.Equal(new[] { 0 }, merge.Children[0].Children.Select(a => a.X));
+			Assert.Equal(new[] { 1, 1 }, new[] { branch.Width, merge.Width });
 
 			// A jump with no transition above it is an error.
 			chart.Remove(chart.GetChild(0, 5));

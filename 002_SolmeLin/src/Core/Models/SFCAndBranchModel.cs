@@ -30,7 +30,7 @@ namespace SolmeLin.Core.Models
             get { return parent; }
         }
         /// <summary>
-        /// Every change of X marks the owning Or path's range stale.
+        /// Every change of X marks the owning Or path's range, and so its branch's, stale.
         /// </summary>
         public int X
         {

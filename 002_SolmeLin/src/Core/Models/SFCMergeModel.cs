@@ -474,6 +474,7 @@ namespace SolmeLin.Core.Models
         public void InvokeXChangedByChild(SFCAndMergeModel child)
         {
             ismodified = true;
+            parent?.InvokeRangeChangedByChild(this);
         }
 
         public int XStart

@@ -71,6 +71,7 @@ namespace SolmeLin.Core.Models
         public void InvokeXChangedByChild(SFCAndBranchModel child)
         {
             ismodified = true;
+            parent?.InvokeRangeChangedByChild(this);
         }
         public int XStart
         {
