@@ -52,6 +52,15 @@ namespace SolmeLin.Tests.Dialogs
 			Assert.Equal(new[] { 300, 0 }, copy.Items.Select(i => i.ArgStart));
 			Assert.Equal(1.5f, copy.Items[0].KB);
 			Assert.Equal("Loop 3", copy.Items[1].Name);
+
+			// Y outputs are numbered in octal, D outputs in decimal.
+			loop.OutputAddr = 8;
+			epid.ParseBack();
+			Assert.Equal("Y10", epid.Children[4].Text);
+			loop.OutputType = loop.OutputTypes.Single(ot => ot.E == Enum_EPIDOutputType.D);
+			loop.OutputAddr = 280;
+			epid.ParseBack();
+			Assert.Equal("D280", epid.Children[4].Text);
 		}
 
 		/// <summary>

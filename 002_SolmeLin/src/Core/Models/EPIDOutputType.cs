@@ -43,7 +43,7 @@ namespace SolmeLin.Core.Models
         /// <summary>
         /// 返回输出值中表现为整数的进制 2018-10-2
         /// </summary>
-        public int NumberBase { get { return e == Enum_EPIDOutputType.D ? 8 : 10; } }
+        public int NumberBase { get { return e == Enum_EPIDOutputType.Y ? 8 : 10; } }
         /// <summary>
         /// 返回输出值是否触发器 2018-10-2
         /// </summary>
