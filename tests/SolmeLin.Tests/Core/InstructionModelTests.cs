@@ -117,7 +117,11 @@ namespace SolmeLin.Tests.Core
 				LadderUnitModel copy = LadderUnitModel.Create(network, new BinaryReader(stream));
 				Assert.Equal(type, copy.Type);
 				Assert.Equal(unit.GetType(), copy.GetType());
+				unit.Dispose();
+				copy.Dispose();
 			}
+			// Disposed ZRNR units leave the value manager's list.
+			Assert.Empty(((ValueManager)project.ValueManager).ZRNRs);
 		}
 	}
 }

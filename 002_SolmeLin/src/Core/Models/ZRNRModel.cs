@@ -133,12 +133,12 @@ namespace SolmeLin.Core.Models
 
         public override void Dispose()
         {
-            // The base call runs first, so IsDisposed may already be set here; in that case the
-            // signals are neither unregistered nor disposed.
-            base.Dispose();
+            // The unit leaves the value manager before the base call drops its parent, and so the
+            // manager with it; a second call does nothing.
             if (IsDisposed) return;
             if (ValueManager != null)
                 ValueManager.RemoveZRNR(this);
+            base.Dispose();
             // Each signal ValueModel is owned by this unit and disposed with it; the fields are
             // cleared so later access fails at once.
             originsignal.Dispose();
