@@ -273,6 +273,11 @@ namespace SolmeLin.Properties
 			get { return ResourceManager.GetString("HereShortError", resourceCulture); }
 		}
 
+		internal static string IOAccess_None
+		{
+			get { return ResourceManager.GetString("IOAccess_None", resourceCulture); }
+		}
+
 		internal static string IOAccess_ReadOnly
 		{
 			get { return ResourceManager.GetString("IOAccess_ReadOnly", resourceCulture); }
@@ -281,6 +286,11 @@ namespace SolmeLin.Properties
 		internal static string IOAccess_ReadWrite
 		{
 			get { return ResourceManager.GetString("IOAccess_ReadWrite", resourceCulture); }
+		}
+
+		internal static string IOAccess_RetentiveInput
+		{
+			get { return ResourceManager.GetString("IOAccess_RetentiveInput", resourceCulture); }
 		}
 
 		internal static string IOAccess_WriteOnly

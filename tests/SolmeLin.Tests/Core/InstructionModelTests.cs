@@ -88,6 +88,7 @@ namespace SolmeLin.Tests.Core
 			LadderDiagramModel sub;
 			CALLModel call = PlaceCall(out sub);
 			sub.Args.Add(new LadderDiagramArgument { Name = "c" });
+			Assert.Equal("[BOOL]c(No IO access)", call.Items[2].Name);
 			sub.ReverseArgs(0, 3);
 			Assert.Equal(new[] { "", "M1", "D0" }, call.Items.Select(i => i.Register));
 			sub.Args.RemoveAt(0);

@@ -1,8 +1,9 @@
 namespace SolmeLin.Core.Models
 {
     /// <summary>
-    /// Access of a routine argument. R, W and RW index the ReadOnly/WriteOnly/ReadWrite texts and
-    /// are saved as a byte; a read-only argument is an input of the routine, so Input names R.
+    /// Access of a routine argument. Each value indexes its text in
+    /// LadderDiagramArgument.IOAccessables_S and is saved as a byte; a read-only argument is an
+    /// input of the routine, so Input names R.
     /// None marks an argument without IO access, reached by its C variable.
     /// </summary>
     public enum IOAccessables

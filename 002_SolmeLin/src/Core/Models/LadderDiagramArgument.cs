@@ -205,6 +205,8 @@ namespace SolmeLin.Core.Models
                     Properties.Resources.IOAccess_ReadOnly,
                     Properties.Resources.IOAccess_WriteOnly,
                     Properties.Resources.IOAccess_ReadWrite,
+                    Properties.Resources.IOAccess_None,
+                    Properties.Resources.IOAccess_RetentiveInput,
                 };
             }
         }
