@@ -169,15 +169,15 @@ namespace SolmeLin.Core.Models
 
         public LadderModifyStack Clone(LadderNetworkModel newParent)
         {
-            // Counts the copy as one edit on this stack before its state is shared.
-            UpdateModifyCount(1);
+            // The clone gets copies of the undo stacks (a Stack enumerates from the top, so the
+            // copy is built from the reversed sequence).
             LadderModifyStack clone = new LadderModifyStack(newParent, 0)
             {
                 currentCount = this.currentCount,
                 currentStatus = this.currentStatus,
                 isInitChanged = this.isInitChanged,
-                modifyCount = this.modifyCount,
-                modifyStatus = this.modifyStatus,
+                modifyCount = new Stack<int>(this.modifyCount.Reverse()),
+                modifyStatus = new Stack<ModifyStatus>(this.modifyStatus.Reverse()),
                 savedCount = this.savedCount
             };
             return clone;
