@@ -75,7 +75,7 @@ namespace BrineRia
 						var p = new Process();
 
 						p.StartInfo.FileName = cfg.ZipExecFile;
-						p.StartInfo.Arguments = string.Format("e \"{0}\" -o\"{1}\"", archivefile, unarchivedir);
+						p.StartInfo.Arguments = string.Format("x \"{0}\" -o\"{1}\"", archivefile, unarchivedir);
 						p.StartInfo.UseShellExecute = false;
 						p.StartInfo.CreateNoWindow = true;
 						p.Start();

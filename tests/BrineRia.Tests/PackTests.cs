@@ -82,9 +82,10 @@ namespace BrineRia.Tests
 
 			var unpack = Run("unpack", dll);
 			Assert.Equal(pack["archive"], unpack["archive"]);
-			var files = Directory.GetFiles(unpack["dir"]).Select(Path.GetFileName).OrderBy(f => f).ToArray();
-			Assert.Equal(new[] { "Demo.sln", "Main.cs", "View.xaml" }, files);
-			Assert.Equal("class A\n{\n}\n", File.ReadAllText(Path.Combine(unpack["dir"], "Main.cs")));
+			var files = Directory.GetFiles(unpack["dir"], "*", SearchOption.AllDirectories)
+				.Select(f => f.Substring(unpack["dir"].Length + 1)).OrderBy(f => f).ToArray();
+			Assert.Equal(new[] { "Demo_Temp/App/Main.cs", "Demo_Temp/App/View.xaml", "Demo_Temp/Demo.sln" }, files);
+			Assert.Equal("class A\n{\n}\n", File.ReadAllText(Path.Combine(unpack["dir"], "Demo_Temp/App/Main.cs")));
 		}
 
 		[Fact]
