@@ -49,9 +49,8 @@ namespace SolmeLin.Core.Models
         public CompareModbusItem(CompareModbusModel _parent, ModbusItem _prototype)
         {
             parent = _parent;
-            // int.Parse throws if the prototype's ItemID is null or not numeric, so the snapshot
-            // is not created.
-            itemid = int.Parse(_prototype.ItemID);
+            // An ItemID that is not a number, such as "x2", gives 0.
+            int.TryParse(_prototype.ItemID, out itemid);
             slaveid = _prototype.SlaveID;
             handlecodeindex = _prototype.HandleCodeIndex;
             slaveregister = _prototype.SlaveRegister;
