@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.ComponentModel;
+using System.Linq;
 
 namespace SolmeLin.Core.Models
 {
@@ -16,6 +17,7 @@ namespace SolmeLin.Core.Models
     /// Read-only copy of a project for comparison. Scalar settings are copied, while diagrams,
     /// non-library function blocks and the Modbus table are wrapped in Compare models. Every other
     /// member returns null or a fixed value, and the edit, Load and Save methods do nothing.
+    /// Compare pairs what differs between it and the project in front.
     /// </summary>
     public class CompareProjectModel : IProjectModel
     {
@@ -72,6 +74,10 @@ namespace SolmeLin.Core.Models
                 funcblock.Dispose();
             }
             modbus?.Dispose();
+            foreach (CompareLadderPair pair in ladderpairs)
+                pair.Dispose();
+            foreach (CompareModbusPair pair in modbuspairs)
+                pair.Dispose();
 
             ifparent = null;
             device = null;
@@ -79,6 +85,8 @@ namespace SolmeLin.Core.Models
             diagrams = null;
             funcblocks = null;
             modbus = null;
+            ladderpairs = null;
+            modbuspairs = null;
         }
 
 #pragma warning disable 67
@@ -286,5 +294,247 @@ namespace SolmeLin.Core.Models
         public void LoadUnitSp(ILadderUnitModel unit)
         {
         }
+
+        #region Differences
+
+        private List<CompareLadderPair> ladderpairs = new List<CompareLadderPair>();
+        private List<CompareModbusPair> modbuspairs = new List<CompareModbusPair>();
+
+        /// <summary>
+        /// What Compare found in the programs: a cell range in one network, or a run of networks.
+        /// </summary>
+        public IList<CompareLadderPair> LadderPairs { get { return ladderpairs; } }
+
+        /// <summary>
+        /// What Compare found in the function blocks, kept by each block copy in its Pairs.
+        /// </summary>
+        public IEnumerable<CompareTextPair> TextPairs { get { return funcblocks.SelectMany(f => f.Pairs); } }
+
+        /// <summary>
+        /// What Compare found in the Modbus tables: one field of a row, or a run of rows.
+        /// </summary>
+        public IList<CompareModbusPair> ModbusPairs { get { return modbuspairs; } }
+
+        /// <summary>
+        /// Pairs what differs between the project in front and this copy. Programs, function
+        /// blocks and Modbus tables are matched by name; one that only one side has is left out.
+        /// </summary>
+        public void Compare(ProjectModel _current)
+        {
+            foreach (LadderDiagramModel diagram in _current.Diagrams)
+            {
+                CompareDiagramModel cdiagram = diagrams.FirstOrDefault(d => d.Name == diagram.Name);
+                if (cdiagram != null)
+                    CompareDiagram(diagram, _current.LadderXCapacity, cdiagram);
+            }
+            foreach (FuncBlockModel funcblock in _current.FuncBlocks)
+            {
+                CompareFuncBlockModel cfuncblock = funcblocks.FirstOrDefault(f => f.Name == funcblock.Name);
+                if (cfuncblock != null && !funcblock.IsLibrary)
+                    CompareFuncBlock(funcblock, cfuncblock);
+            }
+            foreach (ModbusModel table in _current.Modbus.Children)
+            {
+                CompareModbusModel ctable = modbus.Children.FirstOrDefault(t => t.Name == table.Name);
+                if (ctable != null)
+                    CompareModbus(table, ctable);
+            }
+        }
+
+        /// <summary>
+        /// Networks that differ, one against one, give the cells that differ in them; any other
+        /// run of networks is paired whole, all columns, from the first row of its first network
+        /// to the last row of its last.
+        /// </summary>
+        private void CompareDiagram(LadderDiagramModel diagram, int width, CompareDiagramModel cdiagram)
+        {
+            int cwidth = ladderxcapacity;
+            int cells = Math.Max(width, cwidth);
+            foreach (int[] run in Differ(
+                diagram.Children.Select(n => Network(n, cells)).ToList(),
+                cdiagram.Children.Select(n => Network(n, cells)).ToList()))
+            {
+                if (run[1] - run[0] == run[3] - run[2])
+                {
+                    for (int i = 0; i <= run[1] - run[0]; i++)
+                    {
+                        ILadderNetworkModel network = diagram.Children[run[0] + i];
+                        ILadderNetworkModel cnetwork = cdiagram.Children[run[2] + i];
+                        int x1 = int.MaxValue, x2 = -1, y1 = int.MaxValue, y2 = -1;
+                        for (int y = 0; y < Math.Max(network.RowCount, cnetwork.RowCount); y++)
+                            for (int x = 0; x < cells; x++)
+                                if (Cell(network, x, y) != Cell(cnetwork, x, y))
+                                {
+                                    x1 = Math.Min(x1, x);
+                                    x2 = Math.Max(x2, x);
+                                    y1 = Math.Min(y1, y);
+                                    y2 = Math.Max(y2, y);
+                                }
+                        ladderpairs.Add(new CompareLadderPair(cdiagram, run[2] + i, run[2] + i, x1, x2, y1, y2,
+                            diagram, run[0] + i, run[0] + i, x1, x2, y1, y2));
+                    }
+                }
+                else
+                {
+                    int y2 = run[1] >= run[0] ? diagram.Children[run[1]].RowCount - 1 : 0;
+                    int cy2 = run[3] >= run[2] ? cdiagram.Children[run[3]].RowCount - 1 : 0;
+                    ladderpairs.Add(new CompareLadderPair(cdiagram, run[2], run[3], 0, cwidth - 1, 0, cy2,
+                        diagram, run[0], run[1], 0, width - 1, 0, y2));
+                }
+            }
+        }
+
+        /// <summary>
+        /// The unit and the vertical line of a cell as text, empty for an empty cell.
+        /// </summary>
+        private static string Cell(ILadderNetworkModel network, int x, int y)
+        {
+            ILadderUnitModel unit = network.GetChild(x, y);
+            string text = unit == null ? string.Empty : string.Join(" ", new[] { unit.InstName }.Concat(unit.Children.Select(v => v.Text)));
+            return network.GetVLine(x, y) == null ? text : text + "|";
+        }
+
+        /// <summary>
+        /// The cells of a network that hold something, with their places, as one text.
+        /// </summary>
+        private static string Network(ILadderNetworkModel network, int cells)
+        {
+            List<string> texts = new List<string>();
+            for (int y = 0; y < network.RowCount; y++)
+                for (int x = 0; x < cells; x++)
+                {
+                    string cell = Cell(network, x, y);
+                    if (cell.Length > 0)
+                        texts.Add(string.Format("{0},{1}:{2}", x, y, cell));
+                }
+            return string.Join("\n", texts);
+        }
+
+        /// <summary>
+        /// The lines that differ, narrowed to the text from the first to the last character that
+        /// differs. A side without text there gets an empty range (end before start) at its place.
+        /// </summary>
+        private static void CompareFuncBlock(FuncBlockModel funcblock, CompareFuncBlockModel cfuncblock)
+        {
+            // The text that the pair's Message reads: the open editor's, else the saved code.
+            string code = funcblock.View != null ? funcblock.View.Code : funcblock.Code;
+            string ccode = cfuncblock.Code;
+            string[] lines = code.Split('\n');
+            string[] clines = ccode.Split('\n');
+            foreach (int[] run in Differ(lines, clines))
+            {
+                int start = Offset(lines, run[0]);
+                int end = Offset(lines, run[1] + 1);
+                int cstart = Offset(clines, run[2]);
+                int cend = Offset(clines, run[3] + 1);
+                while (start < end && cstart < cend && code[start] == ccode[cstart])
+                {
+                    start++;
+                    cstart++;
+                }
+                while (start < end && cstart < cend && code[end - 1] == ccode[cend - 1])
+                {
+                    end--;
+                    cend--;
+                }
+                cfuncblock.Pairs.Add(new CompareTextPair(funcblock, start, end - 1, cfuncblock, cstart, cend - 1));
+            }
+        }
+
+        /// <summary>
+        /// Where line i starts in the text the lines were split from; past the last line, the end
+        /// of the text.
+        /// </summary>
+        private static int Offset(string[] lines, int i)
+        {
+            int offset = 0;
+            for (int l = 0; l < i && l < lines.Length; l++)
+                offset += lines[l].Length + 1;
+            return i < lines.Length ? offset : offset - 1;
+        }
+
+        /// <summary>
+        /// Rows that differ, one against one, give a pair for each field that differs; any other
+        /// run of rows is paired whole.
+        /// </summary>
+        private void CompareModbus(ModbusModel table, CompareModbusModel ctable)
+        {
+            CompareModbusPair.DiffFlags[] flags =
+            {
+                CompareModbusPair.DiffFlags.SlaveID, CompareModbusPair.DiffFlags.HandleCode, CompareModbusPair.DiffFlags.SlaveRegister,
+                CompareModbusPair.DiffFlags.SlaveCount, CompareModbusPair.DiffFlags.MasteRegister
+            };
+            foreach (int[] run in Differ(
+                table.Children.Select(i => string.Join("\n", Fields(i))).ToList(),
+                ctable.Children.Select(i => string.Join("\n", Fields(i))).ToList()))
+            {
+                if (run[1] - run[0] == run[3] - run[2])
+                {
+                    for (int i = 0; i <= run[1] - run[0]; i++)
+                    {
+                        string[] fields = Fields(table.Children[run[0] + i]);
+                        string[] cfields = Fields(ctable.Children[run[2] + i]);
+                        for (int f = 0; f < flags.Length; f++)
+                            if (fields[f] != cfields[f])
+                                modbuspairs.Add(new CompareModbusPair(table, run[0] + i, run[0] + i, ctable, run[2] + i, run[2] + i, flags[f]));
+                    }
+                }
+                else
+                    modbuspairs.Add(new CompareModbusPair(table, run[0], run[1], ctable, run[2], run[3]));
+            }
+        }
+
+        /// <summary>
+        /// The fields of a row in the order of DiffFlags; the row number is not compared.
+        /// </summary>
+        private static string[] Fields(IModbusItem item)
+        {
+            return new[] { item.SlaveID, item.HandleCodeIndex.ToString(), item.SlaveRegister, item.SlaveCount, item.MasteRegister };
+        }
+
+        /// <summary>
+        /// The runs where a and b differ, in order, each as {first of a, last of a, first of b, last
+        /// of b}; a side with nothing in the run has its last before its first, the first being
+        /// where the other side's items go. What the two have in common is their longest common
+        /// subsequence.
+        /// </summary>
+        private static List<int[]> Differ(IList<string> a, IList<string> b)
+        {
+            int head = 0;
+            while (head < a.Count && head < b.Count && a[head] == b[head])
+                head++;
+            int tail = 0;
+            while (tail < a.Count - head && tail < b.Count - head && a[a.Count - 1 - tail] == b[b.Count - 1 - tail])
+                tail++;
+            int n = a.Count - head - tail;
+            int m = b.Count - head - tail;
+            // common[i, j]: the length of the longest common subsequence of a from head + i and b
+            // from head + j, up to the common tail.
+            int[,] common = new int[n + 1, m + 1];
+            for (int i = n - 1; i >= 0; i--)
+                for (int j = m - 1; j >= 0; j--)
+                    common[i, j] = a[head + i] == b[head + j] ? common[i + 1, j + 1] + 1 : Math.Max(common[i + 1, j], common[i, j + 1]);
+            List<int[]> runs = new List<int[]>();
+            int ia = 0, ib = 0, sa = 0, sb = 0;
+            while (ia < n || ib < m)
+            {
+                if (ia < n && ib < m && a[head + ia] == b[head + ib])
+                {
+                    if (sa < ia || sb < ib)
+                        runs.Add(new[] { head + sa, head + ia - 1, head + sb, head + ib - 1 });
+                    sa = ++ia;
+                    sb = ++ib;
+                }
+                else if (ib == m || ia < n && common[ia + 1, ib] >= common[ia, ib + 1])
+                    ia++;
+                else
+                    ib++;
+            }
+            if (sa < n || sb < m)
+                runs.Add(new[] { head + sa, head + n - 1, head + sb, head + m - 1 });
+            return runs;
+        }
+
+        #endregion
     }
 }
