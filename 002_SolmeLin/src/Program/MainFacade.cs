@@ -111,6 +111,36 @@ namespace SolmeLin.Program
 
         #endregion
 
+        #region Project compare
+
+        /// <summary>
+        /// Compares the project file at path with the project in front: the file is loaded into a
+        /// project of its own (with a value manager of its own, so the one in front keeps only its
+        /// operands), copied, and let go. A file that can't be read is reported and gives null.
+        /// </summary>
+        public CompareProjectModel CompareProject(string path)
+        {
+            CompareProjectModel snapshot;
+            try
+            {
+                using (ProjectModel other = new ProjectModel(null))
+                {
+                    using (BinaryReader reader = new BinaryReader(File.OpenRead(path)))
+                        other.Load(reader);
+                    snapshot = new CompareProjectModel(other);
+                }
+            }
+            catch (Exception e)
+            {
+                ShowError(string.Format("{0}\n{1}", path, e.Message));
+                return null;
+            }
+            snapshot.Compare((ProjectModel)Project);
+            return snapshot;
+        }
+
+        #endregion
+
         public override object MainWindow
         {
             get { return Application.Current?.MainWindow; }
