@@ -136,7 +136,7 @@ namespace SolmeLin.Tests.Generate
 		/// gcc -fsyntax-only against the stand-in headers; a call of an undeclared function fails.
 		/// The file is deleted when it passes.
 		/// </summary>
-		private static void AssertCompiles(string cfile, string options = "")
+		internal static void AssertCompiles(string cfile, string options = "")
 		{
 			ProcessStartInfo info = new ProcessStartInfo("gcc",
 				string.Format("-fsyntax-only -Werror=implicit-function-declaration {0} -I \"{1}\" \"{2}\"", options, Headers, cfile));
@@ -228,7 +228,6 @@ namespace SolmeLin.Tests.Generate
 				LadderUnitModel unit = type == LadderUnitModel.Types.ECAM ? new LadderUnitModel(n0, type) : LadderUnitModel.Create(n0, type);
 				unit.Parse(SampleArgs(type));
 				if (unit is CALLModel) ((CALLModel)unit).Called = sub;
-				if (unit is ATCHModel) ((ATCHModel)unit).CName = "Sub1_atch";
 				if (unit is EXPRModel) ((EXPRModel)unit).Compile();
 				IEnumerable<PLCInstruction> insts;
 				if (unit.InstName.StartsWith("LD") || unit.Shape == LadderUnitModel.Shapes.Special)

@@ -155,9 +155,11 @@ namespace SolmeLin.Core.Generate
                 if (inst.ProtoType is ATCHModel)
                 {
                     var atch = inst.ProtoType as ATCHModel;
+                    // Each ATCH gets a handler of its own, which calls the routine with its
+                    // registers; the operand is replaced with the handler's C name, so later code
+                    // calls the handler function by name.
+                    atch.CName = string.Format("{0}_atch{1}", atch.Called?.Name, atchs.Count);
                     atchs.Add(atch);
-                    // The operand is replaced with the generated C name, so later code calls the
-                    // handler function by name.
                     inst[1] = atch.CName;
                 }
             hscss.Clear();
@@ -168,8 +170,9 @@ namespace SolmeLin.Core.Generate
                     var hscs = inst.ProtoType as HSCSModel;
                     foreach (var item in hscs.Items)
                     {
-                        if (item.Called != null)
-                            hscss.Add(item);
+                        if (item.Called == null) continue;
+                        item.CName = string.Format("{0}_hscs{1}", item.Called.Name, hscss.Count);
+                        hscss.Add(item);
                     }
                 }
             }

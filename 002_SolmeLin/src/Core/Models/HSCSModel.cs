@@ -670,7 +670,7 @@ namespace SolmeLin.Core.Models
         }
 
         /// <summary>
-        /// 除去注释符后的程序名
+        /// The C name of the handler that calls the routine, given by InstHelper as it writes the C.
         /// </summary>
         private string cname;
         public string CName
