@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using SolmeLin.Core.Models;
 using System.IO;
+using SolmeLin.Shell.Properties;
 
 namespace SolmeLin.Core.Generate
 {
@@ -48,6 +49,49 @@ namespace SolmeLin.Core.Generate
         static int mc_count = 0;
 
         public static IList<string> CFiles { get { return cfiles; } }
+
+        /// <summary>
+        /// The networks of every program, as InstToSimuCode and InstToDownCode take them: the
+        /// programs in the project's order, the main program first, and their networks but the
+        /// masked ones, each compiled again (code generation rewrites the instructions it gets).
+        /// Null when a network is invalid, which is shown through IFParent.ShowError.
+        /// </summary>
+        public static PLCInstNetwork[] GatherNetworks(IProjectModel project)
+        {
+            List<PLCInstNetwork> networks = new List<PLCInstNetwork>();
+            foreach (LadderDiagramModel diagram in project.Diagrams.OfType<LadderDiagramModel>())
+                foreach (LadderNetworkModel network in diagram.Children.Where(n => !n.IsMasked))
+                {
+                    InstructionNetworkModel inst = network.Inst;
+                    inst.Update();
+                    if (inst.Invalid)
+                    {
+                        project.IFParent.ShowError(string.Format("{0}: {1}", diagram.Name, _InvalidMessage(inst)));
+                        return null;
+                    }
+                    networks.Add(new PLCInstNetwork(diagram.Name, diagram, network, inst.Insts.Select(o => o.Inst)));
+                }
+            return networks.ToArray();
+        }
+
+        /// <summary>
+        /// The fault of an invalid network, in the words of the instruction list, with the message
+        /// of a faulty expression or chart unit where there is one.
+        /// </summary>
+        private static string _InvalidMessage(InstructionNetworkModel network)
+        {
+            string fault = network.Insts.Select(o => o.Message)
+                .Concat(network.Parent.Parent.SFCLadder?.Children.Where(u => u.CheckStatus == SFCUnitModel.Status.Error).Select(u => u.Message) ?? new string[0])
+                .FirstOrDefault(m => !string.IsNullOrEmpty(m));
+            string format = network.IsOpenCircuit ? Resources.Message_OpenError
+                : network.IsShortCircuit ? Resources.Message_ShortError
+                : network.IsFusionCircuit ? Resources.Message_FusionError
+                : network.IsBranchOver ? Resources.Message_BranchOverError
+                : fault == null && network.Insts.Count == 0 ? Resources.Message_EmptyError
+                : Resources.Message_UnknownError;
+            return string.Format(format, network.ID) + (fault == null ? "" : " " + fault);
+        }
+
         /// <summary>
         /// 将指令转化为C代码
         /// </summary>

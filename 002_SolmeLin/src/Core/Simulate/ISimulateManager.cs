@@ -11,5 +11,8 @@ namespace SolmeLin.Core.Simulate
         /// The simulator is loaded, so live values can be read.
         /// </summary>
         bool IsAlive { get; }
+
+        bool Start();
+        void Stop();
     }
 }

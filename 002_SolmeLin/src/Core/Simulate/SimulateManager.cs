@@ -1,3 +1,10 @@
+using System.IO;
+using System.Linq;
+using SolmeLin.Core.Generate;
+using SolmeLin.Core.Models;
+using SolmeLin.Shell.Models;
+using SolmeLin.Utility;
+
 namespace SolmeLin.Core.Simulate
 {
     /// <summary>
@@ -19,11 +26,27 @@ namespace SolmeLin.Core.Simulate
 
         public bool IsAlive { get { return SimulateDllModel.IsDllAlive() > 0; } }
 
-        public void Start()
+        /// <summary>
+        /// The simulation C of the project, which the simulator is built from, beside the program.
+        /// </summary>
+        public static string CodeFile { get { return Path.Combine(FileHelper.AppRootPath, "simu.c"); } }
+
+        /// <summary>
+        /// Writes the project's simulation C and starts the simulator on it, the programs showing
+        /// live values; false when a program is invalid, which is shown and no C is written.
+        /// </summary>
+        public bool Start()
         {
-            if (IsAlive) return;
+            if (IsAlive) return true;
+            IProjectModel project = ifparent.Project;
+            PLCInstNetwork[] networks = InstHelper.GatherNetworks(project);
+            if (networks == null) return false;
+            using (StreamWriter sw = new StreamWriter(CodeFile))
+                InstHelper.InstToSimuCode(sw, project, networks);
             SimulateDllModel.LoadDll();
             brpomanager.Start();
+            SetMode(LadderModes.Simulating);
+            return true;
         }
 
         public void Stop()
@@ -31,6 +54,13 @@ namespace SolmeLin.Core.Simulate
             if (!IsAlive) return;
             brpomanager.Stop();
             SimulateDllModel.FreeDll();
+            SetMode(LadderModes.Edit);
+        }
+
+        private void SetMode(LadderModes mode)
+        {
+            foreach (LadderDiagramModel diagram in ifparent.Project?.Diagrams.OfType<LadderDiagramModel>() ?? Enumerable.Empty<LadderDiagramModel>())
+                diagram.LadderMode = mode;
         }
     }
 }
