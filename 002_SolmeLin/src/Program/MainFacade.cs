@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
@@ -188,12 +190,18 @@ namespace SolmeLin.Program
         /// <summary>
         /// Edits a copy of the unit in the dialog of its kind; on the dialog's OK the copy takes
         /// the unit's place in its network, otherwise it is dropped. Units of other kinds have no
-        /// dialog.
+        /// dialog. While the programs are simulated, the unit's operands are shown for writing
+        /// instead.
         /// </summary>
         public override void ShowElementPropertyDialog(LadderUnitModel unit)
         {
             LadderNetworkModel network = unit?.Parent;
             if (network == null) return;
+            if (unit.LadderMode != Shell.Models.LadderModes.Edit)
+            {
+                ShowValueModifyDialog(unit);
+                return;
+            }
             IProjectModel project = unit.Project;
             LadderUnitModel edit = null;
             CustomDialog dialog = null;
@@ -272,5 +280,55 @@ namespace SolmeLin.Program
             else
                 edit.Dispose();
         }
+
+        #region Simulate and download
+
+        /// <summary>
+        /// The main download C, in downg beside the firmware's headers and InstHelper.CFiles.
+        /// </summary>
+        public static string DownloadFile
+        {
+            get { return Path.Combine(Utility.FileHelper.AppRootPath, "downg", "down.c"); }
+        }
+
+        /// <summary>
+        /// Writes the project's download C into downg and hands it over to the PLC link; the steps
+        /// go to log and the link's refusal to error. False when the link refuses, or when a
+        /// program is invalid, which is shown and no C is written.
+        /// </summary>
+        public bool Download(Action<string> log, Action<string> error)
+        {
+            bool zh = Utility.App.CultureIsZH_CN();
+            Core.Generate.PLCInstNetwork[] networks = Core.Generate.InstHelper.GatherNetworks(Project);
+            if (networks == null) return false;
+            using (StreamWriter sw = new StreamWriter(DownloadFile))
+                Core.Generate.InstHelper.InstToDownCode(sw, Project, networks);
+            List<string> files = Core.Generate.InstHelper.CFiles.Prepend(DownloadFile).ToList();
+            foreach (string file in files)
+                log(string.Format(zh ? "已生成 {0}" : "Written: {0}", file));
+            log(zh ? "正在下载到 PLC……" : "Downloading to the PLC…");
+            if (CommunicationManager.Download(files))
+                return true;
+            error(zh ? "PLC 未连接，拒绝了下载。" : "The PLC link is not connected and refused the download.");
+            return false;
+        }
+
+        /// <summary>
+        /// While the programs show live values a unit's address operands are written or forced
+        /// in place of its properties: one in a value dialog, several in a tab each.
+        /// </summary>
+        private void ShowValueModifyDialog(LadderUnitModel unit)
+        {
+            List<ValueModel> values = unit.CommentableChildren.Where(v => v.Store != null && !v.IsLocal).ToList();
+            if (values.Count == 0) return;
+            CustomDialog dialog = values.Count == 1
+                ? new ValueModifyDialog(values[0]) : (CustomDialog)new ValueMultiplyModifyDialog(values);
+            Window owner = Application.Current?.MainWindow;
+            if (owner != null && owner.IsVisible) dialog.Owner = owner;
+            dialog.ShowDialog();
+            ((IDisposable)dialog).Dispose();
+        }
+
+        #endregion
     }
 }

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace SolmeLin.Core.Communication
 {
     /// <summary>
@@ -6,5 +8,10 @@ namespace SolmeLin.Core.Communication
     public interface ICommunicationManager
     {
         bool IsAlive { get; }
+
+        /// <summary>
+        /// Hands the download C files over to the PLC; false when the PLC does not take them.
+        /// </summary>
+        bool Download(IList<string> files);
     }
 }
