@@ -99,11 +99,13 @@ namespace SolmeLin.Program
         }
 
         /// <summary>
-        /// The project in front lets go of its operands before the next one registers its own, so
-        /// that the shared value manager keeps only the next one's comments and aliases.
+        /// The project in front stops simulating and lets go of its operands before the next one
+        /// registers its own, so that the shared value manager keeps only the next one's comments
+        /// and aliases.
         /// </summary>
         private void Replace(Func<ProjectModel> make, string path)
         {
+            SimulateManager.Stop();
             Project = null;
             ((ValueManager)ValueManager).Clear();
             projectpath = null;
