@@ -88,6 +88,7 @@ namespace SolmeLin.Tests.Core
 			LadderDiagramModel sub;
 			CALLModel call = PlaceCall(out sub);
 			sub.Args.Add(new LadderDiagramArgument { Name = "c" });
+			Assert.Equal("[BOOL]c(No IO access)", call.Items[2].Name);
 			sub.ReverseArgs(0, 3);
 			Assert.Equal(new[] { "", "M1", "D0" }, call.Items.Select(i => i.Register));
 			sub.Args.RemoveAt(0);
@@ -117,7 +118,11 @@ namespace SolmeLin.Tests.Core
 				LadderUnitModel copy = LadderUnitModel.Create(network, new BinaryReader(stream));
 				Assert.Equal(type, copy.Type);
 				Assert.Equal(unit.GetType(), copy.GetType());
+				unit.Dispose();
+				copy.Dispose();
 			}
+			// Disposed ZRNR units leave the value manager's list.
+			Assert.Empty(((ValueManager)project.ValueManager).ZRNRs);
 		}
 	}
 }
