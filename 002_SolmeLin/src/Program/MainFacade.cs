@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
+using System.Text;
 using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
@@ -96,17 +99,225 @@ namespace SolmeLin.Program
         }
 
         /// <summary>
-        /// The project in front lets go of its operands before the next one registers its own, so
-        /// that the shared value manager keeps only the next one's comments and aliases.
+        /// The project in front stops simulating and lets go of its operands before the next one
+        /// registers its own, so that the shared value manager keeps only the next one's comments
+        /// and aliases.
         /// </summary>
         private void Replace(Func<ProjectModel> make, string path)
         {
+            SimulateManager.Stop();
             Project = null;
             ((ValueManager)ValueManager).Clear();
             projectpath = null;
             Project = make();
             projectpath = path;
             ProjectChanged?.Invoke(this, EventArgs.Empty);
+        }
+
+        #endregion
+
+        #region Programs
+
+        /// <summary>
+        /// A program made from the New program dialog's choices (name, type, count of empty
+        /// networks, comment), after the project's others.
+        /// </summary>
+        public LadderDiagramModel CreateProgram(string name, LadderTypes type, int networks, string comment)
+        {
+            ProjectModel project = (ProjectModel)Project;
+            LadderDiagramModel diagram = new LadderDiagramModel(project, name) { LadderType = type, Description = comment };
+            diagram.AddNMore(0, networks);
+            project.Diagrams.Add(diagram);
+            project.InvokeModify(diagram);
+            return diagram;
+        }
+
+        /// <summary>
+        /// The program takes another type (an SFC program gets its chart).
+        /// </summary>
+        public void ConvertProgram(LadderDiagramModel diagram, LadderTypes type)
+        {
+            diagram.LadderType = type;
+            Project.InvokeModify(diagram);
+        }
+
+        #endregion
+
+        #region Function blocks and Modbus
+
+        /// <summary>
+        /// Adds the function block that CreateFuncBlockDialog names: its author and version in a
+        /// comment on top, then an empty body for each function signature.
+        /// </summary>
+        public FuncBlockModel CreateFuncBlock(string name, string author, string version, IEnumerable<string> funcs)
+        {
+            StringBuilder code = new StringBuilder();
+            code.AppendFormat("// Author: {0}\n// Version: {1}\n", author, version);
+            foreach (string func in funcs)
+                code.AppendFormat("\n{0}\n{{\n}}\n", func);
+            ProjectModel project = (ProjectModel)Project;
+            FuncBlockModel block = new FuncBlockModel(project, name);
+            block.BuildAll(code.ToString());
+            project.FuncBlocks.Add(block);
+            project.InvokeModify(block);
+            return block;
+        }
+
+        /// <summary>
+        /// Adds the ladder function that NewLadderFuncDialog names to its block.
+        /// </summary>
+        public FuncBlock_Local NewLadderFunc(string funcname, string blockname)
+        {
+            return AddFunc(blockname, funcname, string.Format("void {0}()", funcname));
+        }
+
+        /// <summary>
+        /// The attribute and argument of the function that fills the parameter table of each
+        /// pulse instruction with no dialog of its own, as its parameter model asserts them, and
+        /// the model that ProjectModel.PLSBlocks gives for it.
+        /// </summary>
+        private static readonly Dictionary<LadderUnitModel.Types, Tuple<Type, string>> PLSParamsFuncs =
+            new Dictionary<LadderUnitModel.Types, Tuple<Type, string>>
+            {
+                { LadderUnitModel.Types.EPLSR, Tuple.Create(typeof(EPLSRParamsModel), "// [EPLSRParams]\nvoid {0}(DWORD* P)") },
+                { LadderUnitModel.Types.PTO, Tuple.Create(typeof(PTOParamsModel), "// [PTOParams]\nvoid {0}(DWORD* P)") },
+                { LadderUnitModel.Types.FOLLOW, Tuple.Create(typeof(FOLLOWParamsModel), "// [FOLLOWParams]\nvoid {0}(WORD* P)") }
+            };
+
+        /// <summary>
+        /// The body of the project's first parameter function of the pulse instruction's kind;
+        /// null when there is none or the instruction takes no such function.
+        /// </summary>
+        public FuncBlock_Local FindPLSParamsFunc(LadderUnitModel.Types type)
+        {
+            Tuple<Type, string> kind;
+            if (!PLSParamsFuncs.TryGetValue(type, out kind)) return null;
+            return Project.PLSBlocks.FirstOrDefault(b => b.GetType() == kind.Item1)?.Prototype;
+        }
+
+        /// <summary>
+        /// Adds the parameter function of the pulse instruction that NewPLSParamsFuncDialog names
+        /// to its block.
+        /// </summary>
+        public FuncBlock_Local NewPLSParamsFunc(LadderUnitModel.Types type, string funcname, string blockname)
+        {
+            return AddFunc(blockname, funcname, string.Format(PLSParamsFuncs[type].Item2, funcname));
+        }
+
+        /// <summary>
+        /// Appends an empty function to the end of the user block named, made first when there is
+        /// none (the dialogs leave library blocks out), and returns its body.
+        /// </summary>
+        private FuncBlock_Local AddFunc(string blockname, string funcname, string head)
+        {
+            ProjectModel project = (ProjectModel)Project;
+            FuncBlockModel block = project.FuncBlocks.FirstOrDefault(f => !f.IsLibrary && f.Name == blockname);
+            if (block == null)
+            {
+                block = new FuncBlockModel(project, blockname);
+                project.FuncBlocks.Add(block);
+            }
+            if (block.View != null) block.Code = block.View.Code;
+            block.BuildAll(string.Format("{0}\n{1}\n{{\n}}\n", block.Code, head));
+            if (block.View != null) block.View.Code = block.Code;
+            project.InvokeModify(block);
+            return block.Root.Childrens.OfType<FuncBlock_FuncHeader>().Last(h => h.FuncModel.Name == funcname).Block;
+        }
+
+        /// <summary>
+        /// Shows the C function that fills the pulse instruction's parameter table in its block's
+        /// tab; when the project has none, NewPLSParamsFuncDialog makes one first. Other units
+        /// are left alone.
+        /// </summary>
+        private void OpenPLSParamsFunc(LadderUnitModel unit)
+        {
+            if (!PLSParamsFuncs.ContainsKey(unit.Type)) return;
+            FuncBlock_Local func = FindPLSParamsFunc(unit.Type);
+            if (func == null)
+            {
+                NewPLSParamsFuncDialog dialog = new NewPLSParamsFuncDialog(this, unit.Type);
+                dialog.Ensure += (s, e) => { func = NewPLSParamsFunc(unit.Type, dialog.NewFuncName, dialog.FuncBlockName); dialog.Close(); };
+                dialog.Cancel += (s, e) => dialog.Close();
+                Window owner = Application.Current?.MainWindow;
+                if (owner != null && owner.IsVisible) dialog.Owner = owner;
+                dialog.ShowDialog();
+                dialog.Dispose();
+            }
+            if (func != null) Main?.OpenFuncBlock(func.Model, func.FuncHeader.IndexStart);
+        }
+
+        /// <summary>
+        /// Adds a Modbus table with no rows, named after its key.
+        /// </summary>
+        public ModbusModel NewModbusTable()
+        {
+            ModbusTableModel tables = ((ProjectModel)Project).Modbus;
+            int keyid = tables.Children.Count;
+            ModbusModel table = new ModbusModel(tables, keyid, "Table_" + keyid);
+            tables.Children.Add(table);
+            Project.InvokeModify(table);
+            return table;
+        }
+
+        /// <summary>
+        /// Adds a row with the defaults of a new one at the end of the table.
+        /// </summary>
+        public ModbusItem NewModbusRow(ModbusModel table)
+        {
+            ModbusItem item = new ModbusItem(table, table.Children.Count);
+            table.Children.Add(item);
+            Project.InvokeModify(table);
+            return item;
+        }
+
+        /// <summary>
+        /// Gives the rows the values that ModbusMultiplyModifyDialog has ticked; null leaves a
+        /// value as it is. The dialog names a function code by its number ("0x03"): a row keeps
+        /// its code when that has the number, else takes the first code that has it.
+        /// </summary>
+        public void ModifyModbusRows(IEnumerable<ModbusItem> rows, string slaveid, string handlecode,
+            string slaveregister, string slavecount, string masteregister)
+        {
+            foreach (ModbusItem row in rows)
+            {
+                if (slaveid != null) row.SlaveID = slaveid;
+                if (handlecode != null && !row.HandleCode.StartsWith(handlecode + "("))
+                    row.HandleCode = CompareModbusItem.SELECTEDHADNLECODES.FirstOrDefault(c => c.StartsWith(handlecode + "("));
+                if (slaveregister != null) row.SlaveRegister = slaveregister;
+                if (slavecount != null) row.SlaveCount = slavecount;
+                if (masteregister != null) row.MasteRegister = masteregister;
+                Project.InvokeModify(row);
+            }
+        }
+
+        #endregion
+
+        #region Project compare
+
+        /// <summary>
+        /// Compares the project file at path with the project in front: the file is loaded into a
+        /// project of its own (with a value manager of its own, so the one in front keeps only its
+        /// operands), copied, and let go. A file that can't be read is reported and gives null.
+        /// </summary>
+        public CompareProjectModel CompareProject(string path)
+        {
+            CompareProjectModel snapshot;
+            try
+            {
+                using (ProjectModel other = new ProjectModel(null))
+                {
+                    using (BinaryReader reader = new BinaryReader(File.OpenRead(path)))
+                        other.Load(reader);
+                    snapshot = new CompareProjectModel(other);
+                }
+            }
+            catch (Exception e)
+            {
+                ShowError(string.Format("{0}\n{1}", path, e.Message));
+                return null;
+            }
+            snapshot.Compare((ProjectModel)Project);
+            return snapshot;
         }
 
         #endregion
@@ -188,12 +399,18 @@ namespace SolmeLin.Program
         /// <summary>
         /// Edits a copy of the unit in the dialog of its kind; on the dialog's OK the copy takes
         /// the unit's place in its network, otherwise it is dropped. Units of other kinds have no
-        /// dialog.
+        /// dialog. While the programs are simulated, the unit's operands are shown for writing
+        /// instead.
         /// </summary>
         public override void ShowElementPropertyDialog(LadderUnitModel unit)
         {
             LadderNetworkModel network = unit?.Parent;
             if (network == null) return;
+            if (unit.LadderMode != Shell.Models.LadderModes.Edit)
+            {
+                ShowValueModifyDialog(unit);
+                return;
+            }
             IProjectModel project = unit.Project;
             LadderUnitModel edit = null;
             CustomDialog dialog = null;
@@ -259,7 +476,10 @@ namespace SolmeLin.Program
                 dialog = tecam;
             }
             else
+            {
+                OpenPLSParamsFunc(unit);
                 return;
+            }
             Window owner = Application.Current?.MainWindow;
             if (owner != null && owner.IsVisible) dialog.Owner = owner;
             dialog.ShowDialog();
@@ -272,5 +492,55 @@ namespace SolmeLin.Program
             else
                 edit.Dispose();
         }
+
+        #region Simulate and download
+
+        /// <summary>
+        /// The main download C, in downg beside the firmware's headers and InstHelper.CFiles.
+        /// </summary>
+        public static string DownloadFile
+        {
+            get { return Path.Combine(Utility.FileHelper.AppRootPath, "downg", "down.c"); }
+        }
+
+        /// <summary>
+        /// Writes the project's download C into downg and hands it over to the PLC link; the steps
+        /// go to log and the link's refusal to error. False when the link refuses, or when a
+        /// program is invalid, which is shown and no C is written.
+        /// </summary>
+        public bool Download(Action<string> log, Action<string> error)
+        {
+            bool zh = Utility.App.CultureIsZH_CN();
+            Core.Generate.PLCInstNetwork[] networks = Core.Generate.InstHelper.GatherNetworks(Project);
+            if (networks == null) return false;
+            using (StreamWriter sw = new StreamWriter(DownloadFile))
+                Core.Generate.InstHelper.InstToDownCode(sw, Project, networks);
+            List<string> files = Core.Generate.InstHelper.CFiles.Prepend(DownloadFile).ToList();
+            foreach (string file in files)
+                log(string.Format(zh ? "已生成 {0}" : "Written: {0}", file));
+            log(zh ? "正在下载到 PLC……" : "Downloading to the PLC…");
+            if (CommunicationManager.Download(files))
+                return true;
+            error(zh ? "PLC 未连接，拒绝了下载。" : "The PLC link is not connected and refused the download.");
+            return false;
+        }
+
+        /// <summary>
+        /// While the programs show live values a unit's address operands are written or forced
+        /// in place of its properties: one in a value dialog, several in a tab each.
+        /// </summary>
+        private void ShowValueModifyDialog(LadderUnitModel unit)
+        {
+            List<ValueModel> values = unit.CommentableChildren.Where(v => v.Store != null && !v.IsLocal).ToList();
+            if (values.Count == 0) return;
+            CustomDialog dialog = values.Count == 1
+                ? new ValueModifyDialog(values[0]) : (CustomDialog)new ValueMultiplyModifyDialog(values);
+            Window owner = Application.Current?.MainWindow;
+            if (owner != null && owner.IsVisible) dialog.Owner = owner;
+            dialog.ShowDialog();
+            ((IDisposable)dialog).Dispose();
+        }
+
+        #endregion
     }
 }
