@@ -398,7 +398,7 @@ namespace SolmeLin.Program
 
         /// <summary>
         /// Edits a copy of the unit in the dialog of its kind; on the dialog's OK the copy takes
-        /// the unit's place in its network, otherwise it is dropped. Units of other kinds have no
+        /// the unit's place in its network (or as its FBD block's core), otherwise it is dropped. Units of other kinds have no
         /// dialog. While the programs are simulated, the unit's operands are shown for writing
         /// instead.
         /// </summary>
@@ -486,7 +486,11 @@ namespace SolmeLin.Program
             ((IDisposable)dialog).Dispose();
             if (ensured)
             {
-                network.Add(edit);
+                // An FBD block's core goes to the block, through its diagram's undo.
+                if (unit.FBDUnit != null)
+                    unit.FBDUnit.Parent.Parent.Execute(new FBDReplaceUnitCoreCommand(unit.FBDUnit, unit, edit));
+                else
+                    network.Add(edit);
                 project?.InvokeModify(edit);
             }
             else

@@ -12,7 +12,7 @@ namespace SolmeLin.Program
     /// <summary>
     /// A tab of the main window showing a program in the editor of its type: a ladder program as
     /// text lines, with their outline below and its instruction list beside them; an SFC program
-    /// as its chart.
+    /// as its chart; an FBD program in the FBD editor, its instruction list beside.
     /// </summary>
     public class MainTabDiagramItem : TabItem, IMainTabDiagramItem, IDisposable
     {
@@ -21,6 +21,7 @@ namespace SolmeLin.Program
         private TextLineDiagramViewModel textview;
         private TextLineOutlineViewModel outline;
         private SFCLadderViewModel sfcview;
+        private FBDDiagramViewModel fbdview;
 
         public MainTabDiagramItem(LadderDiagramModel _diagram)
         {
@@ -33,9 +34,15 @@ namespace SolmeLin.Program
                     Content = sfcview;
                     break;
                 case LadderTypes.FBD:
-                    // The FBD editor's place; until it comes, the instruction list.
-                    view = new InstructionDiagramViewModel(diagram.Inst);
-                    Content = view;
+                    // The FBD editor (its context menu places and edits the blocks), the
+                    // instruction list beside it.
+                    view = new InstructionDiagramViewModel(diagram.Inst) { Width = 280 };
+                    fbdview = new FBDDiagramViewModel { Core = diagram.FBD };
+                    DockPanel fbdpanel = new DockPanel();
+                    DockPanel.SetDock(view, System.Windows.Controls.Dock.Right);
+                    fbdpanel.Children.Add(view);
+                    fbdpanel.Children.Add(fbdview);
+                    Content = fbdpanel;
                     break;
                 default:
                     view = new InstructionDiagramViewModel(diagram.Inst) { Width = 280 };
@@ -105,6 +112,7 @@ namespace SolmeLin.Program
                 outline.Dispose();
             }
             sfcview?.Dispose();
+            if (fbdview != null) fbdview.Core = null;
             view?.Dispose();
         }
     }

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using SolmeLin.Core.Generate;
 using SolmeLin.Core.Models;
+using SolmeLin.Shell.Models;
 using SolmeLin.Utility;
 using Xunit;
 using static SolmeLin.Tests.FBD.FBDTestNetwork;
@@ -61,6 +62,44 @@ namespace SolmeLin.Tests.FBD
 			Assert.Equal(code, Compile(net));
 		}
 
+		/// <summary>
+		/// The context menu's commands on the selection: a gate placed, a contact converted, a
+		/// network inserted before the selected one (which keeps its blocks and comment), the show
+		/// mode switched, the selection removed.
+		/// </summary>
+		[Fact]
+		public void ContextMenuEditsTheSelection()
+		{
+			FBDDiagramModel diagram = NewDiagram();
+			FBDNetworkModel net = diagram.Children[0];
+			net.Comment = "pump";
+			diagram.Select.SelectClick(net, 1, 1);
+			Assert.True(diagram.Edit(FBDContextMenuCommand.InsertAnd));
+			Assert.Same(FBDUnitType.AND, net.GetChild(1, 2).Type);
+			Assert.False(diagram.Edit(FBDContextMenuCommand.InsertOr));
+
+			Add(net, Type(Enum_FBDUnitType.LD), 0, 3, null, null, "X0");
+			diagram.Select.SelectClick(net, 0, 3);
+			Assert.True(diagram.Edit(FBDContextMenuCommand.ConvertInv));
+			Assert.True(diagram.Edit(FBDContextMenuCommand.ConvertImme));
+			Assert.Equal(Enum_FBDUnitType.LDIIM, net.GetChild(0, 3).Type.E);
+			Assert.Equal("X0", net.GetChild(0, 3).Children[2].Text);
+
+			Assert.True(diagram.Edit(FBDContextMenuCommand.InsertNetwork));
+			Assert.Equal(2, diagram.Children.Count);
+			Assert.Same(net, diagram.Children[1]);
+			Assert.Equal("pump", net.Comment);
+			Assert.Equal("pump", diagram.Core.Children[1].Description);
+			Assert.Equal("", diagram.Children[0].Comment);
+
+			Assert.True(diagram.Edit(FBDContextMenuCommand.ShowLabel));
+			Assert.Equal(Enum_FBDShowMode.Alias, net.ShowMode & Enum_FBDShowMode.Mask);
+
+			diagram.Select.SelectClick(net, 1, 1);
+			Assert.True(diagram.Edit(FBDContextMenuCommand.Remove));
+			Assert.Null(net.GetChild(1, 1));
+		}
+
 		private static IEnumerable<string> Compile(FBDNetworkModel net)
 		{
 			List<PLCInstruction> insts = new List<PLCInstruction>();
@@ -85,6 +124,12 @@ namespace SolmeLin.Tests.FBD
 			diagram.Children[0].Labels[0].Address = "X7";
 			Assert.Equal("X7", b.Children[2].Label.Address);
 			Assert.Equal("Motor", b.Children[2].Text);
+
+			// Giving the address up (to another label) keeps the label, unbound.
+			global.Address = string.Empty;
+			Assert.Equal("Motor", b.Children[2].Label.Label);
+			Assert.Equal("", b.Children[2].Label.Address);
+			Assert.NotNull(b.Children[2].Error);
 
 			a.Children[2].Text = string.Empty;
 			Assert.Empty(diagram.Children[0].Labels);

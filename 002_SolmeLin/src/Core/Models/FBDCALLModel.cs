@@ -79,8 +79,9 @@ namespace SolmeLin.Core.Models
                 Children.LastOrDefault().Dispose();
                 Children.RemoveAt(Children.Count() - 1);
             }
-            // Existing argument pins get the format of the matching argument, bounded by both the
-            // pin count and the argument count; a pin loaded before its callee was found gets its
+            // Existing argument pins get the format and the register of the matching argument,
+            // bounded by both the pin count and the argument count (a core edited in the CALL
+            // dialog brings its own registers); a pin loaded before its callee was found gets its
             // kind too.
             for(int i = 2; i < Math.Min(Children.Count(), Called.Args.Count() + 2); i++)
             {
@@ -90,7 +91,7 @@ namespace SolmeLin.Core.Models
                 if (pin.Format == null)
                     pin.Format = _ArgFormat(pin.ID, arg, ref stackCount, ref nonstackCount);
                 pin.VF = CALLModel.GetValueFormat(arg);
-                pin.SetText_Back(pin.Text);
+                pin.Text = CallCore.Items[i - 2].Register ?? string.Empty;
             }
             // Missing argument pins are appended; inputs and outputs are numbered separately, 1,
             // 2, … within each group.

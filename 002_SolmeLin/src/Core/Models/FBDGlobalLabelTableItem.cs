@@ -241,6 +241,25 @@ namespace SolmeLin.Core.Models
                 return;
             }
 
+            // An empty address unbinds the entry, which keeps its label and comment (it gives its
+            // address up to another label).
+            if (string.IsNullOrEmpty(value))
+            {
+                if (core != null)
+                {
+                    parent.MoveLabel_Begin(this);
+                    label = Label;
+                    comment = Comment;
+                    core.PropertyChanged -= OnCorePropertyChanged;
+                    core.Comment = core.Alias = string.Empty;
+                    core = null;
+                    IvProp("Core");
+                    IvProp("Address");
+                    parent.MoveLabel_End(this);
+                }
+                return;
+            }
+
             if (parent.MoveLabel_Assert_Address(this, value) == false)
             {
                 return;

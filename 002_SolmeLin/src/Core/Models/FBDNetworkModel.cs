@@ -37,6 +37,7 @@ namespace SolmeLin.Core.Models
         {
             parent = _parent;
             core = _core;
+            comment = _core?.Description;
             id = _id;
             width = DefaultWidth;
             height = DefaultHeight;
@@ -75,7 +76,8 @@ namespace SolmeLin.Core.Models
         }
 
         /// <summary>
-        /// Setting the ladder network moves the blocks' ladder units (and their operands) into it.
+        /// Setting the ladder network moves the blocks' ladder units (and their operands) and the
+        /// comment into it.
         /// </summary>
         public LadderNetworkModel Core
         {
@@ -83,6 +85,8 @@ namespace SolmeLin.Core.Models
             set
             {
                 core = value;
+                if (core != null)
+                    core.Description = Comment;
                 foreach (FBDUnitModel unit in children)
                     if (unit.Core != null)
                         unit.Core.Parent = value;
@@ -100,17 +104,16 @@ namespace SolmeLin.Core.Models
         public Enum_FBDEditMode EditMode { get { return Enum_FBDEditMode.EM_ONLY_EDIT; } }
 
         /// <summary>
-        /// Kept in the ladder network's description, so it is saved with the program.
+        /// Also the ladder network's description, which the instruction list shows.
         /// </summary>
         public string Comment
         {
-            get { return core != null ? core.Description : (comment ?? string.Empty); }
+            get { return comment ?? string.Empty; }
             set
             {
+                comment = value;
                 if (core != null)
                     core.Description = value ?? string.Empty;
-                else
-                    comment = value;
                 IvProp("Comment");
             }
         }

@@ -77,6 +77,87 @@ namespace SolmeLin.Shell.Models
             Content = grid;
 
             tooltip = new FBDViewToolTip() { PlacementTarget = this, Placement = System.Windows.Controls.Primitives.PlacementMode.Mouse };
+            ContextMenu = _CreateContextMenu();
+        }
+
+        /// <summary>
+        /// The context menu: each item carries out its FBDContextMenuCommand on the selection
+        /// (FBDDiagramModel.Edit); Insert > Block places a block of the catalogue.
+        /// </summary>
+        private ContextMenu _CreateContextMenu()
+        {
+            MenuItem blocks = new MenuItem() { Header = "Block" };
+            foreach (var group in FBDUnitType.List.Where(t => t.Shape != Enum_FBDUnitShape.HLINE && t.Shape != Enum_FBDUnitShape.VLINE &&
+                t.E != Enum_FBDUnitType.CALL && t.E != Enum_FBDUnitType.CALLM).GroupBy(t => t.Name.Substring(0, 1)))
+            {
+                MenuItem letter = new MenuItem() { Header = group.Key };
+                foreach (FBDUnitType type in group)
+                    letter.Items.Add(_MenuItem(type.Name == type.E.ToString() ? type.Name : string.Format("{0} ({1})", type.Name, type.E), () => core.InsertU(type)));
+                blocks.Items.Add(letter);
+            }
+            ContextMenu menu = new ContextMenu();
+            menu.Items.Add(_MenuGroup("Insert", blocks, "AND", FBDContextMenuCommand.InsertAnd, "OR", FBDContextMenuCommand.InsertOr,
+                "Horizontal line", FBDContextMenuCommand.InsertHLine, "Vertical line", FBDContextMenuCommand.InsertVLine,
+                "Vertical line up", FBDContextMenuCommand.InsertVLineUp, "Row", FBDContextMenuCommand.InsertRow,
+                "Column", FBDContextMenuCommand.InsertColumn, "Network", FBDContextMenuCommand.InsertNetwork,
+                "Gate input", FBDContextMenuCommand.InsertBranch, "Subroutine call", FBDContextMenuCommand.InsertSubRoutine,
+                "Interrupt", FBDContextMenuCommand.InsertInteruption));
+            menu.Items.Add(_MenuGroup("Remove", "Selection", FBDContextMenuCommand.Remove, "Row", FBDContextMenuCommand.RemoveRow,
+                "Column", FBDContextMenuCommand.RemoveColumn, "Network", FBDContextMenuCommand.RemoveNetwork,
+                "Vertical line", FBDContextMenuCommand.RemoveVLine, "Gate input", FBDContextMenuCommand.RemoveRectValue));
+            menu.Items.Add(_MenuItem("Config…", FBDContextMenuCommand.Config));
+            menu.Items.Add(_MenuGroup("Show", "Address", FBDContextMenuCommand.ShowAddress, "Label", FBDContextMenuCommand.ShowLabel,
+                "Address and label", FBDContextMenuCommand.ShowBoth, "Label table", FBDContextMenuCommand.ShowLabelTable,
+                "Diagram comment", FBDContextMenuCommand.ShowDiagramComment, "Network comments", FBDContextMenuCommand.ShowNetworkComment));
+            menu.Items.Add(_MenuGroup("Book label", "Set / clear", FBDContextMenuCommand.BookLabelChange, "Remove all", FBDContextMenuCommand.BookLabelRemove,
+                "Previous", FBDContextMenuCommand.BookLabelUp, "Next", FBDContextMenuCommand.BookLabelDown));
+            menu.Items.Add(_MenuGroup("Convert", "Inverse", FBDContextMenuCommand.ConvertInv, "Immediate", FBDContextMenuCommand.ConvertImme));
+            return menu;
+        }
+
+        /// <summary>
+        /// A submenu of items given as menu items or as header and command pairs.
+        /// </summary>
+        private MenuItem _MenuGroup(string header, params object[] items)
+        {
+            MenuItem group = new MenuItem() { Header = header };
+            for (int i = 0; i < items.Length; i++)
+                group.Items.Add(items[i] as MenuItem ?? _MenuItem((string)items[i], (FBDContextMenuCommand)items[++i]));
+            return group;
+        }
+
+        private MenuItem _MenuItem(string header, FBDContextMenuCommand cmd)
+        {
+            return _MenuItem(header, () => core.Edit(cmd));
+        }
+
+        private MenuItem _MenuItem(string header, Func<bool> edit)
+        {
+            MenuItem item = new MenuItem() { Header = header };
+            item.Click += (s, e) => _Edit(edit);
+            return item;
+        }
+
+        /// <summary>
+        /// An edit on the selection; a selected network is scrolled into view.
+        /// </summary>
+        private void _Edit(Func<bool> edit)
+        {
+            if (core == null)
+                return;
+            CommitTextBox();
+            try
+            {
+                edit();
+            }
+            catch (FBDException ex)
+            {
+                App.IFParent?.ShowError(ex.Message);
+            }
+            FBDViewRowBlock title = core.Select.Status == Enum_FBDSelectStatus.CROSS ? core.Select.Owner?.ViewInfo?.TitleBlock : null;
+            if (title != null)
+                vpanel?.SetVerticalOffset(title.Start);
+            InvalidateVisual();
         }
 
         /// <summary>
@@ -274,6 +355,7 @@ namespace SolmeLin.Shell.Models
             switch (e.PropertyName)
             {
                 case "Comment":
+                case "BookLabel":
                 case "Labels":
                 case "Width":
                 case "Height":
@@ -557,6 +639,19 @@ namespace SolmeLin.Shell.Models
             _LinkStart(row, column);
         }
 
+        /// <summary>
+        /// A right click outside a wider selection selects its cell, which the context menu acts on.
+        /// </summary>
+        protected override void OnMouseRightButtonDown(MouseButtonEventArgs e)
+        {
+            base.OnMouseRightButtonDown(e);
+            FBDViewRowCore row;
+            FBDViewColumnCore column;
+            if (core != null && core.Select.Status != Enum_FBDSelectStatus.MULTIPLE && core.Select.Status != Enum_FBDSelectStatus.CROSS &&
+                _HitTest(e.GetPosition(this), out row, out column))
+                _Select(row, column, false);
+        }
+
         protected override void OnMouseMove(MouseEventArgs e)
         {
             base.OnMouseMove(e);
@@ -807,15 +902,7 @@ namespace SolmeLin.Shell.Models
         /// </summary>
         public void DeleteSelection()
         {
-            FBDSelectModel sel = core.Select;
-            List<FBDUnitModel> units = sel.SelectedItems.ToList();
-            if (units.Count == 0 || sel.Status == Enum_FBDSelectStatus.CROSS)
-                return;
-            FBDReplaceUnitCommand cmd = new FBDReplaceUnitCommand(sel.Owner);
-            foreach (FBDUnitModel unit in units)
-                cmd.Olds.Add(unit);
-            core.Execute(cmd);
-            cmd.SelectRedo();
+            core.Edit(FBDContextMenuCommand.Remove);
         }
 
         /// <summary>

@@ -501,12 +501,40 @@ namespace SolmeLin.Shell.Models
                             try { Label.ShowValue = Text; }
                             catch (Exception e) { Text = Label.ShowValue; App.IFParent.ShowError(e.Message); }
                         }
-                        if (Column.ID == 2) Label.Address = Text;
+                        if (Column.ID == 2) _SetAddress(network);
                         if (Column.ID == 3) Label.Comment = Text;
                     }
                     break;
             }
             iswriteupdate = false;
+        }
+        /// <summary>
+        /// An address another label is bound to goes to this label only when the user agrees in
+        /// the LabelReplaceDialog; the other label then keeps its name without an address.
+        /// </summary>
+        private void _SetAddress(FBDNetworkModel network)
+        {
+            IProjectModel project = network?.Project;
+            FBDGlobalLabelTableItem mine = (Label as FBDNetworkLabelTableItem)?.Core;
+            IValueInfo info = project?.ValueManager[Text];
+            FBDGlobalLabelTableItem other = info == null || info == project.ValueManager.EmptyInfo ? null :
+                project.LabelTable.Values.OfType<FBDGlobalLabelTableItem>().FirstOrDefault(l => l != mine && l.Core == info);
+            if (other != null)
+            {
+                bool yes = false;
+                Dialogs.LabelReplaceDialog dialog = new Dialogs.LabelReplaceDialog() { Label0 = Label, Label1 = other, Conruption = Dialogs.LabelReplaceConruption.Address };
+                dialog.Yes += (s, e) => { yes = true; dialog.Close(); };
+                dialog.No += (s, e) => dialog.Close();
+                dialog.ShowDialog();
+                dialog.Dispose();
+                if (!yes)
+                {
+                    Text = Label.Address;
+                    return;
+                }
+                other.Address = string.Empty;
+            }
+            Label.Address = Text;
         }
         /// <summary>
         /// Records the model's current text before editing starts, so that callers can compare it
