@@ -55,6 +55,16 @@ namespace SolmeLin.Tests.FBD
 		}
 
 		/// <summary>
+		/// Program > New program… of the FBD type and three networks: an FBD network on each.
+		/// </summary>
+		[Fact]
+		public void NewProgramHasAnFBDNetworkOnEachNetwork()
+		{
+			LadderDiagramModel program = new SolmeLin.Program.MainFacade().CreateProgram("Pump", LadderTypes.FBD, 3, string.Empty);
+			Assert.Equal(program.Children, program.FBD.Children.Select(n => n.Core));
+		}
+
+		/// <summary>
 		/// A project saved and opened again: its FBD main program keeps its blocks, and its CALL of
 		/// Sub, which is loaded after it, finds Sub and gives the argument pins their kinds.
 		/// </summary>

@@ -140,7 +140,7 @@ namespace SolmeLin.Core.Models
 
         private ErrorType Compile()
         {
-            if (parent.Parent?.FBD != null)
+            if (parent.Parent?.LadderType == LadderTypes.FBD)
                 return CompileFBD(parent.Parent.FBD);
             int width = parent.Width;
             List<LadderUnitModel> units = parent.Children.Where(u => u.X >= 0 && u.X < width).ToList();

@@ -100,7 +100,7 @@ namespace SolmeLin.Core.Models
         }
 
         /// <summary>
-        /// An SFC diagram gets its chart when it becomes one, an FBD diagram its blocks.
+        /// An SFC diagram gets its chart when it becomes one.
         /// </summary>
         public LadderTypes LadderType
         {
@@ -109,15 +109,22 @@ namespace SolmeLin.Core.Models
             {
                 laddertype = value;
                 if (laddertype == LadderTypes.SFC && sfcladder == null) sfcladder = new SFCLadderModel(this);
-                if (laddertype == LadderTypes.FBD && fbd == null) fbd = new FBDDiagramModel(this);
                 InvokePropertyChanged("LadderType");
             }
         }
 
         /// <summary>
-        /// The FBD networks, one for each network; null unless the diagram is an FBD diagram.
+        /// The FBD networks, one for each network, made when an FBD diagram first needs them (so
+        /// after the networks it is made with); null for a diagram that never was one.
         /// </summary>
-        public FBDDiagramModel FBD { get { return fbd; } }
+        public FBDDiagramModel FBD
+        {
+            get
+            {
+                if (fbd == null && laddertype == LadderTypes.FBD) fbd = new FBDDiagramModel(this);
+                return fbd;
+            }
+        }
 
         /// <summary>
         /// The SFC chart; null unless the diagram is an SFC diagram.
