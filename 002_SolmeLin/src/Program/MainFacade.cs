@@ -399,8 +399,8 @@ namespace SolmeLin.Program
         /// <summary>
         /// Edits a copy of the unit in the dialog of its kind; on the dialog's OK the copy takes
         /// the unit's place in its network (or as its FBD block's core), otherwise it is dropped.
-        /// Units of other kinds have no dialog. While the programs are simulated, the unit's operands are shown for writing
-        /// instead.
+        /// Units of other kinds have no dialog. While the programs are simulated, the unit's
+        /// operands are shown for writing instead.
         /// </summary>
         public override void ShowElementPropertyDialog(LadderUnitModel unit)
         {
