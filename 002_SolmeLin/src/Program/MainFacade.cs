@@ -72,7 +72,7 @@ namespace SolmeLin.Program
         {
             try
             {
-                Replace(() => Load(path), path);
+                Replace(() => Load(path, this), path);
             }
             catch (Exception e)
             {
@@ -81,11 +81,23 @@ namespace SolmeLin.Program
             }
         }
 
-        private ProjectModel Load(string path)
+        /// <summary>
+        /// The project in the file, on the façade's value manager (or, with none, on one of its
+        /// own); a project whose file can't be read is let go before the error goes on.
+        /// </summary>
+        private static ProjectModel Load(string path, IInteractionFacade ifparent)
         {
-            ProjectModel project = new ProjectModel(this);
-            using (BinaryReader reader = new BinaryReader(File.OpenRead(path)))
-                project.Load(reader);
+            ProjectModel project = new ProjectModel(ifparent);
+            try
+            {
+                using (BinaryReader reader = new BinaryReader(File.OpenRead(path)))
+                    project.Load(reader);
+            }
+            catch
+            {
+                project.Dispose();
+                throw;
+            }
             return project;
         }
 
@@ -238,9 +250,7 @@ namespace SolmeLin.Program
                 NewPLSParamsFuncDialog dialog = new NewPLSParamsFuncDialog(this, unit.Type);
                 dialog.Ensure += (s, e) => { func = NewPLSParamsFunc(unit.Type, dialog.NewFuncName, dialog.FuncBlockName); dialog.Close(); };
                 dialog.Cancel += (s, e) => dialog.Close();
-                Window owner = Application.Current?.MainWindow;
-                if (owner != null && owner.IsVisible) dialog.Owner = owner;
-                dialog.ShowDialog();
+                ShowOwned(dialog);
                 dialog.Dispose();
             }
             if (func != null) Main?.OpenFuncBlock(func.Model, func.FuncHeader.IndexStart);
@@ -304,12 +314,8 @@ namespace SolmeLin.Program
             CompareProjectModel snapshot;
             try
             {
-                using (ProjectModel other = new ProjectModel(null))
-                {
-                    using (BinaryReader reader = new BinaryReader(File.OpenRead(path)))
-                        other.Load(reader);
+                using (ProjectModel other = Load(path, null))
                     snapshot = new CompareProjectModel(other);
-                }
             }
             catch (Exception e)
             {
@@ -354,14 +360,36 @@ namespace SolmeLin.Program
         /// </summary>
         private LocalizedMessageResult Show(string message, MessageBoxButton button, MessageBoxImage image)
         {
-            Window owner = Application.Current?.MainWindow;
-            MessageBoxResult result = owner != null && owner.IsVisible
+            Window owner = Owner;
+            MessageBoxResult result = owner != null
                 ? MessageBox.Show(owner, message, "SolmeLin", button, image)
                 : MessageBox.Show(message, "SolmeLin", button, image);
             return (LocalizedMessageResult)result;
         }
 
         #endregion
+
+        /// <summary>
+        /// The main window while it is shown, which dialogs and message boxes belong to.
+        /// </summary>
+        private static Window Owner
+        {
+            get
+            {
+                Window owner = Application.Current?.MainWindow;
+                return owner != null && owner.IsVisible ? owner : null;
+            }
+        }
+
+        /// <summary>
+        /// Shows the dialog modally, over the main window when that is shown.
+        /// </summary>
+        private static void ShowOwned(Window dialog)
+        {
+            Window owner = Owner;
+            if (owner != null) dialog.Owner = owner;
+            dialog.ShowDialog();
+        }
 
         /// <summary>
         /// Cuts icon number iconIndex out of the toolbar strip, shown at width × height.
@@ -480,9 +508,7 @@ namespace SolmeLin.Program
                 OpenPLSParamsFunc(unit);
                 return;
             }
-            Window owner = Application.Current?.MainWindow;
-            if (owner != null && owner.IsVisible) dialog.Owner = owner;
-            dialog.ShowDialog();
+            ShowOwned(dialog);
             ((IDisposable)dialog).Dispose();
             if (ensured)
             {
@@ -539,9 +565,7 @@ namespace SolmeLin.Program
             if (values.Count == 0) return;
             CustomDialog dialog = values.Count == 1
                 ? new ValueModifyDialog(values[0]) : (CustomDialog)new ValueMultiplyModifyDialog(values);
-            Window owner = Application.Current?.MainWindow;
-            if (owner != null && owner.IsVisible) dialog.Owner = owner;
-            dialog.ShowDialog();
+            ShowOwned(dialog);
             ((IDisposable)dialog).Dispose();
         }
 
