@@ -176,11 +176,19 @@ namespace SolmeLin.Core.Models
         }
 
         /// <summary>
+        /// The addresses with a comment or an alias, which the project file keeps.
+        /// </summary>
+        private IEnumerable<ValueInfo> Named
+        {
+            get { return infos.Values.Where(vi => vi.Comment.Length > 0 || vi.Alias.Length > 0); }
+        }
+
+        /// <summary>
         /// Writes the comments and aliases; addresses without either are left out.
         /// </summary>
         public void Save(XElement xele)
         {
-            foreach (ValueInfo info in infos.Values.Where(vi => vi.Comment.Length > 0 || vi.Alias.Length > 0))
+            foreach (ValueInfo info in Named)
             {
                 XElement xinfo = new XElement("Value");
                 xinfo.SetAttributeValue("Name", info.Name);
@@ -206,7 +214,7 @@ namespace SolmeLin.Core.Models
         /// </summary>
         public void Save(BinaryWriter writer)
         {
-            ValueInfo[] named = infos.Values.Where(vi => vi.Comment.Length > 0 || vi.Alias.Length > 0).ToArray();
+            ValueInfo[] named = Named.ToArray();
             writer.Write(named.Length);
             foreach (ValueInfo info in named)
             {
