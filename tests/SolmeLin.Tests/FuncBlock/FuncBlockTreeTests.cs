@@ -1,5 +1,6 @@
 using System.Linq;
 using SolmeLin.Core.Models;
+using SolmeLin.Shell.Models;
 using Xunit;
 using Block = SolmeLin.Core.Models.FuncBlock;
 
@@ -113,6 +114,15 @@ namespace SolmeLin.Tests.FuncBlock
 			Assert.Equal(new[] { "F", "M1", "???", "D10" }, unit.InstArgs);
 			Assert.Equal("STRING BOOL FLOAT UDWORD", string.Join(" ", unit.Children.Select(c => c.Type)));
 			Assert.Throws<ValueParseException>(() => unit.Parse(new[] { "F", "M1", "K1", "D10" }));
+		}
+
+		[Fact]
+		public void RenameFindsEveryWholeUseOfTheWordEvenSideBySide()
+		{
+			string text = "\tW[0] = cnt*cnt + cnt2;\n";
+			HintLayerSurrounding info = new HintLayerSurrounding(text, text.IndexOf("cnt"), null);
+			Assert.Equal("cnt", info.Word);
+			Assert.Equal(new[] { 8, 12 }, info.Uses(text));
 		}
 	}
 }

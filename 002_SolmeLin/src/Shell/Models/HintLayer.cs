@@ -404,21 +404,15 @@ namespace SolmeLin.Shell.Models
                             {
                                 text = info.Text.Substring(block.IndexStart, block.IndexEnd - block.IndexStart);
                             }
-                            // Word holds only letters, digits and '_', so it goes into the pattern
-                            // unescaped. A non-word character is required on each side, so an
-                            // occurrence at the very start or end of the text is not matched. The
-                            // +1 below skips the leading delimiter: with the scope at 100, " x="
-                            // matching at index 1 gives a segment at 102.
-                            Regex regex = new Regex(string.Format(@"[^\w]{0:s}[^\w]", info.Word));
-                            for (Match match = regex.Match(text); match.Success; match = match.NextMatch())
+                            foreach (int index in info.Uses(text))
                             {
                                 if (foundvirtual)
                                 {
-                                    varsegments.Add(new UserSegment(fh.IndexStart + match.Index + 1, info.Word.Length));
+                                    varsegments.Add(new UserSegment(fh.IndexStart + index, info.Word.Length));
                                 }
                                 else
                                 {
-                                    varsegments.Add(new UserSegment(block.IndexStart + match.Index + 1, info.Word.Length));
+                                    varsegments.Add(new UserSegment(block.IndexStart + index, info.Word.Length));
                                 }
                             }
                         }

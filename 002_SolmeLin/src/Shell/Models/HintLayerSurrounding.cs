@@ -1,6 +1,8 @@
 namespace SolmeLin.Shell.Models
 {
     using System;
+    using System.Collections.Generic;
+    using System.Text.RegularExpressions;
     using SolmeLin.Core.Models;
 
     /// <summary>
@@ -100,6 +102,19 @@ namespace SolmeLin.Shell.Models
             word = text.Substring(start, end - start);
 
             block = _block;
+        }
+
+        /// <summary>
+        /// Where the word stands in the text, each use with a non-word character on each side;
+        /// the characters beside it are only looked at, so a use right after another is found too,
+        /// and one at the very start or end of the text is not. Word holds only letters, digits
+        /// and '_', so it goes into the pattern unescaped.
+        /// </summary>
+        public IEnumerable<int> Uses(string _text)
+        {
+            Regex regex = new Regex(string.Format(@"(?<=[^\w]){0:s}(?=[^\w])", word));
+            for (Match match = regex.Match(_text); match.Success; match = match.NextMatch())
+                yield return match.Index;
         }
     }
 }
