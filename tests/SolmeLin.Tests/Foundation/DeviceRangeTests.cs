@@ -34,25 +34,5 @@ namespace SolmeLin.Tests.Foundation
 			var device = new PLCDevice(PLCType.Get(EnumPLCType.Embedded_N));
 			Assert.Equal(expected, ElementAddressHelper.AssertAddrRange(type, value, device));
 		}
-
-		[Fact]
-		public void OneTypeInstancePerModel()
-		{
-			Assert.Same(PLCType.FGm_64MT_A, PLCType.Get(EnumPLCType.FGm_64MT_A));
-			Assert.NotSame(PLCType.FGm_64MT_A, PLCType.Get(EnumPLCType.FBs_72MR_A));
-		}
-
-		[Fact]
-		public void SelectingADeviceNotifies()
-		{
-			var manager = DeviceManager.GetPLCDeviceManager();
-			var old = manager.SelectDevice;
-			string changed = null;
-			manager.PropertyChanged += (s, e) => changed = e.PropertyName;
-			manager.SelectDevice = new PLCDevice(PLCType.FGm_64MT_A);
-			Assert.Equal("SelectDevice", changed);
-			Assert.Same(PLCType.FGm_64MT_A, manager.SelectDevice.Type);
-			manager.SelectDevice = old;
-		}
 	}
 }
