@@ -2,7 +2,7 @@
  * Stand-in for simulib.h, the header of the simulator's runtime (the simulator DLL), which can't be had.
  * It declares what the C that InstHelper.InstToSimuCode writes uses:
  * the soft-element memory, the runtime's hooks and the helpers of the plain C instructions.
- * Declarations only: the generated C is checked with gcc -fsyntax-only, not run.
+ * Declarations only: the generated C is checked with gcc -fsyntax-only, or run beside a test's definitions.
  */
 #ifndef SIMULIB_H
 #define SIMULIB_H

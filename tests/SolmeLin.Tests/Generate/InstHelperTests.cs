@@ -12,8 +12,8 @@ namespace SolmeLin.Tests.Generate
 {
 	/// <summary>
 	/// C generation for simulation and download, checked with gcc -fsyntax-only against the
-	/// stand-in headers in stubs/CHeaders. The SFC host registers no operand, so the SFC units
-	/// run under Mono.
+	/// stand-in headers in stubs/CHeaders, once also linked and run. The SFC host registers no
+	/// operand, so the SFC units run under Mono.
 	/// </summary>
 	[Collection(SFCTestHost.Alone.Name)]
 	public class InstHelperTests
@@ -151,12 +151,75 @@ namespace SolmeLin.Tests.Generate
 			File.Delete(cfile);
 		}
 
+		/// <summary>
+		/// gcc links the files and runs the program; its output.
+		/// </summary>
+		private static string Run(params string[] cfiles)
+		{
+			string exe = Path.Combine(Path.GetTempPath(), "simu_run");
+			ProcessStartInfo info = new ProcessStartInfo("gcc", string.Format("-o \"{0}\" -I \"{1}\" \"{2}\" -lm", exe, Headers, string.Join("\" \"", cfiles)));
+			info.UseShellExecute = false;
+			info.RedirectStandardError = true;
+			using (Process gcc = Process.Start(info))
+			{
+				string errors = gcc.StandardError.ReadToEnd();
+				gcc.WaitForExit();
+				Assert.True(gcc.ExitCode == 0, errors);
+			}
+			info = new ProcessStartInfo(exe) { UseShellExecute = false, RedirectStandardOutput = true };
+			using (Process run = Process.Start(info))
+			{
+				string output = run.StandardOutput.ReadToEnd();
+				run.WaitForExit();
+				File.Delete(exe);
+				return output;
+			}
+		}
+
 		private static string Write(string name, Action<StreamWriter> write)
 		{
 			string cfile = Path.Combine(Path.GetTempPath(), name);
 			using (StreamWriter sw = new StreamWriter(cfile))
 				write(sw);
 			return cfile;
+		}
+
+		/// <summary>
+		/// LD X0; CALLM Calc D70 D72, where Calc of a function block sets its second argument to
+		/// its first plus 1: simu.c, with the block's code, passes gcc, and run beside a stand-in
+		/// of the simulator with X0 on and D70 = 4 it gives D72 = 5.
+		/// </summary>
+		[Fact]
+		public void ACALLMRunsTheFunctionOfItsBlockOnItsOperands()
+		{
+			FuncBlockModel block = new FuncBlockModel(project, "Block");
+			block.BuildAll("void Calc(WORD a, WORD b)\n{\n\tb[0] = a[0] + 1;\n}\n");
+			project.FuncBlocks.Add(block);
+			LadderNetworkModel network = main.Children[0];
+			LadderUnitModel callm = LadderUnitModel.Create(network, LadderUnitModel.Types.CALLM);
+			callm.Parse(block.Funcs.Single(), new[] { "Calc", "D70", "D72" }, LadderUnitModel.Types.CALLM);
+			callm.X = network.Width - 1;
+			network.Add(callm);
+			for (int x = 0; x < callm.X; x++)
+			{
+				LadderUnitModel unit = LadderUnitModel.Create(network, x == 0 ? LadderUnitModel.Types.LD : LadderUnitModel.Types.HLINE);
+				if (x == 0) unit.Parse(new[] { "X0" });
+				unit.X = x;
+				network.Add(unit);
+			}
+			string cfile = Write("simu_callm.c", sw => InstHelper.InstToSimuCode(sw, project, InstHelper.GatherNetworks(project)));
+			string driver = Write("simu_driver.c", sw => sw.Write(
+				"#include <stdio.h>\n#include \"simulib.h\"\n"
+				+ "int8_t XBit[256], YBit[256], MBit[8192], SBit[1024], CBit[256], TBit[256];\n"
+				+ "int16_t DWord[8192], TVWord[256], CVWord[200], AIWord[256], AOWord[256], VWord[8], ZWord[8];\n"
+				+ "int32_t CVDoubleWord[56];\nchar rtmode;\nint32_t _stl_flag;\nint8_t _callret;\nFILE* f;\n"
+				+ "void InitStackStart(void) {}\nvoid SetStackLimit(int size) {}\nvoid _crst(int16_t start, int16_t count) {}\n"
+				+ "void callinto(void) {}\nvoid callleave(void) {}\nvoid WDTEnable(int time) {}\nvoid SetTOFEnable(int timer, int enable) {}\n"
+				+ "void _bpcheck(int index) {}\nvoid ClearEdge(void);\nvoid RunLadder(void);\n"
+				+ "int main(void) { ClearEdge(); XBit[0] = 1; DWord[70] = 4; RunLadder(); printf(\"%d\", DWord[72]); return 0; }\n"));
+			Assert.Equal("5", Run(cfile, driver));
+			AssertCompiles(cfile);
+			File.Delete(driver);
 		}
 
 		[Fact]

@@ -435,6 +435,7 @@ namespace SolmeLin.Core.Generate
                 sw.Write("{1} void {0}();\n", atch.CName, simumode ? "" : "extern");
             foreach (var hscs in hscss)
                 sw.Write("{1} void {0}();\n", hscs.CName, simumode ? "" : "extern");
+            sw.Write(_FuncDecls(project));
             sw.Write("extern int32_t _stl_flag;\n");
             if (hasist)
             {
@@ -668,6 +669,7 @@ namespace SolmeLin.Core.Generate
                             sw.Write("extern void {0:s}();\n", atch.CName);
                         foreach (var hscs in hscss)
                             sw.Write("extern void {0:s}();\n", hscs.CName);
+                        sw.Write(_FuncDecls(project));
                     }
                     sw.Write(inst.Diagram.ToCFunc());
                     sw.Write("\n{\n");

@@ -789,8 +789,10 @@ namespace SolmeLin.Core.Generate
                     else
                         sw.Write("if ({0}) {1}();\n", cond, x);
                     return true;
+                // A function of a function block takes each operand by address.
                 case "CALLM":
-                    sw.Write("if ({0}) {1}();\n", cond, x);
+                    sw.Write("if ({0}) {1}({2});\n", cond, x, string.Join(", ", inst.ProtoType?.Children.Skip(1)
+                        .Select((v, i) => _Pointer(inst[i + 2], _CType(v.Type))) ?? new string[0]));
                     return true;
                 case "RET":
                     // A routine leaves the simulator's call record on its way out, RunLadder has none.

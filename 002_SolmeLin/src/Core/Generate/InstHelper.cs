@@ -4,6 +4,7 @@ using System.Linq;
 using SolmeLin.Core.Models;
 using System.IO;
 using SolmeLin.Shell.Properties;
+using SolmeLin.Utility;
 
 namespace SolmeLin.Core.Generate
 {
@@ -107,6 +108,9 @@ namespace SolmeLin.Core.Generate
             sw.Write("#define likely(x) (x)\r\n");
             sw.Write("#define unlikely(x) (x)\r\n");
             sw.Write("extern FILE* f;\n");
+            // The code of the function blocks comes first, where the CALLMs of the ladder find it.
+            foreach (FuncBlockModel block in project.FuncBlocks.OfType<FuncBlockModel>())
+                sw.Write("{0}\n", block.Code);
             _InstToCCode(sw, project, networks, true);
         }
 
@@ -125,6 +129,22 @@ namespace SolmeLin.Core.Generate
             sw.Write("#define likely(x) __builtin_expect(!!(x),1)\r\n");
             sw.Write("#define unlikely(x) __builtin_expect(!!(x),0)\r\n");
             _InstToCCode(sw, project, networks, false);
+            // Each function block goes into a file of its own in downg, beside those of the routines.
+            foreach (FuncBlockModel block in project.FuncBlocks.OfType<FuncBlockModel>())
+            {
+                string cfile_name = string.Format("{0}\\downg\\downc_fb{1}.c", FileHelper.AppRootPath, cfiles.Count());
+                cfiles.Add(cfile_name);
+                File.WriteAllText(cfile_name, "#include <stdint.h>\n#include <stdlib.h>\n#include <math.h>\n#include \"downlib.h\"\n#include \"downf.h\"\n#include \"downc.h\"\n" + block.Code);
+            }
+        }
+
+        /// <summary>
+        /// The heads of the functions of the project's function blocks, each as a declaration.
+        /// </summary>
+        private static string _FuncDecls(IProjectModel project)
+        {
+            return string.Concat(project.FuncBlocks.OfType<FuncBlockModel>().SelectMany(b => b.Root.Childrens.OfType<FuncBlock_FuncHeader>()
+                .Select(h => b.Code.Substring(h.IndexStart, h.IndexEnd - h.IndexStart + 1) + ";\n")));
         }
 
         /// <summary>
