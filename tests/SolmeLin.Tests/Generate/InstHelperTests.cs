@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using SolmeLin.Core.Generate;
 using SolmeLin.Core.Models;
+using SolmeLin.Shell.Models;
 using SolmeLin.Tests.SFC;
 using Xunit;
 
@@ -220,6 +221,41 @@ namespace SolmeLin.Tests.Generate
 			Assert.Equal("5", Run(cfile, driver));
 			AssertCompiles(cfile);
 			File.Delete(driver);
+		}
+
+		private class Host : SFCTestHost
+		{
+			public string Error;
+			public override LocalizedMessageResult ShowError(string message) { Error = message; return LocalizedMessageResult.OK; }
+		}
+
+		/// <summary>
+		/// A step command that builds no unit (a timer is TV, FOO is no instruction) puts its step
+		/// in error, and the chart is refused with the fault shown; TON TV0 K10 and OUT Y1 give C
+		/// that gcc accepts.
+		/// </summary>
+		[Fact]
+		public void AStepCommandThatBuildsNoUnitRefusesTheChart()
+		{
+			Host host = new Host();
+			host.Project.MainDiagram.LadderType = LadderTypes.SFC;
+			SFCLadderModel chart = host.Project.MainDiagram.SFCLadder;
+			SFCStateModel step = null;
+			Func<string, PLCInstNetwork[]> gather = commands =>
+			{
+				if (step != null) chart.Remove(step);
+				step = new SFCStateModel(chart);
+				step.SID = 0;
+				step.AddOutput(0, "X1", commands);
+				chart.Add(step);
+				return InstHelper.GatherNetworks(host.Project);
+			};
+			Assert.Null(gather("TON T0 K10,FOO Y1"));
+			Assert.Equal(SFCUnitModel.Status.Error, step.CheckStatus);
+			Assert.Null(gather("OUT Y1,FOO Y1"));
+			Assert.Contains("FOO", host.Error);
+			PLCInstNetwork[] networks = gather("TON TV0 K10,OUT Y1");
+			AssertCompiles(Write("simu_step.c", sw => InstHelper.InstToSimuCode(sw, host.Project, networks)));
 		}
 
 		[Fact]

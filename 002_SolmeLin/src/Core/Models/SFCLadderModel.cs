@@ -401,8 +401,12 @@ namespace SolmeLin.Core.Models
                         error = Message("合并下方缺少目标。", "The merge leads nowhere.");
                 }
                 foreach (SFCUnitOutput output in unit.Outputs)
+                {
                     if (output.Condition != null && output.Condition.Text.Length > 0)
                         error = error ?? ExprError(output.Condition);
+                    foreach (SFCOutputCommand command in output.Outputs)
+                        error = error ?? CommandError(command);
+                }
                 unit.SetCheckResult(error != null ? SFCUnitModel.Status.Error : SFCUnitModel.Status.Accept, error);
             }
         }
@@ -412,6 +416,23 @@ namespace SolmeLin.Core.Models
             if (expr == null)
                 return Message("缺少条件。", "The condition is missing.");
             return expr.Errors.FirstOrDefault()?.Message;
+        }
+
+        /// <summary>
+        /// Why a command builds no unit, null when it builds one.
+        /// </summary>
+        private static string CommandError(SFCOutputCommand command)
+        {
+            try
+            {
+                command.UnitCreate();
+            }
+            catch (SFCActionException e)
+            {
+                return e.Message;
+            }
+            command.UnitFree();
+            return null;
         }
 
         private static string Message(string zh, string en)
