@@ -55,6 +55,20 @@ namespace SolmeLin.Tests.FBD
 		}
 
 		/// <summary>
+		/// LD X9 into OUT Q3: the pins show their errors, and the network is refused.
+		/// </summary>
+		[Fact]
+		public void PinInErrorMakesItsNetworkInvalid()
+		{
+			FBDNetworkModel net = NewDiagram().Children[0];
+			Add(net, Type(Enum_FBDUnitType.LD), 0, 0, null, null, "X9");
+			Add(net, FBDUnitType.OUT, 1, 0, null, null, "Q3");
+			InstructionNetworkModel network = net.Parent.Core.Inst.Children.Single();
+			network.Update();
+			Assert.True(network.Invalid);
+		}
+
+		/// <summary>
 		/// Program > New program… of the FBD type and three networks: an FBD network on each.
 		/// </summary>
 		[Fact]

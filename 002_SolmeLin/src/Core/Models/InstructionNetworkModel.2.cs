@@ -248,7 +248,7 @@ namespace SolmeLin.Core.Models
 
         /// <summary>
         /// A network of an FBD diagram gives what the FBD network of its index generates; a
-        /// network that has none gives nothing.
+        /// network that has none gives nothing. A pin whose operand is in error makes it invalid.
         /// </summary>
         private ErrorType CompileFBD(FBDDiagramModel fbd)
         {
@@ -257,6 +257,8 @@ namespace SolmeLin.Core.Models
             FBDLogicalGraphError fault = network.GenInst(code);
             if (fault != null)
                 return fault == FBDLogicalGraphError.Short ? ErrorType.Short : fault == FBDLogicalGraphError.Open ? ErrorType.Open : ErrorType.HybridLink;
+            if (network.Children.Any(u => u.Children.Any(v => v.Error != null)))
+                return ErrorType.Special;
             if (code.Count == 0)
                 return network.Children.Any() ? ErrorType.Open : ErrorType.Empty;
             return ErrorType.None;
