@@ -127,6 +127,19 @@ namespace SolmeLin.Tests.FBD
 			Assert.Same(FBDLogicalGraphError.Open, net.GenInst(new List<PLCInstruction>()));
 		}
 
+		/// <summary>
+		/// X0 into an AND whose second input is not wired, into Y0: the circuit is open.
+		/// </summary>
+		[Fact]
+		public void UnwiredGateInputIsOpen()
+		{
+			FBDNetworkModel net = NewDiagram().Children[0];
+			Add(net, Type(Enum_FBDUnitType.LD), 0, 0, null, null, "X0");
+			Add(net, FBDUnitType.AND, 1, 1);
+			Add(net, FBDUnitType.OUT, 2, 0, null, null, "Y0");
+			Assert.Same(FBDLogicalGraphError.Open, net.GenInst(new List<PLCInstruction>()));
+		}
+
 		[Fact]
 		public void NetworkSavesAndLoadsToAnEqualOne()
 		{

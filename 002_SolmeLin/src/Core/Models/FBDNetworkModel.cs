@@ -540,8 +540,8 @@ namespace SolmeLin.Core.Models
 
         /// <summary>
         /// Generates the network's output instructions in data-flow order and returns null, or
-        /// returns the first wiring error: a line that feeds itself (Short) or an output block
-        /// whose input line carries nothing (Open).
+        /// returns the first wiring error: a line that feeds itself (Short) or an input of an
+        /// output block, a gate or a routed block whose line carries nothing (Open).
         /// </summary>
         public FBDLogicalGraphError GenInst(IList<PLCInstruction> insts)
         {
@@ -551,7 +551,7 @@ namespace SolmeLin.Core.Models
             FBDLogicalGraphError error = lgvs.Select(v => v.Error).FirstOrDefault(e => e != null);
             foreach (FBDLogicalGraphVertex lgv in lgvs)
                 foreach (FBDLogicalGraphEdge lge in lgv.BackEdges)
-                    if (error == null && _IsOutput(lge.Unit) && lge.From.Expr == null)
+                    if (error == null && (_IsOutput(lge.Unit) || lge.Unit.Type.IsBranchInputBase() || lge.Unit.Type.IsRoutedBase()) && lge.From.Expr == null)
                         error = lge.Error = FBDLogicalGraphError.Open;
             if (error == null)
             {
