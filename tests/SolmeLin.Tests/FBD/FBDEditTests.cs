@@ -100,6 +100,23 @@ namespace SolmeLin.Tests.FBD
 			Assert.Null(net.GetChild(1, 1));
 		}
 
+		/// <summary>
+		/// A network inserted and undone, then one removed: the program keeps one network for
+		/// each FBD network.
+		/// </summary>
+		[Fact]
+		public void InsertingAndRemovingNetworksKeepsTheProgramsNetworks()
+		{
+			FBDDiagramModel diagram = NewDiagram(2);
+			diagram.Select.SelectClick(diagram.Children[0], 0, 0);
+			Assert.True(diagram.Edit(FBDContextMenuCommand.InsertNetwork));
+			diagram.Undo();
+			Assert.Equal(2, diagram.Core.Children.Count);
+			diagram.Select.SelectClick(diagram.Children[1], 0, 0);
+			Assert.True(diagram.Edit(FBDContextMenuCommand.RemoveNetwork));
+			Assert.Equal(diagram.Core.Children, diagram.Children.Select(n => n.Core));
+		}
+
 		private static IEnumerable<string> Compile(FBDNetworkModel net)
 		{
 			List<PLCInstruction> insts = new List<PLCInstruction>();

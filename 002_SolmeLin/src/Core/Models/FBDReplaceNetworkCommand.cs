@@ -151,15 +151,18 @@ namespace SolmeLin.Core.Models
                 parent.Children.Add(lst[k]);
             }
             
-            //romcore中网络数量不足时，增加对应个数
+            //romcore中网络数量不足时，增加对应个数；多出时，删去末尾多余的
             if(parent.Core != null)
             {
                 // The core may have fewer network slots than the diagram now holds; the missing
-                // ones are appended so that the index k below stays in range.
+                // ones are appended so that the index k below stays in range, and surplus ones
+                // are dropped from the end so that the counts stay equal.
                 if(parent.Core.Children.Count() < lst.Count)
                 {
                     parent.Core.AddNMore(parent.Core.Children.Count(), lst.Count() - parent.Core.Children.Count());
                 }
+                while (parent.Core.Children.Count > lst.Count)
+                    parent.Core.Children.RemoveAt(lst.Count);
                 for (k = 0; k < lst.Count(); ++k)
                 {
                     lst[k].Core = parent.Core.Children[k];
@@ -224,13 +227,15 @@ namespace SolmeLin.Core.Models
                 parent.Children.Add(lst[k]);
             }
 
-            //romcore中网络数量不足时，增加对应个数
+            //romcore中网络数量不足时，增加对应个数；多出时，删去末尾多余的
             if (parent.Core != null)
             {
                 if (parent.Core.Children.Count() < lst.Count)
                 {
                     parent.Core.AddNMore(parent.Core.Children.Count(), lst.Count() - parent.Core.Children.Count());
                 }
+                while (parent.Core.Children.Count > lst.Count)
+                    parent.Core.Children.RemoveAt(lst.Count);
                 for (k = 0; k < lst.Count(); ++k)
                 {
                     lst[k].Core = parent.Core.Children[k];
