@@ -117,6 +117,33 @@ namespace SolmeLin.Tests.FBD
 			Assert.Equal(diagram.Core.Children, diagram.Children.Select(n => n.Core));
 		}
 
+		/// <summary>
+		/// Config… on a CALL of SubA with D10, M10: the dialog's copy, given D20, M20, takes the
+		/// block's place, and Undo gives D10, M10 back.
+		/// </summary>
+		[Fact]
+		public void ConfigOfACallKeepsTheDialogsRegisters()
+		{
+			FBDDiagramModel diagram = NewDiagram();
+			ProjectModel project = (ProjectModel)App.IFParent.Project;
+			LadderDiagramModel sub = new LadderDiagramModel(project, "SubA");
+			project.Diagrams.Add(sub);
+			sub.Args.Add(new LadderDiagramArgument { Name = "a", ValueType = ValueModel.Types.WORD, IOAccessable = IOAccessables.Input });
+			sub.Args.Add(new LadderDiagramArgument { Name = "b", ValueType = ValueModel.Types.BOOL, IOAccessable = IOAccessables.W });
+			FBDCALLModel call = (FBDCALLModel)Add(diagram.Children[0], Type(Enum_FBDUnitType.CALL), 2, 0);
+			call.CallName = "SubA";
+			call.Children[2].Text = "D10";
+			call.Children[3].Text = "M10";
+			CALLModel edit = call.CallCore.Clone();
+			edit.Items[0].Register = "D20";
+			edit.Items[1].Register = "M20";
+			diagram.Execute(new FBDReplaceUnitCoreCommand(call, call.Core, edit));
+			Assert.Equal(new[] { "D20", "M20" }, call.CallCore.Items.Select(i => i.Register));
+			Assert.Equal(new[] { "D20", "M20" }, call.Children.Skip(2).Select(v => v.Text));
+			diagram.Undo();
+			Assert.Equal(new[] { "D10", "M10" }, call.Children.Skip(2).Select(v => v.Text));
+		}
+
 		private static IEnumerable<string> Compile(FBDNetworkModel net)
 		{
 			List<PLCInstruction> insts = new List<PLCInstruction>();

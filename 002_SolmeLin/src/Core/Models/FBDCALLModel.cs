@@ -59,6 +59,9 @@ namespace SolmeLin.Core.Models
 
         protected override void _SetCore(LadderUnitModel value)
         {
+            // The pins write their texts into the core as it is bound and as they get their
+            // kinds: the core's own registers are taken first.
+            string[] registers = (value as CALLModel)?.Items.Select(e => e.Register).ToArray();
             base._SetCore(value);
             if (CallCore is null)
                 return;
@@ -91,7 +94,7 @@ namespace SolmeLin.Core.Models
                 if (pin.Format == null)
                     pin.Format = _ArgFormat(pin.ID, arg, ref stackCount, ref nonstackCount);
                 pin.VF = CALLModel.GetValueFormat(arg);
-                pin.Text = CallCore.Items[i - 2].Register ?? string.Empty;
+                pin.Text = registers.ElementAtOrDefault(i - 2) ?? string.Empty;
             }
             // Missing argument pins are appended; inputs and outputs are numbered separately, 1,
             // 2, … within each group.
@@ -100,7 +103,6 @@ namespace SolmeLin.Core.Models
                 int frontc = Children.Count();
                 // 增添变量
                 var arg = Called.Args[frontc - 2];
-                var ele = CallCore.Items[frontc - 2];
                 // New pin ID equals its list index; its default Y equals the index unless a Y read
                 // on load overrides it.
                 FBDValueModel fbdValue = new FBDValueModel(this, frontc, 0, frontc);
@@ -108,7 +110,7 @@ namespace SolmeLin.Core.Models
                 fbdValue.Format = _ArgFormat(fbdValue.ID, arg, ref stackCount, ref nonstackCount);
                 // 修改变量方式类型
                 fbdValue.VF = CALLModel.GetValueFormat(arg);
-                fbdValue.Text = ele.Register;
+                fbdValue.Text = registers.ElementAtOrDefault(frontc - 2) ?? string.Empty;
                 if(loadys != null && frontc < loadys.Count())
                 {
                     fbdValue.Y = loadys[frontc];
