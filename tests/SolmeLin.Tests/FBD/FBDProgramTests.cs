@@ -69,6 +69,18 @@ namespace SolmeLin.Tests.FBD
 		}
 
 		/// <summary>
+		/// Program > Replace… looking for X0 finds the pin of the contact X0 of the program.
+		/// </summary>
+		[Fact]
+		public void ReplaceFindsThePinsOfTheBlocks()
+		{
+			FBDNetworkModel net = NewDiagram().Children[0];
+			FBDUnitModel x0 = Add(net, Type(Enum_FBDUnitType.LD), 0, 0, null, null, "X0");
+			Add(net, FBDUnitType.OUT, 1, 0, null, null, "Y0");
+			Assert.Equal(new[] { x0.Children[2] }, net.Parent.FindValues(text => text == "X0"));
+		}
+
+		/// <summary>
 		/// Program > New program… of the FBD type and three networks: an FBD network on each.
 		/// </summary>
 		[Fact]

@@ -393,6 +393,14 @@ namespace SolmeLin.Core.Models
 
         #endregion
 
+        /// <summary>
+        /// The pins of the program's blocks whose text matches, as Program > Replace… finds them.
+        /// </summary>
+        public IEnumerable<FBDValueModel> FindValues(Func<string, bool> matches)
+        {
+            return children.SelectMany(n => n.Children).SelectMany(u => u.Children).Where(v => matches(v.Text));
+        }
+
         #region Events
 
         public event PropertyChangedEventHandler PropertyChanged;

@@ -89,20 +89,15 @@ namespace SolmeLin.Shell.Windows
             if (!_research || FindText.Trim().Length == 0 || ifparent?.Project == null)
                 return;
             foreach (LadderDiagramModel diagram in ifparent.Project.Diagrams.OfType<LadderDiagramModel>())
+            {
                 foreach (LadderNetworkModel network in diagram.Children)
                     foreach (LadderUnitModel unit in network.Children)
-                    {
-                        if (unit.FBDUnit == null)
-                        {
-                            if (unit.Children.Any(child => Matches(child.Text)))
-                                items.Add(new ReplaceElement(this, unit));
-                        }
-                        else
-                        {
-                            foreach (FBDValueModel value in unit.FBDUnit.Children.Where(v => Matches(v.Text)))
-                                items.Add(new ReplaceElement(this, unit.FBDUnit, value.Text));
-                        }
-                    }
+                        if (unit.Children.Any(child => Matches(child.Text)))
+                            items.Add(new ReplaceElement(this, unit));
+                // The blocks of an FBD program are not among its networks' units.
+                foreach (FBDValueModel value in diagram.FBD?.FindValues(Matches) ?? new FBDValueModel[0])
+                    items.Add(new ReplaceElement(this, value.Parent, value.Text));
+            }
         }
 
         /// <summary>
