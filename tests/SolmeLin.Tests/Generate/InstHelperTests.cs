@@ -231,8 +231,8 @@ namespace SolmeLin.Tests.Generate
 
 		/// <summary>
 		/// A step command that builds no unit (a timer is TV, FOO is no instruction) puts its step
-		/// in error, and the chart is refused with the fault shown; TON TV0 K10 and OUT Y1 give C
-		/// that gcc accepts.
+		/// in error, and the chart is refused with the fault shown; commands set again through the
+		/// output dialog are checked again, and TON TV0 K10 and OUT Y1 give C that gcc accepts.
 		/// </summary>
 		[Fact]
 		public void AStepCommandThatBuildsNoUnitRefusesTheChart()
@@ -241,21 +241,22 @@ namespace SolmeLin.Tests.Generate
 			host.Project.MainDiagram.LadderType = LadderTypes.SFC;
 			SFCLadderModel chart = host.Project.MainDiagram.SFCLadder;
 			SFCStateModel step = null;
+			// The first commands come with the placed step, the others as the output dialog's OK sets them.
 			Func<string, PLCInstNetwork[]> gather = commands =>
 			{
-				if (step != null) chart.Remove(step);
-				step = new SFCStateModel(chart);
-				step.SID = 0;
+				bool placed = step != null;
+				if (placed) step.RemoveOutput(step.Outputs[0]);
+				else (step = new SFCStateModel(chart)).SID = 0;
 				step.AddOutput(0, "X1", commands);
-				chart.Add(step);
+				if (!placed) chart.Add(step);
 				return InstHelper.GatherNetworks(host.Project);
 			};
 			Assert.Null(gather("TON T0 K10,FOO Y1"));
 			Assert.Equal(SFCUnitModel.Status.Error, step.CheckStatus);
-			Assert.Null(gather("OUT Y1,FOO Y1"));
-			Assert.Contains("FOO", host.Error);
 			PLCInstNetwork[] networks = gather("TON TV0 K10,OUT Y1");
 			AssertCompiles(Write("simu_step.c", sw => InstHelper.InstToSimuCode(sw, host.Project, networks)));
+			Assert.Null(gather("OUT Y1,FOO Y1"));
+			Assert.Contains("FOO", host.Error);
 		}
 
 		[Fact]

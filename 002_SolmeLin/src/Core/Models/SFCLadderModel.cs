@@ -335,7 +335,7 @@ namespace SolmeLin.Core.Models
             return null;
         }
 
-        private void Relink()
+        internal void Relink()
         {
             foreach (SFCUnitModel unit in children)
             {

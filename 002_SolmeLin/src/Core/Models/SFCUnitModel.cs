@@ -349,6 +349,7 @@ namespace SolmeLin.Core.Models
             {
                 ++Width;
             }
+            parent?.Relink();
             return output;
         }
 
@@ -383,6 +384,7 @@ namespace SolmeLin.Core.Models
             {
                 --Width;
             }
+            parent?.Relink();
         }
         #endregion
         #region 抽象功能 虚函数
