@@ -94,8 +94,8 @@ namespace SolmeLin.Shell.Windows
                     foreach (LadderUnitModel unit in network.Children)
                         if (unit.Children.Any(child => Matches(child.Text)))
                             items.Add(new ReplaceElement(this, unit));
-                // The blocks of an FBD program are not among its networks' units.
-                foreach (FBDValueModel value in diagram.FBD?.FindValues(Matches) ?? new FBDValueModel[0])
+                // The blocks of an FBD program are not among its networks' units; one entry a block.
+                foreach (FBDValueModel value in (diagram.FBD?.FindValues(Matches) ?? new FBDValueModel[0]).GroupBy(v => v.Parent).Select(g => g.First()))
                     items.Add(new ReplaceElement(this, value.Parent, value.Text));
             }
         }
@@ -138,7 +138,7 @@ namespace SolmeLin.Shell.Windows
                     if (item.FBD == null)
                         item.Unit.Parse(item.Unit.Children.Select(child => Matches(child.Text) ? text : child.Text).ToArray());
                     else
-                        foreach (FBDValueModel value in item.FBD.Children.Where(v => v.Text == item.FBDArg).ToArray())
+                        foreach (FBDValueModel value in item.FBD.Children.Where(v => Matches(v.Text)).ToArray())
                             value.Text = text;
                 }
             }
