@@ -69,6 +69,26 @@ namespace SolmeLin.Tests.FBD
 		}
 
 		/// <summary>
+		/// LD X7 into OUT Lamp, Lamp unbound, is refused; Lamp given Y7 in the label table makes
+		/// the instruction list out of date, and compiled again it is valid.
+		/// </summary>
+		[Fact]
+		public void LabelTableAddressMakesTheListOutOfDate()
+		{
+			FBDNetworkModel net = NewDiagram().Children[0];
+			((TestHost)App.IFParent).Project.Diagrams.Add(net.Parent.Core);
+			Add(net, Type(Enum_FBDUnitType.LD), 0, 0, null, null, "X7");
+			Add(net, FBDUnitType.OUT, 1, 0, null, null, "Lamp");
+			InstructionNetworkModel network = net.Parent.Core.Inst.Children.Single();
+			network.Update();
+			Assert.True(network.Invalid);
+			net.Labels[0].Address = "Y7";
+			Assert.True(network.IsModified);
+			network.Update();
+			Assert.False(network.Invalid);
+		}
+
+		/// <summary>
 		/// Program > Replace… looking for X0 finds the pin of the contact X0 of the program.
 		/// </summary>
 		[Fact]

@@ -189,7 +189,7 @@ namespace SolmeLin.Core.Models
         /// <summary>
         /// The project is modified, and the instruction list of each network is out of date.
         /// </summary>
-        private void _InvokeModify()
+        internal void _InvokeModify()
         {
             Project?.InvokeModify(core);
             if (core != null)

@@ -261,6 +261,8 @@ namespace SolmeLin.Core.Models
         public void MoveLabel_End(IFBDLabelTableItem item)
         {
             labeltable[item.Label] = item;
+            foreach (LadderDiagramModel diagram in diagrams)
+                diagram.FBD?._InvokeModify();
         }
 
         #endregion
