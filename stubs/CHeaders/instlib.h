@@ -6,7 +6,9 @@
 #ifndef INSTLIB_H
 #define INSTLIB_H
 
-/* Pointer types of the wider reads: *((DWORD)(DWord+10)) is the double word at D10. */
+/* Pointer types of the wider reads and of function block arguments: *((DWORD)(DWord+10)) is the
+ * double word at D10. */
+typedef int8_t* BIT;
 typedef int16_t* WORD;
 typedef uint16_t* UWORD;
 typedef int32_t* DWORD;
