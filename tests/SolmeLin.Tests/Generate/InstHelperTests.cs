@@ -253,7 +253,7 @@ namespace SolmeLin.Tests.Generate
 			};
 			Assert.Null(gather("TON T0 K10,FOO Y1"));
 			Assert.Equal(SFCUnitModel.Status.Error, step.CheckStatus);
-			PLCInstNetwork[] networks = gather("TON TV0 K10,OUT Y1");
+			PLCInstNetwork[] networks = gather("TON TV0 K10,OUT Y1,CKCMP 8:30:00 Y2");
 			AssertCompiles(Write("simu_step.c", sw => InstHelper.InstToSimuCode(sw, host.Project, networks)));
 			Assert.Null(gather("OUT Y1,FOO Y1"));
 			Assert.Contains("FOO", host.Error);

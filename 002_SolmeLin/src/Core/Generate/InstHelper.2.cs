@@ -326,69 +326,9 @@ namespace SolmeLin.Core.Generate
                         {
                             var val = offset as TimeModel;
                             // Each constant time operand is renamed to a generated global, and
-                            // that global is written out before the declarations. In BCD mode the
-                            // decimal digits are printed behind 0x, so the controller reads 23 as
-                            // 0x23.
+                            // that global is written out before the declarations.
                             inst[i + 1] = $"_const_time_{constIndex++}";
-                            switch (offset.Type)
-                            {
-                                case ValueModel.Types.REALTIME:
-                                    if (otherParams.IsRTCBCD)
-                                        sw.Write(
-                                            "RTC_Info {0} = {{0x{1}, 0x{2}, 0x{3}, 0x{4}, 0x{5}, 0x{6}, 0x0, 0x{7}}};\n",
-                                            inst[i + 1],
-                                            val.Year, val.Month, val.Day,
-                                            val.Hour, val.Minute, val.Second,
-                                            val.Weekday);
-                                    else
-                                        sw.Write(
-                                            "RTC_Info {0} = {{{1}, {2}, {3}, {4}, {5}, {6}, 0, {7}}};\n",
-                                            inst[i + 1],
-                                            val.Year, val.Month, val.Day,
-                                            val.Hour, val.Minute, val.Second,
-                                            val.Weekday);
-                                    break;
-                                case ValueModel.Types.WEEKTIME:
-                                    if (otherParams.IsRTCBCD)
-                                        sw.Write(
-                                            "RTC_WeekInfo {0} = {{0x{1}, 0x{2}, 0x{3}, 0x0, 0x{4}}};\n",
-                                            inst[i + 1],
-                                            val.Hour, val.Minute, val.Second,
-                                            val.Weekday);
-                                    else
-                                        sw.Write(
-                                            "RTC_WeekInfo {0} = {{{1}, {2}, {3}, 0, {4}}};\n",
-                                            inst[i + 1],
-                                            val.Hour, val.Minute, val.Second,
-                                            val.Weekday);
-                                    break;
-                                case ValueModel.Types.CLOCKTIME:
-                                    if (otherParams.IsRTCBCD)
-                                        sw.Write(
-                                            "RTC_ClockInfo {0} = {{0x{1}, 0x{2}, 0x{3}}};\n",
-                                            inst[i + 1],
-                                            val.Hour, val.Minute, val.Second);
-                                    else
-                                        sw.Write(
-                                            "RTC_ClockInfo {0} = {{{1}, {2}, {3}}};\n",
-                                            inst[i + 1],
-                                            val.Hour, val.Minute, val.Second);
-                                    break;
-                                case ValueModel.Types.CALENDAR:
-                                    if (otherParams.IsRTCBCD)
-                                        sw.Write(
-                                            "RTC_CalendarInfo {0} = {{0x{1}, 0x{2}, 0x{3}}};\n",
-                                            inst[i + 1],
-                                            val.Year, val.Month, val.Day);
-                                    else
-                                        sw.Write(
-                                            "RTC_CalendarInfo {0} = {{{1}, {2}, {3}}};\n",
-                                            inst[i + 1],
-                                            val.Year, val.Month, val.Day);
-                                    break;
-                                default:
-                                    break;
-                            }
+                            sw.Write("{0} {1} = {{{2}}};\n", _CType(offset.Type), inst[i + 1], _ConstTime(val, otherParams.IsRTCBCD));
                         }
                     }
                 }

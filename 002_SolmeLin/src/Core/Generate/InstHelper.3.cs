@@ -7,6 +7,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using SolmeLin.Core.Helpers;
 using SolmeLin.Core.Models;
+using SolmeLin.Utility;
 
 namespace SolmeLin.Core.Generate
 {
@@ -310,6 +311,23 @@ namespace SolmeLin.Core.Generate
              || expr.StartsWith("_kbits(") || expr.StartsWith("_wbit("))
                 return string.Format("(({0}[]){{{1}}})", ctype, expr);
             return string.Format("(({0}*)&({1}))", ctype, expr);
+        }
+
+        /// <summary>
+        /// The fields of a constant time, as its RTC_ type lists them. In BCD mode the decimal
+        /// digits are printed behind 0x, so the controller reads 23 as 0x23.
+        /// </summary>
+        private static string _ConstTime(TimeModel val, bool bcd)
+        {
+            int[] fields;
+            switch (val.Type)
+            {
+                case ValueModel.Types.REALTIME: fields = new[] { val.Year, val.Month, val.Day, val.Hour, val.Minute, val.Second, 0, val.Weekday }; break;
+                case ValueModel.Types.WEEKTIME: fields = new[] { val.Hour, val.Minute, val.Second, 0, val.Weekday }; break;
+                case ValueModel.Types.CLOCKTIME: fields = new[] { val.Hour, val.Minute, val.Second }; break;
+                default: fields = new[] { val.Year, val.Month, val.Day }; break;
+            }
+            return string.Join(", ", fields.Select(f => (bcd ? "0x" : "") + f));
         }
 
         /// <summary>
@@ -991,6 +1009,15 @@ namespace SolmeLin.Core.Generate
                 inst.Diagram = marker.Diagram;
                 inst.Network = marker.Network;
                 _ToCArgs(inst);
+                // A constant time goes in as its fields, which _Pointer passes in a compound literal.
+                LadderUnitFormat format = _FormatOf(inst[0]);
+                for (int i = 1; format != null && i < co.Args.Length && i <= format.Formats.Count; i++)
+                {
+                    TimeModel time = new TimeModel(null, format.Formats[i - 1]);
+                    if (!time.IsConstTime) continue;
+                    time.Text = co.Args[i];
+                    inst[i] = _ConstTime(time, App.IFParent.Project.Params.Other.IsRTCBCD);
+                }
                 if (co.Unit?.IsRisingEdge == true && !hasrisingedge) globalCount++;
                 inst.GlobalAddr = globalCount;
                 switch (co.Args[0])
