@@ -253,8 +253,10 @@ namespace SolmeLin.Tests.Generate
 			};
 			Assert.Null(gather("TON T0 K10,FOO Y1"));
 			Assert.Equal(SFCUnitModel.Status.Error, step.CheckStatus);
-			PLCInstNetwork[] networks = gather("TON TV0 K10,OUT Y1,CKCMP 8:30:00 Y2");
-			AssertCompiles(Write("simu_step.c", sw => InstHelper.InstToSimuCode(sw, host.Project, networks)));
+			PLCInstNetwork[] networks = gather("TON TV0 K10,OUT Y1,CKCMP 8:30:00 Y2,out Y3");
+			string cfile = Write("simu_step.c", sw => InstHelper.InstToSimuCode(sw, host.Project, networks));
+			Assert.Contains("YBit[3] = _stack_0;", File.ReadAllText(cfile));
+			AssertCompiles(cfile);
 			Assert.Null(gather("OUT Y1,FOO Y1"));
 			Assert.Contains("FOO", host.Error);
 		}

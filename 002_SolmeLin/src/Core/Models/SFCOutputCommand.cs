@@ -25,6 +25,7 @@ namespace SolmeLin.Core.Models
             args = command.Split(new char[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
             if (args.Length == 0)
                 args = new string[] { string.Empty };
+            args[0] = args[0].ToUpper();
         }
 
         public SFCUnitOutput Parent { get { return parent; } }
@@ -32,7 +33,7 @@ namespace SolmeLin.Core.Models
         public string Command { get { return command; } }
 
         /// <summary>
-        /// The instruction name and its operands; never empty.
+        /// The instruction name, upper-cased, and its operands; never empty.
         /// </summary>
         public string[] Args { get { return args; } }
 
