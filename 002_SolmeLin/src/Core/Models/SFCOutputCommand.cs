@@ -45,7 +45,7 @@ namespace SolmeLin.Core.Models
             get
             {
                 LadderUnitModel.Types type;
-                return LadderUnitModel.TypeOfNames.TryGetValue(args[0].ToUpper(), out type) ? type : LadderUnitModel.Types.NULL;
+                return LadderUnitModel.TypeOfNames.TryGetValue(args[0], out type) ? type : LadderUnitModel.Types.NULL;
             }
         }
 
