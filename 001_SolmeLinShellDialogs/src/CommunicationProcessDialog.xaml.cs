@@ -85,12 +85,14 @@ namespace SolmeLin.Shell.Dialogs
 
         public void Update(string text)
         {
-            // This runs on the calling thread without the dispatcher. Appends still queued by
-            // BeginInvoke are not in the list yet, so the text goes to the last line already
-            // added. With no lines, nothing happens.
-            CommunicationProcessItem last = items.LastOrDefault();
-            if (last != null)
-                last.Text = text;
+            // Posted to the UI dispatcher after any appends already queued, so the text goes to
+            // the last line added. With no lines, or no Application.Current, nothing happens.
+            Application.Current?.Dispatcher?.BeginInvoke(System.Windows.Threading.DispatcherPriority.Normal, new System.Threading.ThreadStart(() =>
+            {
+                CommunicationProcessItem last = items.LastOrDefault();
+                if (last != null)
+                    last.Text = text;
+            }));
         }
 
         #region INotifyPropertyChanged 成员
