@@ -18,9 +18,9 @@ namespace SolmeLin.Shell.Dialogs
         private GroupBox_ExpansionFilter[] gb_exfilters;
         /// <summary>
         /// Builds the terminal list from the currently selected device before the data context is
-        /// set, so the list does not depend on the core. The handler subscribed here stays attached
-        /// after Dispose, so the terminal list keeps being rebuilt on every device manager property
-        /// change.
+        /// set, so the list does not depend on the core. The handler subscribed here is removed
+        /// in Dispose, so the terminal list stops being rebuilt on device manager property
+        /// changes.
         /// </summary>
         public FilterSettingWidget(FilterParams _core)
         {
@@ -45,6 +45,7 @@ namespace SolmeLin.Shell.Dialogs
         }
         public void Dispose()
         {
+            DeviceManager.GetPLCDeviceManager().PropertyChanged -= OnPLCTypeChanged;
             core = null;
             projcore = null;
             expacore = null;
