@@ -759,7 +759,7 @@ namespace SolmeLin.Core.Models
             var cloned = item.Clone(this);
             cloned.X = (item.X + item.Prev.X) / 2;
             cloned.Y = item.GetMove(cloned.X);
-            cloned.K = item.GetAccelerate(cloned.X);
+            cloned.K = item.GetVelocity(cloned.X);
             // IDs are kept equal to list indices. Shift every ID from item onward before
             // inserting, so that cloned.ID, which is still item's old ID, becomes a free slot.
             for (int i = item.ID; i < this.items.Count(); i++)
@@ -1185,6 +1185,7 @@ namespace SolmeLin.Core.Models
             this.ymax = head.fYMax;
             var addr = head.lpItems;
             this.items = new ObservableCollection<ECAMEntity>();
+            this.items.CollectionChanged += this.OnItemsChanged;
             this._invoke_itempropertychanged = false;
             for (int i = 0; i < head.dwItemCount; i++)
             {
@@ -1198,7 +1199,6 @@ namespace SolmeLin.Core.Models
             // Prev and Next.
             foreach (var item in this.items)
                 item.Update();
-            this.items.CollectionChanged += this.OnItemsChanged;
             this._invoke_itempropertychanged = true;
             this.xplsmm = new ValueModel(this, Format_XPlsMm);
             this.yplsmm = new ValueModel(this, Format_YPlsMm);
