@@ -110,6 +110,20 @@ namespace SolmeLin.Tests.FBD
 		}
 
 		/// <summary>
+		/// The alias StartBtn of X7, named by a pin, renamed Start in the variable table: the pin
+		/// follows.
+		/// </summary>
+		[Fact]
+		public void PinFollowsItsRenamedAlias()
+		{
+			FBDNetworkModel net = NewDiagram().Children[0];
+			App.IFParent.Project.ValueManager["X7"].Alias = "StartBtn";
+			FBDUnitModel contact = Add(net, Type(Enum_FBDUnitType.LD), 0, 0, null, null, "StartBtn");
+			App.IFParent.Project.ValueManager["X7"].Alias = "Start";
+			Assert.Equal("Start", contact.Children[2].Text);
+		}
+
+		/// <summary>
 		/// A gate's output wired back to its own input is a short; a coil fed by nothing is open.
 		/// </summary>
 		[Fact]
@@ -158,5 +172,6 @@ namespace SolmeLin.Tests.FBD
 			Assert.Equal("pump", copy.Comment);
 			Assert.Equal(Describe(net), Describe(copy));
 		}
+
 	}
 }

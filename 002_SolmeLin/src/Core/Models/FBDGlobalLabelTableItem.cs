@@ -33,6 +33,10 @@ namespace SolmeLin.Core.Models
             parent = _parent;
 
             core = _core;
+            if (core != null)
+            {
+                core.PropertyChanged += OnCorePropertyChanged;
+            }
             label = null;
             comment = null;
 
