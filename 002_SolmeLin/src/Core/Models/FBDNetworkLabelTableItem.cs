@@ -30,6 +30,7 @@ namespace SolmeLin.Core.Models
 
         public void Dispose()
         {
+            _SetFirstValue(null);
             core.PropertyChanged -= OnCorePropertyChanged;
 
             parent = null;
