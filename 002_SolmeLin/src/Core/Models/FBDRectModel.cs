@@ -104,7 +104,7 @@ namespace SolmeLin.Core.Models
         {
             if (sy <= Y)
                 return false;
-            if (sy > Y + Height)
+            if (sy >= Y + Height)
                 return false;
             // Removal is refused if any pin lies in the removed band, so no pin is lost; pins
             // below then move up by h.
