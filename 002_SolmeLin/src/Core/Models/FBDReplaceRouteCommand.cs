@@ -114,7 +114,7 @@ namespace SolmeLin.Core.Models
                 v1.ID = i;
                 if ((!isinput || v1.Format.IsInput()) && (!isoutput || v1.Format.IsOutput()) && (v1.Format.IOID >= ioid))
                 {
-                    if (v1 != v) v1.Format = new FBDValueFormat(unit.Type, 2, v1.Format.Name, v1.Format.IO, v1.Format.IOID + 1, v1.Format.ToPT, v1.Format.PTID, v1.Format.CanRoute, v1.X, v1.Y);
+                    if (v1 != v) v1.Format = new FBDValueFormat(unit.Type, i, v1.Format.Name, v1.Format.IO, v1.Format.IOID + 1, v1.Format.ToPT, v1.Format.PTID, v1.Format.CanRoute, v1.X, v1.Y);
                 }
             }
             unit.View?.InvalidateVisual();
@@ -145,7 +145,7 @@ namespace SolmeLin.Core.Models
                 // Pins after the removed one shift down one IOID so the numbering has no gaps.
                 if ((!isinput || v1.Format.IsInput()) && (!isoutput || v1.Format.IsOutput()) && (v1.Format.IOID > ioid))
                 {
-                    v1.Format = new FBDValueFormat(unit.Type, 2, v1.Format.Name, v1.Format.IO, v1.Format.IOID - 1, v1.Format.ToPT, v1.Format.PTID, v1.Format.CanRoute, v1.X, v1.Y);
+                    v1.Format = new FBDValueFormat(unit.Type, i, v1.Format.Name, v1.Format.IO, v1.Format.IOID - 1, v1.Format.ToPT, v1.Format.PTID, v1.Format.CanRoute, v1.X, v1.Y);
                 }
             }
             unit.RemoveRow(unit.Y + y, h);
