@@ -173,5 +173,24 @@ namespace SolmeLin.Tests.FBD
 			Assert.Equal(Describe(net), Describe(copy));
 		}
 
+		/// <summary>
+		/// An ATCH block, whose core is stored after its pins, loads with the loaded core bound to
+		/// it and to its pins.
+		/// </summary>
+		[Fact]
+		public void LoadedSpecialCoreIsBoundToItsBlock()
+		{
+			FBDNetworkModel net = NewDiagram().Children[0];
+			Add(net, Type(Enum_FBDUnitType.ATCH), 2, 0);
+			MemoryStream stream = new MemoryStream();
+			net.Save(new BinaryWriter(stream));
+
+			FBDNetworkModel copy = NewDiagram().Children[0];
+			stream.Position = 0;
+			copy.Load(new BinaryReader(stream));
+			FBDUnitModel atch = copy.Children.Single();
+			Assert.Same(atch, atch.Core.FBDUnit);
+			Assert.Same(atch.Core.Children[0], atch.Children[2].VM);
+		}
 	}
 }

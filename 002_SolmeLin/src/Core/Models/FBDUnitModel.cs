@@ -364,15 +364,13 @@ namespace SolmeLin.Core.Models
         #region 判断元件是否相交
 
         /// <summary>
-        /// Overlap test by corners: any corner of r inside this unit, or any corner of this unit
-        /// inside r. The -1 turns the exclusive far edge into the last occupied cell.
+        /// Overlap test by ranges: the half-open column ranges of r and this unit overlap, and so
+        /// do their half-open row ranges.
         /// </summary>
         public bool Intersect(Int32Rect r)
         {
-            return Inside(r.X, r.Y) || Inside(r.X + r.Width - 1, r.Y) ||
-                   Inside(r.X, r.Y + r.Height - 1) || Inside(r.X + r.Width - 1, r.Y + r.Height - 1) ||
-                   _Inside(r, x, y) || _Inside(r, x + width - 1, y) ||
-                   _Inside(r, x, y + height - 1) || _Inside(r, x + width - 1, y + height - 1);
+            return r.X < x + width && x < r.X + r.Width &&
+                   r.Y < y + height && y < r.Y + r.Height;
         }
 
         #endregion
@@ -776,8 +774,9 @@ namespace SolmeLin.Core.Models
             {
                 if (core?.IsSpecial() == true)
                 {
-                    core.Dispose();
-                    core = LadderUnitModel.Create(parent?.Core, br);
+                    LadderUnitModel oldcore = core;
+                    _SetCore(LadderUnitModel.Create(parent?.Core, br));
+                    oldcore.Dispose();
                     done = true;
                 }
             }
@@ -872,12 +871,13 @@ namespace SolmeLin.Core.Models
             {
                 int countEnIn = Children.Count(v => v.Format.IsEn() == false);
                 int offEnIn = 0;
+                if (core is CALLModel) countEnIn = 0;
                 for (int i = 0; i < Children.Count(); ++i)
                 {
                     FBDValueModel v = Children[i];
                     int offIn = countEnIn + (i >> 2);
                     int remIn = i & 3;
-                    if(!v.Format.IsEn())
+                    if(!v.Format.IsEn() && !(core is CALLModel))
                         v.Text = FileFormat.GetString(header.lpArgs[offEnIn++]);
                     v.Y = (header.lpArgs[offIn] >> (remIn << 3)) & 0xFF;
                 }
