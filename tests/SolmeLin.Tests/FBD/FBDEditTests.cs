@@ -144,6 +144,22 @@ namespace SolmeLin.Tests.FBD
 			Assert.Equal(new[] { "D10", "M10" }, call.Children.Skip(2).Select(v => v.Text));
 		}
 
+		/// <summary>
+		/// A MOV's core replaced and the replacement undone: the first core comes back with its
+		/// operands, which the pins shared with it and did not own.
+		/// </summary>
+		[Fact]
+		public void UndoneCoreReplacementKeepsTheCoresOperands()
+		{
+			FBDDiagramModel diagram = NewDiagram();
+			FBDUnitModel mov = Add(diagram.Children[0], Type(Enum_FBDUnitType.MOV), 2, 0, null, null, "D1", "D2");
+			LadderUnitModel old = mov.Core;
+			diagram.Execute(new FBDReplaceUnitCoreCommand(mov, old, LadderUnitModel.Create(old.Parent, LadderUnitModel.Types.MOV)));
+			diagram.Undo();
+			Assert.False(old.Children[0].IsDisposed);
+			Assert.Same(old.Children[0], mov.Children[2].VM);
+		}
+
 		private static IEnumerable<string> Compile(FBDNetworkModel net)
 		{
 			List<PLCInstruction> insts = new List<PLCInstruction>();

@@ -378,7 +378,7 @@ namespace SolmeLin.Core.Models
                     case Enum_FBDShowMode.Name:
                         // With vm null both sides are null and compare equal, so the branch is
                         // skipped before vm.VIParent is read.
-                        if (vm?.VIParent != vm?.ValueManager?.EmptyInfo)
+                        if (vm?.VIParent != vm?.ValueManager?.EmptyInfo && vm.VIParent != null)
                             return vm.VIParent.OriginName;
                         break;
                     case Enum_FBDShowMode.Alias:
@@ -846,7 +846,7 @@ namespace SolmeLin.Core.Models
         /// <param name="unit">程序块。</param>
         public void IvParentCoreChanging(LadderUnitModel unit)
         {
-            if (Format != null && Format.ToPT)
+            if (Format?.ToPT != true)
                 vm?.Dispose();
             // vm is cleared without _VMChange_Begin, so the Begin in the following
             // IvParentCoreChanged finds no vm to unhook.
