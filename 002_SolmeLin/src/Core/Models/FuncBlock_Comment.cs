@@ -24,7 +24,7 @@ namespace SolmeLin.Core.Models
             bool ret = false;
 
             Match matchS = Regex.Match(text, @"^\/\/.");
-            Match matchP = Regex.Match(text, @"^\/\*.\*\/$");
+            Match matchP = Regex.Match(text, @"^\/\*.*\*\/$");
 
             ret |= matchS.Success;
             ret |= matchP.Success;
