@@ -83,6 +83,15 @@ namespace SolmeLin.Tests.Core
 		}
 
 		[Fact]
+		public void RenamingAnArgumentToALaterArgumentsNameGetsASuffix()
+		{
+			LadderDiagramModel sub;
+			PlaceCall(out sub);
+			sub.Args[0].Name = "b";
+			Assert.Equal(new[] { "b_1", "b" }, sub.Args.Select(a => a.Name));
+		}
+
+		[Fact]
 		public void CallFollowsTheCalleesArguments()
 		{
 			LadderDiagramModel sub;

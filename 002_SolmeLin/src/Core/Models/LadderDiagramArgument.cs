@@ -80,11 +80,11 @@ namespace SolmeLin.Core.Models
                 String rname = value;
                 int counter = 0;
                 // With no parent or argument list there is no uniqueness check.
-                LadderDiagramArgument same = Parent?.Args?.FirstOrDefault(a => a.Name.Equals(name));
+                LadderDiagramArgument same = Parent?.Args?.FirstOrDefault(a => a != this && a.Name.Equals(name));
                 while (same != null && same != this)
                 {
                     name = String.Format("{0}_{1}", rname, ++counter);
-                    same = Parent?.Args?.FirstOrDefault(a => a.Name.Equals(name));
+                    same = Parent?.Args?.FirstOrDefault(a => a != this && a.Name.Equals(name));
                 }
                 InvokeProp("Name");
                 // Runs after the final suffixed name is known, so references are renamed to the
