@@ -96,5 +96,14 @@ namespace SolmeLin.Tests.FuncBlock
 			Assert.Equal(new[] { "D100", "D20", "K5", "D12V1", "H10" },
 				new[] { again.Follow, again.Period, again.Profix, again.Multiply, again.Division }.Select(v => v.Text));
 		}
+
+		[Fact]
+		public void RampTimesUseTheAverageFrequency()
+		{
+			PLSRParamsElement plsr = new PLSRParamsElement(null, 0) { Freq = 500, Number = 1000 };
+			Assert.Equal(1993, plsr.GetPlatTime(200, 10));
+			PTOParamsElement pto = new PTOParamsElement(null, 0) { FreqStart = 100, FreqEnd = 500, Number = 300 };
+			Assert.Equal(1000, pto.Time);
+		}
 	}
 }

@@ -79,11 +79,11 @@ namespace SolmeLin.Core.Models {
         }
         /// <summary>
         /// Clamps at 0 before dividing. For example, N=1000, lastfreq=200, actime=10, F=500 gives
-        /// (1000000 - 1200*10/2)/500 = 994000/500 = 1988.
+        /// (1000000 - 700*10/2)/500 = 996500/500 = 1993.
         /// </summary>
         public virtual double GetPlatTime(double lastfreq, double actime) {
             if (AbsFreq != 0)
-                return Math.Max((double)AbsNumber * 1000 - (lastfreq + AbsNumber) * actime / 2, 0) / AbsFreq;
+                return Math.Max((double)AbsNumber * 1000 - (lastfreq + AbsFreq) * actime / 2, 0) / AbsFreq;
             return 0;
         }
         protected String freq_s;
@@ -283,13 +283,13 @@ namespace SolmeLin.Core.Models {
             set { number = value; }
         }
         /// <summary>
-        /// Pulses * 500 / (start + end), which is pulses * 1000 over the average frequency. For
-        /// example, 300 pulses from 100 to 500 gives 150000/600 = 250. A zero sum gives 0.
+        /// Pulses * 2000 / (start + end), which is pulses * 1000 over the average frequency. For
+        /// example, 300 pulses from 100 to 500 gives 600000/600 = 1000. A zero sum gives 0.
         /// </summary>
         public double Time {
             get {
                 if (FreqStart + FreqEnd != 0)
-                    return (double)Number * 500 / (FreqStart + FreqEnd);
+                    return (double)Number * 2000 / (FreqStart + FreqEnd);
                 return 0;
             }
         }
