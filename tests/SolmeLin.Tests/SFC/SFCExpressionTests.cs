@@ -41,6 +41,14 @@ namespace SolmeLin.Tests.SFC
 		}
 
 		[Fact]
+		public void BracketsMayEndWithAPrefixOperator()
+		{
+			SFCExpression expr = Parse("(M0 AND NOT M1) OR (1 + -2) * 3 < 0");
+			Assert.Empty(expr.Errors);
+			Assert.Equal("(or (and M0 (not M1)) (< (* (+ 1 (- 2)) 3) 0))", Shape(expr.Tree));
+		}
+
+		[Fact]
 		public void UnknownOperandsAndUnbalancedBracketsAreReported()
 		{
 			SFCExprError error = Parse("M0 AND Q5").Errors[0];

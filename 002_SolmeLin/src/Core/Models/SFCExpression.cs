@@ -172,9 +172,9 @@ namespace SolmeLin.Core.Models
                         {
                             skip_normal = true;
                             npos = pos + 1;
-                            // Closing pops finished infix nodes until it reaches the nearest node
-                            // that opened a bracket.
-                            while(top != null && !top.HasCurve && top.State == SFCExprState.WAITING_OPER && top.OpLoc == SFCExprOperLocation.INFIX)
+                            // Closing pops finished infix and prefix nodes until it reaches the
+                            // nearest node that opened a bracket.
+                            while(top != null && !top.HasCurve && ((top.State == SFCExprState.WAITING_OPER && top.OpLoc == SFCExprOperLocation.INFIX) || (top.State == SFCExprState.OPER_COMPLETE && top.OpLoc == SFCExprOperLocation.PREFIX)))
                             {
                                 top.State = SFCExprState.OPER_COMPLETE;
                                 compose_stack.RemoveAt(compose_stack.Count() - 1);
