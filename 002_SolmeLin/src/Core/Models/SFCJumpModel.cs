@@ -33,6 +33,8 @@ namespace SolmeLin.Core.Models
             base.Dispose();
             if (jvalue != null)
             {
+                if (jvalue.Store != null)
+                    Listen(jvalue.Store, false);
                 ValueManager.Remove(jvalue);
                 jvalue.Dispose();
             }
