@@ -249,7 +249,7 @@ namespace SolmeLin.Core.Models
             {
                 if (and.X >= x1 && and.X <= x2)
                 {
-                    children.Remove(and);
+                    Remove(and);
                 }
                 else if (and.X > x2)
                 {
