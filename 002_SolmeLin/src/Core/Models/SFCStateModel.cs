@@ -37,6 +37,8 @@ namespace SolmeLin.Core.Models
             base.Dispose();
             if (svalue != null)
             {
+                if (svalue.Store != null)
+                    Listen(svalue.Store, false);
                 ValueManager.Remove(svalue);
                 svalue.Dispose();
             }
