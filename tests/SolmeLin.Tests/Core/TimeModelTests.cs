@@ -23,6 +23,8 @@ namespace SolmeLin.Tests.Core
 			TimeModel week = Constant(ValueModel.Types.WEEKTIME, ValueModel.WeekTimeRegex);
 			week.Text = "sat. 8:15:00";
 			Assert.Equal(new[] { 6, 8, 15, 0 }, new[] { week.Weekday, week.Hour, week.Minute, week.Second });
+			Assert.Throws<ValueParseException>(() => week.Text = "MON 9:30:00");
+			Assert.Equal(new[] { 6, 8, 15, 0 }, new[] { week.Weekday, week.Hour, week.Minute, week.Second });
 
 			TimeModel clock = Constant(ValueModel.Types.CLOCKTIME, ValueModel.ClockTimeRegex);
 			clock.Text = "23:59:58";

@@ -90,7 +90,7 @@ namespace SolmeLin.Core.Models
         }
         /// <summary>
         /// Returns the error instead of throwing; null means the text is accepted. The WEEKTIME
-        /// branch also stores the parsed weekday.
+        /// branch also stores the parsed weekday of an accepted text.
         /// </summary>
         public override ValueParseException Assert(string text)
         {
@@ -112,11 +112,12 @@ namespace SolmeLin.Core.Models
                     }
                     // A -1 from WeekdayParse fails the range check, so a text can match the
                     // pattern and still be rejected.
-                    weekday = WeekdayParse(match.Groups[1].Value);
-                    if (weekday < 0 || weekday > 6)
+                    int parsedWeekday = WeekdayParse(match.Groups[1].Value);
+                    if (parsedWeekday < 0 || parsedWeekday > 6)
                     {
                         return new ValueParseException(Properties.Resources.WeekTimeFormatError, Format);
                     }
+                    weekday = parsedWeekday;
                     return null;
                 case Types.CLOCKTIME:
                     match = ClockTimeRegex.Match(text);
@@ -173,14 +174,15 @@ namespace SolmeLin.Core.Models
                     }
                     // WeekTimeRegex group 1 is the weekday name, and groups 2 to 4 are hour,
                     // minute and second.
-                    weekday = WeekdayParse(match.Groups[1].Value);
-                    hour = int.Parse(match.Groups[2].Value);
-                    minute = int.Parse(match.Groups[3].Value);
-                    second = int.Parse(match.Groups[4].Value);
-                    if (weekday < 0 || weekday > 6)
+                    int parsedWeekday = WeekdayParse(match.Groups[1].Value);
+                    if (parsedWeekday < 0 || parsedWeekday > 6)
                     {
                         throw new ValueParseException(Properties.Resources.WeekTimeFormatError, Format);
                     }
+                    weekday = parsedWeekday;
+                    hour = int.Parse(match.Groups[2].Value);
+                    minute = int.Parse(match.Groups[3].Value);
+                    second = int.Parse(match.Groups[4].Value);
                     this.text = text;
                     break;
                 case Types.CLOCKTIME:
