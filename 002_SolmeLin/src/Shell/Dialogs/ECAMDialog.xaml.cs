@@ -45,6 +45,8 @@ namespace SolmeLin.Shell.Dialogs
             this.isdisposed = true;
 
             //释放托管部分的代码
+            this.timer.Stop();
+            this.timer.Tick -= this.OnTimer;
             this.mi_dtype.Click -= this.MI_DType_Click;
             this.to_dtype.IsVisibleChanged -= this.TO_DType_IsVisibleChanged;
             this.to_dtype.KeyDown -= this.TO_DType_KeyDown;
@@ -1197,6 +1199,7 @@ namespace SolmeLin.Shell.Dialogs
                     // table is loaded.
                     for (Int32 k = 1; k < this.Core.Items.Count; k++)
                         this.Core.Items[k].Update();
+                    this.CoreLoad();
                 }
                 catch (Exception exc)
                 {
