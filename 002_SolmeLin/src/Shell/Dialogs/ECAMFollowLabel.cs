@@ -176,10 +176,10 @@ namespace SolmeLin.Shell.Dialogs
             // makes this infinite and pushes the tick positions off scale.
             double yRatio = circleLength * Y_Total / Core.YTotal_D;
             double XMax = Core.YPlsMm_D;
-            double YX = Y_Left + Y_Width / 2;
+            double YX = left + Y_Left + Y_Width / 2;
             // Items[1..3] must exist, so Items needs at least four entries or an index exception
-            // is thrown. Each tick lies at YX + Y / circleLength * yRatio from the fixed origin at
-            // 110.
+            // is thrown. Each tick lies at YX + Y / circleLength * yRatio from the origin 110 to
+            // the right of mainRect's left edge.
             double Y1X = YX + Core.Items[1].Y / circleLength * yRatio;
             double Y2X = YX + Core.Items[2].Y / circleLength * yRatio;
             double Y3X = YX + Core.Items[3].Y / circleLength * yRatio;
@@ -200,7 +200,7 @@ namespace SolmeLin.Shell.Dialogs
             FormattedText AccelDistanceString = new FormattedText("从轴加速距离", Thread.CurrentThread.CurrentUICulture, FlowDirection.LeftToRight, Font_Typeface, Font_Size, Angle1_Brush);
             FormattedText SyncDistanceString = new FormattedText("从轴同步距离", Thread.CurrentThread.CurrentUICulture, FlowDirection.LeftToRight, Font_Typeface, Font_Size, Angle2_Brush);
             FormattedText DecelDistanceString = new FormattedText("从轴减速距离", Thread.CurrentThread.CurrentUICulture, FlowDirection.LeftToRight, Font_Typeface, Font_Size, Angle3_Brush);
-            double dx = Y_Left;
+            double dx = left + Y_Left;
             // The legend row is placed one font height plus 8 above the tick tops, and each label
             // is followed by a 16-pixel gap.
             double dy = Angle2 - Font_Size - 8;
