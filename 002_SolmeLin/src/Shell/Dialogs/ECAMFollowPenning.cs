@@ -175,7 +175,7 @@ namespace SolmeLin.Shell.Dialogs
             {
                 using (StreamGeometryContext sgc = knife1.Open())
                 {
-                    Point center2 = new Point(Y_Left + Y_Width / 2, r1.Bottom);
+                    Point center2 = new Point(x_left + Y_Left + Y_Width / 2, r1.Bottom);
                     // The knife is a filled triangle with its tip on the baseline. It is 20 px
                     // tall and 12 px wide at the top.
                     Point pa = new Point(center2.X - knife_half * 0.3, center2.Y - knife_half);
@@ -193,10 +193,10 @@ namespace SolmeLin.Shell.Dialogs
             if (PlayerCore != null)
                 ctx.Pop();
 
-            ctx.DrawRectangle(Y_Brush, Y_Pen, new Rect(Y_Left, r1.Bottom - Y_Height - Knife_Length, Y_Width, Y_Height));
+            ctx.DrawRectangle(Y_Brush, Y_Pen, new Rect(x_left + Y_Left, r1.Bottom - Y_Height - Knife_Length, Y_Width, Y_Height));
             // The dashed guide runs from 32 px above the Y block down to the baseline through the
             // knife axis.
-            ctx.DrawLine(Virt_Pen, new Point(Y_Left + Y_Width / 2, r1.Bottom - Y_Height - Knife_Length - 32), new Point(Y_Left + Y_Width / 2, r1.Bottom));
+            ctx.DrawLine(Virt_Pen, new Point(x_left + Y_Left + Y_Width / 2, r1.Bottom - Y_Height - Knife_Length - 32), new Point(x_left + Y_Left + Y_Width / 2, r1.Bottom));
 
             if (PlayerCore != null)
                 ctx.Pop();
