@@ -70,6 +70,7 @@ namespace SolmeLin.Shell.Dialogs
             // longer advances.
             if (Core == null)
                 Status = ECAMPlayerStatus.Stop;
+            timer.IsEnabled = Core != null;
         }
         protected static readonly DependencyProperty VelocityProperty = DependencyProperty.Register("Velocity", typeof(double), typeof(ECAMPlayer), new PropertyMetadata(1.0, OnPropertyChanged_Velocity));
         public double Velocity
@@ -95,7 +96,8 @@ namespace SolmeLin.Shell.Dialogs
         {
             InitializeComponent();
             // Ticks every 20 ms on the control's dispatcher, so OnTimer runs on the UI thread. The
-            // timer is created already running and idles unless Status is Run.
+            // timer is created already running and idles unless Status is Run; it stops while there
+            // is no Core.
             timer = new DispatcherTimer(new TimeSpan(0, 0, 0, 0, 20), DispatcherPriority.Normal, OnTimer, this.Dispatcher);
             BN_Start.Content = IFParent.CreateIcon(BN_Start, 45, 16, 16);
             BN_Pause.Content = IFParent.CreateIcon(BN_Pause, 46, 16, 16);
@@ -120,8 +122,8 @@ namespace SolmeLin.Shell.Dialogs
             int rXTime = Core.XTime;
             // Wraps the position back to the start and counts each lap in XTime. Wrapping
             // subtracts the last X rather than the span, so it assumes the first X is 0. If the
-            // last X is 0 or less, this loop never ends.
-            while (rX >= model.Items.LastOrDefault().X)
+            // last X is 0 or less, no wrapping takes place.
+            while (model.Items.LastOrDefault().X > 0 && rX >= model.Items.LastOrDefault().X)
             {
                 rX -= model.Items.LastOrDefault().X;
                 rXTime++;
