@@ -178,7 +178,7 @@ namespace SolmeLin.Shell.Dialogs
             Core.Items[id - 1] = item;
             Core.Items[id].ID = id + 1;
             Core.Items[id - 1].ID = id;
-            Items = Core.Items.Cast<PLSRItem>();
+            Items = Core.Items.ToArray();
             Select = Core.Items[id];
         }
 
