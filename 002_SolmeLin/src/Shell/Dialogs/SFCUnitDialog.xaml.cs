@@ -120,6 +120,9 @@ namespace SolmeLin.Shell.Dialogs
                         CB_Type.SelectedIndex = 3;
                         TB_Reg.Text = string.Format("S{0:d}", d.JID);
                         break;
+                    case SFCUnitModel.Types.End:
+                        CB_Type.SelectedIndex = 4;
+                        break;
                     case SFCUnitModel.Types.Branch:
                         SFCBranchModel e = input as SFCBranchModel;
                         // The entry text mirrors the formats parsed on Ensure: a single group
