@@ -39,7 +39,8 @@ namespace SolmeLin.Shell.Dialogs
         {
             // Unsubscribes so the board's event no longer holds this control once it leaves the
             // tree.
-            parent.PropertyChanged -= OnParentPropertyChanged;
+            if (parent != null)
+                parent.PropertyChanged -= OnParentPropertyChanged;
             parent = null;
         }
 
