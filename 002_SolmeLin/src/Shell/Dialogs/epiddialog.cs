@@ -287,6 +287,7 @@ namespace SolmeLin.Shell.Dialogs
             EPIDTreeLoopItem tree = new EPIDTreeLoopItem(item);
             EPIDItemView view = new EPIDItemView() { Core = item };
             ckx.Core = item;
+            item.PropertyChanged += OnItemPropertyChanged;
             Core.Items.Add(item);
             items.Add(tree); views.Add(view);
             Grid.SetRow(view, 0);
