@@ -261,6 +261,8 @@ namespace SolmeLin.Shell.Dialogs
                     BN_NumF.Visibility =
                     BN_Space.Visibility = Visibility.Visible;
                     BD_Label.Visibility = Visibility.Visible;
+                    Grid.SetColumn(LB_Value, lbvaluecolumn);
+                    Grid.SetColumnSpan(LB_Value, lbvaluecolumnspan);
                 }
             }
         }
@@ -611,6 +613,8 @@ namespace SolmeLin.Shell.Dialogs
         /// 可用默认筛选器
         /// </summary>
         Func<IValueInfo, bool> defaultfilter;
+        int lbvaluecolumn;
+        int lbvaluecolumnspan;
         /// <summary>
         /// 元件列表
         /// </summary>
@@ -619,6 +623,8 @@ namespace SolmeLin.Shell.Dialogs
         public ValueBoard()
         {
             InitializeComponent();
+            lbvaluecolumn = Grid.GetColumn(LB_Value);
+            lbvaluecolumnspan = Grid.GetColumnSpan(LB_Value);
             insttype = LadderUnitModel.Types.NULL;
             instformat = null;
             // The filter reads the instance fields each time it runs, so later changes to the
