@@ -33,9 +33,9 @@ namespace SolmeLin.Shell.Models
             InitializeComponent();
 
             //初始化自动更新代码的时钟
-            DispatcherTimer timer = new DispatcherTimer();
-            // Foldings are rebuilt every half second to follow text changes. The timer is never
-            // stopped, including in Dispose.
+            timer = new DispatcherTimer();
+            // Foldings are rebuilt every half second to follow text changes. The timer is
+            // stopped in Dispose.
             timer.Interval = TimeSpan.FromSeconds(0.5);
             timer.Tick += foldingUpdateTimer_Tick;
             timer.Start();
@@ -78,8 +78,14 @@ namespace SolmeLin.Shell.Models
                 return;
             isdisposed = true;
 
-            // Dispose only releases the layer and the model reference; the folding manager and
-            // timer stay in place.
+            // Dispose stops the timer and releases the layer and the model reference; the folding
+            // manager stays in place.
+            if (this.timer != null)
+            {
+                this.timer.Stop();
+                this.timer.Tick -= foldingUpdateTimer_Tick;
+                this.timer = null;
+            }
             this.lypair?.Dispose();
 
             this.core = null;
@@ -374,6 +380,7 @@ namespace SolmeLin.Shell.Models
         private FoldingManager foldingManager = null;              //指定代码段折叠管理器
         private AbstractFoldingStrategy foldingStrategy = null;    //指定代码段折叠自动更新方式
         private ComparePairLayer lypair = null;
+        private DispatcherTimer timer = null;                     //指定代码段自动更新时钟
 
         private int _arg0_line;
         private int _arg1_column;
