@@ -80,10 +80,10 @@ namespace SolmeLin.Shell.Models
         public static void LoadFromFont()
         {
             FontData data = FontManager.GetFBDValue();
-            SetGlobalFontSize(data.FontSize);
             Typeface = new Typeface(data.FontFamily,
             FontStyles.Normal, FontWeights.Normal, FontStretches.Normal);
             Foreground = data.FontColor;
+            SetGlobalFontSize(data.FontSize);
         }
         /// <summary>
         /// Writes the current settings back into the object returned by FontManager. The cast to
@@ -103,10 +103,10 @@ namespace SolmeLin.Shell.Models
         public static void LoadFromDemo()
         {
             FontData data = DemoFontManager.GetFBDValue();
-            SetGlobalFontSize(data.FontSize);
             Typeface = new Typeface(data.FontFamily,
             FontStyles.Normal, FontWeights.Normal, FontStretches.Normal);
             Foreground = data.FontColor;
+            SetGlobalFontSize(data.FontSize);
         }
 
         /// <summary>
@@ -269,11 +269,11 @@ namespace SolmeLin.Shell.Models
         public static void LoadFromFont()
         {
             FontData data = FontManager.GetFBDMonitor();
-            SetGlobalFontSize(data.FontSize);
             Typeface = new Typeface(
                 data.FontFamily,
                 FontStyles.Normal, FontWeights.Normal, FontStretches.Normal);
             Foreground = data.FontColor;
+            SetGlobalFontSize(data.FontSize);
         }
         public static void SaveToFont()
         {
@@ -287,11 +287,11 @@ namespace SolmeLin.Shell.Models
         public static void LoadFromDemo()
         {
             FontData data = DemoFontManager.GetFBDMonitor();
-            SetGlobalFontSize(data.FontSize);
             Typeface = new Typeface(
                 data.FontFamily,
                 FontStyles.Normal, FontWeights.Normal, FontStretches.Normal);
             Foreground = data.FontColor;
+            SetGlobalFontSize(data.FontSize);
         }
 
         /// <summary>
@@ -386,11 +386,11 @@ namespace SolmeLin.Shell.Models
         public static void LoadFromFont()
         {
             FontData data = FontManager.GetFBDComment();
-            SetGlobalFontSize(data.FontSize);
             Typeface = new Typeface(
                 data.FontFamily,
                 FontStyles.Normal, FontWeights.Normal, FontStretches.Normal);
             Foreground = data.FontColor;
+            SetGlobalFontSize(data.FontSize);
         }
         public static void SaveToFont()
         {
@@ -404,11 +404,11 @@ namespace SolmeLin.Shell.Models
         public static void LoadFromDemo()
         {
             FontData data = DemoFontManager.GetFBDComment();
-            SetGlobalFontSize(data.FontSize);
             Typeface = new Typeface(
                 data.FontFamily,
                 FontStyles.Normal, FontWeights.Normal, FontStretches.Normal);
             Foreground = data.FontColor;
+            SetGlobalFontSize(data.FontSize);
         }
 
         /// <summary>
@@ -524,11 +524,11 @@ namespace SolmeLin.Shell.Models
         public static void LoadFromFont()
         {
             FontData data = FontManager.GetFBDNetwork();
-            SetGlobalFontSize(data.FontSize);
             Typeface = new Typeface(
                 data.FontFamily,
                 FontStyles.Normal, FontWeights.Normal, FontStretches.Normal);
             Foreground = data.FontColor;
+            SetGlobalFontSize(data.FontSize);
         }
         public static void SaveToFont()
         {
@@ -541,11 +541,11 @@ namespace SolmeLin.Shell.Models
         public static void LoadFromDemo()
         {
             FontData data = DemoFontManager.GetFBDNetwork();
-            SetGlobalFontSize(data.FontSize);
             Typeface = new Typeface(
                 data.FontFamily,
                 FontStyles.Normal, FontWeights.Normal, FontStretches.Normal);
             Foreground = data.FontColor;
+            SetGlobalFontSize(data.FontSize);
         }
 
         public FBDDiagramCommentViewText(IFBDDiagramModel _core)
@@ -960,10 +960,10 @@ namespace SolmeLin.Shell.Models
             unit = _textbox?.Unit;
             val = _textbox?.Val;
             text = _textbox?.Text ?? String.Empty;
-            isfocused = _textbox.IsFocused;
-            caretindex = _textbox.CaretIndex;
-            selectionstart = _textbox.SelectionStart;
-            selectionlength = _textbox.SelectionLength;
+            isfocused = _textbox?.IsFocused ?? false;
+            caretindex = _textbox?.CaretIndex ?? 0;
+            selectionstart = _textbox?.SelectionStart ?? 0;
+            selectionlength = _textbox?.SelectionLength ?? 0;
             // Offset of the column from the visible start. With no column, half of XCount is used,
             // which places it at the middle of the view.
             xoffset = column != null ? column.ID - parent.XStart : parent.XCount / 2;
