@@ -253,7 +253,7 @@ namespace SolmeLin.Shell.Models
             base.OnRender(ctx);
             // A data row without a label draws nothing, and its borders keep their last layout. A
             // header row, with BID 0, is drawn even when Label is null.
-            if (Row == null || (Row.BID != 0 && Label == null))
+            if (Row == null || Row.Network == null || Row.Parent == null || (Row.BID != 0 && Label == null))
                 return;
             var network = Row.Network;
             var info = Row.Parent.NetInfos[network.ID];
