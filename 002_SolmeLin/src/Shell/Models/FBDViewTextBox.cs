@@ -429,7 +429,7 @@ namespace SolmeLin.Shell.Models
                         int sn1 = diagram.Select?.Owner != null ? diagram.Select.Owner.ID + diagram.Select.N1 : 0;
                         var empty = (network.Comment == null || network.Comment.Length == 0 || network.Comment.FirstOrDefault(c => c != '\n' && c != '\t' && c != ' ' && c != '\r') == 0)
                         && IsFocused == false;
-                        var select = diagram.Select.Status == Enum_FBDSelectStatus.NETWORK && (network.ID >= sn0 && network.ID <= sn1);
+                        var select = diagram.Select?.Status == Enum_FBDSelectStatus.NETWORK && (network.ID >= sn0 && network.ID <= sn1);
                         Text = empty ? Properties.Resources.FBD_InputComment : network.Comment;
                         Foreground = select ? FBDNetworkCommentViewText.Foreground_Select :
                             empty ? FBDNetworkCommentViewText.Foreground_Empty : FBDNetworkCommentViewText.Foreground;
