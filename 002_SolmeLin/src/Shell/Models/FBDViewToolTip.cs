@@ -60,7 +60,7 @@ namespace SolmeLin.Shell.Models
                 Foreground = Brushes.Red
             };
             // The timer is created with a 1000 ms interval on this element's dispatcher.
-            // OnCoreChanged starts it, and each tick sets IsOpen from whether Core is non-null.
+            // OnCoreChanged starts it; its one tick stops it and sets IsOpen from whether Core is non-null.
             timer = new DispatcherTimer(TimeSpan.FromMilliseconds(1000), DispatcherPriority.Normal, OnTimer, Dispatcher);
             sp.Children.Add(tb_title);
             sp.Children.Add(tb_label);
@@ -127,6 +127,7 @@ namespace SolmeLin.Shell.Models
         }
         void OnTimer(object sender, EventArgs e)
         {
+            timer.Stop();
             IsOpen = Core != null;
         }
     }
