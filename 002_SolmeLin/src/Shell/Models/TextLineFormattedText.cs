@@ -500,9 +500,8 @@ namespace SolmeLin.Shell.Models
         {
             this.type = _type;
             this.unit = (ILadderUnitModel)_vmodel?.Parent;
-            // IndexOf is called on unit without a null check, so a value model with no parent
-            // throws here even though the lines around it use ?.
-            this.id = unit.IndexOf(_vmodel);
+            // A value model with no parent has no unit to look up, so its id is left at -1.
+            this.id = unit != null ? unit.IndexOf(_vmodel) : -1;
             this.network = (ILadderNetworkModel)unit?.Parent;
             this.diagram = (ILadderDiagramModel)network?.Parent;
             this.MaxLineCount = _GetMaxLineCount();
