@@ -59,6 +59,7 @@ namespace SolmeLin.Shell.Models {
 		public void Dispose() {
 			if(isdisposed == true) return;
 			isdisposed = true;
+			this.FirstUnit = null;
 			if(this.children != null) {
 				foreach(TextLineUnitInfo info in this.children) {
 					if(info != null) info.Dispose();
@@ -75,7 +76,7 @@ namespace SolmeLin.Shell.Models {
 			}
 			this.core = null;
 			this.firstunit = null;
-			this.firstcomment = null;
+			this.FirstComment = null;
 		}
 		public override string ToString() {
 			return String.Format("{{TextLineLineInfo,Net={0},Row={1},RowEx={2}}}", this.core?.ID ?? -1, this.row, this.rowex);
@@ -365,8 +366,9 @@ namespace SolmeLin.Shell.Models {
 							// Spaces are padded so that each input comment starts no further left
 							// than its cell; the +1 rounds up so the text never lands short of the
 							// cell edge.
-							if(FTwo.Width < TextLineBaseDrawer.Unit_Width * vm.Parent.X) {
-								Int32 num = (Int32)((TextLineBaseDrawer.Unit_Width * vm.Parent.X - FTwo.Width) / add) + 1;
+							Int32 px = vm.Parent.X - GlobalSetting.LadderXCapacity * (this.rowex + 1);
+							if(FTwo.Width < TextLineBaseDrawer.Unit_Width * px) {
+								Int32 num = (Int32)((TextLineBaseDrawer.Unit_Width * px - FTwo.Width) / add) + 1;
 								sbCmtIn.Append(new string(' ', num));
 							}
 							Str = String.Format("{0:s}:{1:s} ", vm.ShowText, vm.Comment);
@@ -445,7 +447,7 @@ namespace SolmeLin.Shell.Models {
 			ILadderRowModel ir = this.core.GetRow(this.row);
 			if(ir == null) return;
 			while(this.exs.Count < ir.ExLines.Count()) this.exs.Add(new TextLineLineInfo(this.core, this.row, this.exs.Count));
-			while(this.exs.Count > ir.ExLines.Count()) this.exs.RemoveAt(this.exs.Count - 1);
+			while(this.exs.Count > ir.ExLines.Count()) { this.exs[this.exs.Count - 1]?.Dispose(); this.exs.RemoveAt(this.exs.Count - 1); }
 		}
 	}
 }
