@@ -68,14 +68,14 @@ namespace SolmeLin.Shell.Windows
         }
 
         /// <summary>
-        /// Both Undo and Redo run in the order added. Each offset applies to the text left by the
-        /// previous command.
+        /// Redo runs in the order added and Undo in reverse order. Each offset applies to the text
+        /// left by the previous command.
         /// </summary>
         public void Undo()
         {
-            foreach (TextReplaceCommand cmd in commands)
+            for (int i = commands.Count - 1; i >= 0; i--)
             {
-                cmd.Undo();
+                commands[i].Undo();
             }
         }
 
