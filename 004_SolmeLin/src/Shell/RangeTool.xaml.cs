@@ -168,6 +168,7 @@ namespace SolmeLin.Shell
 
         private void RN_L_MouseMove(object sender, MouseEventArgs e)
         {
+            if (!RN_L.IsMouseCaptured) return;
             Point p = e.GetPosition(CV_1);
             int newvalue = GetValue(p.X);
             if (newvalue < core.MinValue) return;
@@ -190,6 +191,7 @@ namespace SolmeLin.Shell
 
         private void RN_R_MouseMove(object sender, MouseEventArgs e)
         {
+            if (!RN_R.IsMouseCaptured) return;
             Point p = e.GetPosition(CV_1);
             int newvalue = GetValue(p.X);
             if (newvalue > core.MaxValue) return;
