@@ -658,7 +658,7 @@ namespace SolmeLin.Core.Models
                 // Columns in the deleted range are dropped; those right of it shift left, counting
                 // only deleted columns at or right of the merge's X.
                 if(child.X >= x1 && child.X <= x2)
-                    children.Remove(child);
+                    Remove(child);
                 else if(child.X > x2)
                     child.X -= x2 - Math.Max(x1, Parent.X) + 1;
             }
