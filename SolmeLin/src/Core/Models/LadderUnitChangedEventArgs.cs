@@ -1,7 +1,19 @@
+using System;
+
 namespace SolmeLin.Core.Models
 {
     /// <summary>
-    /// Handlers receive the unit model itself as sender, typed rather than as object.
+    /// Carries which action changed a ladder unit to LadderUnitChangedEventHandler listeners.
     /// </summary>
-    public delegate void LadderUnitChangedEventHandler(LadderUnitModel sender, LadderUnitChangedEventArgs e);
+    public class LadderUnitChangedEventArgs : EventArgs
+    {
+        private LadderUnitAction action;
+
+        public LadderUnitAction Action { get { return action; } }
+
+        public LadderUnitChangedEventArgs(LadderUnitAction _action)
+        {
+            action = _action;
+        }
+    }
 }

@@ -1,7 +1,27 @@
+using System;
+
 namespace SolmeLin.Core.Simulate
 {
     /// <summary>
-    /// Raised when simulation pauses on a breakpoint.
+    /// The breakpoint a simulation has paused on.
     /// </summary>
-    public delegate void BreakpointPauseEventHandler(object sender, BreakpointPauseEventArgs e);
+    public class BreakpointPauseEventArgs : EventArgs
+    {
+        private BreakpointCursor cursor;
+
+        public BreakpointPauseEventArgs(BreakpointCursor _cursor)
+        {
+            cursor = _cursor;
+        }
+
+        public BreakpointCursor Cursor
+        {
+            get { return cursor; }
+        }
+
+        public IBreakpoint Breakpoint
+        {
+            get { return cursor?.Current; }
+        }
+    }
 }

@@ -12,19 +12,20 @@ using SolmeLin.Utility;
 namespace SolmeLin.Core.Generate
 {
     /// <summary>
-    /// The state the other two parts share, and the C written for each instruction.
+    /// The state InstHelper.cs and InstHelper.CProgram.cs share, and the C written for each
+    /// instruction.
     /// Operands are C expressions by the time an instruction is written (_ToCArgs): bits are
     /// XBit/YBit/MBit/SBit/CBit/TBit[n] (int8_t), words DWord/TVWord/CVWord/AIWord/AOWord/VWord/
     /// ZWord[n] (int16_t), 32-bit counters CVDoubleWord[n], and a wider type is read through a
     /// pointer cast as FuncBlockHelper.ToValue writes it. The result of a rung lives on a stack of
     /// int8_t locals _stack_0, _stack_1, ... of which stackTop are in use (MPS/MRD/MPP keep theirs
     /// in _mstack_n). Edges, counters, timers and the like keep their state in _global at the slot
-    /// the second part gave the instruction (GlobalAddr). An instruction that is no plain C calls
+    /// _InstToCCode gave the instruction (GlobalAddr). An instruction that is no plain C calls
     /// the runtime as _name(en, operands...), each operand by pointer.
     /// </summary>
     public abstract partial class InstHelper
     {
-        #region State shared by the parts
+        #region State shared by the partial files
 
         private static SFCLadderModel sfcladder;
         private static Dictionary<int, List<SFCUnitModel>> sfcs = new Dictionary<int, List<SFCUnitModel>>();
@@ -460,7 +461,7 @@ namespace SolmeLin.Core.Generate
             if (simumode && unit != null)
                 sw.Write("_bpcheck({0});\n", debugindex++);
             // A run of outputs shares the condition on the top of the stack; the first rising-edge
-            // output of the run takes the edge of it into _edge, in the slot the second part left
+            // output of the run takes the edge of it into _edge, in the slot _InstToCCode left
             // just below its own (GlobalAddr - 1).
             string cond = _Top();
             if (unit != null && (unit.Shape == LadderUnitModel.Shapes.Output || unit.Shape == LadderUnitModel.Shapes.OutputRect))
