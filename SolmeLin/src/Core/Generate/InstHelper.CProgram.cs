@@ -20,7 +20,7 @@ namespace SolmeLin.Core.Generate
             IPLCDevice PLC = project.PLCDevice;
             IOtherParams otherParams = project.Params.Other;
             bool isRT1061 = App.IFParent.Project.IsRT1061;
-            List<PLCInstruction> leins = new List<PLCInstruction>();
+            List<PLCInstruction> allinsts = new List<PLCInstruction>();
             PLCInstNetwork lastSFCNetwork = null;
             PLCInstNetwork net = null;
             diagram = null;
@@ -54,7 +54,7 @@ namespace SolmeLin.Core.Generate
                 {
                     if (sfcladder != null)
                     {
-                        _SFCFinish(leins);
+                        _SFCFinish(allinsts);
                     }
                     sfcladder = net.Diagram.SFCLadder;
                     if (sfcladder != null)
@@ -66,7 +66,7 @@ namespace SolmeLin.Core.Generate
                 // network. The first network never gets one, so it is emitted into RunLadder.
                 if (lastSFCNetwork != null && !lastSFCNetwork.Name.Equals(net.Name))
                 {
-                    leins.Add(new PLCInstruction("FUNC " + net.Name)
+                    allinsts.Add(new PLCInstruction("FUNC " + net.Name)
                     {
                         Network = net.Network,
                         Diagram = net.Diagram,
@@ -76,7 +76,7 @@ namespace SolmeLin.Core.Generate
                 int val;
                 foreach (var inst in net.Insts)
                 {
-                    leins.Add(inst);
+                    allinsts.Add(inst);
                     ins = inst[0];
                     if (ins == "STLE")
                         continue;
@@ -92,7 +92,7 @@ namespace SolmeLin.Core.Generate
                             sfcs.Remove(val);
                             foreach (var n in list)
                             {
-                                leins.Add(new PLCInstruction($"SFC {n.X} {n.Y}")
+                                allinsts.Add(new PLCInstruction($"SFC {n.X} {n.Y}")
                                 {
                                     Diagram = sfcladder?.Parent,
                                 });
@@ -112,7 +112,7 @@ namespace SolmeLin.Core.Generate
                         foreach (var n in list)
                         {
                             var parent = n.Parent;
-                            leins.Add(new PLCInstruction($"SFC {n.XStart} {parent.Y}")
+                            allinsts.Add(new PLCInstruction($"SFC {n.XStart} {parent.Y}")
                             {
                                 Diagram = sfcladder?.Parent,
                             });
@@ -123,7 +123,7 @@ namespace SolmeLin.Core.Generate
             }
             if (sfcladder != null)
             {
-                _SFCFinish(leins);
+                _SFCFinish(allinsts);
             }
             // Reachable states are searched breadth-first, starting from state 1 for RO and from
             // state 2 for AT. sidvisits is cleared before each search so the two searches do not
@@ -132,14 +132,14 @@ namespace SolmeLin.Core.Generate
             sidvisits.Add(1);
             sidqueue.Enqueue(1);
             while (sidqueue.Count() > 0)
-                _SearchRO(sidqueue.Dequeue(), leins);
+                _SearchRO(sidqueue.Dequeue(), allinsts);
             sidvisits.Clear();
             sidvisits.Add(2);
             sidqueue.Enqueue(2);
             while (sidqueue.Count() > 0)
-                _SearchAT(sidqueue.Dequeue(), leins);
+                _SearchAT(sidqueue.Dequeue(), allinsts);
             ctds.Clear();
-            foreach (var inst in leins)
+            foreach (var inst in allinsts)
                 if (inst[0].Equals("CTD"))
                 {
                     var offset = inst.ProtoType.Children[0];
@@ -151,7 +151,7 @@ namespace SolmeLin.Core.Generate
                     }
                 }
             atchs.Clear();
-            foreach (var inst in leins)
+            foreach (var inst in allinsts)
                 if (inst.ProtoType is ATCHModel)
                 {
                     var atch = inst.ProtoType as ATCHModel;
@@ -163,7 +163,7 @@ namespace SolmeLin.Core.Generate
                     inst[1] = atch.CName;
                 }
             hscss.Clear();
-            foreach (var inst in leins)
+            foreach (var inst in allinsts)
             {
                 if (inst.ProtoType is HSCSModel)
                 {
@@ -192,7 +192,7 @@ namespace SolmeLin.Core.Generate
                 stlused[i] = false;
             isoutputting = false;
             hasrisingedge = false;
-            foreach (var inst in leins)
+            foreach (var inst in allinsts)
             {
                 if (inst?.ProtoType?.Shape == LadderUnitModel.Shapes.Output
                     || inst?.ProtoType?.Shape == LadderUnitModel.Shapes.OutputRect)
@@ -283,19 +283,19 @@ namespace SolmeLin.Core.Generate
                         ++globalTotal;
                         break;
                     case "STL":
-                        int hoge = 0;
+                        int stlnum = 0;
                         ++globalTotal;
                         TempDebugger.WriteLine(string.Format("{0} {1}", globalTotal, prt));
                         // Each stlused entry covers 32 STL state numbers, so stlused[n>>5] marks
                         // the _stlrst word to reset: state 70 marks entry 2. Both the text operand
                         // and the prototype offset are marked, because they may fall in different
                         // words.
-                        if (int.TryParse(inst[2], out hoge))
-                            stlused[hoge >> 5] = true;
+                        if (int.TryParse(inst[2], out stlnum))
+                            stlused[stlnum >> 5] = true;
                         if (inst?.ProtoType == null)
                             break;
-                        hoge = inst.ProtoType.Children[0].Offset;
-                        stlused[hoge >> 5] = true;
+                        stlnum = inst.ProtoType.Children[0].Offset;
+                        stlused[stlnum >> 5] = true;
                         break;
                     case "IST":
                         hasist = true;
@@ -363,7 +363,7 @@ namespace SolmeLin.Core.Generate
             sw.Write("float _buffer[20];\n");
             sw.Write("float _output_a[64];\n");
             sw.Write("void* _output;\n");
-            foreach (var ins in leins)
+            foreach (var ins in allinsts)
                 if (ins[0].Equals("FUNC"))
                 {
                     // Simulation builds everything as one unit, so prototypes are
@@ -463,7 +463,7 @@ namespace SolmeLin.Core.Generate
                 if (otherParams.IsUseWDG)
                     sw.Write("WDTEnable({0:d});\n", otherParams.WDG_Time);
                 sw.Write("for (_iter = 0; _iter < 256; _iter++) SetTOFEnable(_iter, 0);\n");
-                foreach (var inst in leins)
+                foreach (var inst in allinsts)
                 {
                     var ins = inst[0];
                     if (ins == "TON" || ins == "TOF" || ins == "TONR" || ins == "ANS")
@@ -485,12 +485,12 @@ namespace SolmeLin.Core.Generate
             stsizes.Clear();
             // Stack sizes are computed for the main ladder from index 0, and for each function
             // from the instruction after its FUNC marker.
-            _CalcStackSize(leins, 0);
-            for (int i = 0; i < leins.Count(); i++)
+            _CalcStackSize(allinsts, 0);
+            for (int i = 0; i < allinsts.Count(); i++)
             {
-                if (leins[i][0] == "FUNC")
+                if (allinsts[i][0] == "FUNC")
                 {
-                    _CalcStackSize(leins, i + 1);
+                    _CalcStackSize(allinsts, i + 1);
                 }
             }
             bool main = true;
@@ -521,11 +521,11 @@ namespace SolmeLin.Core.Generate
                     }
                 }
             }
-            _CalcLocalVars(sw, leins, 0);
+            _CalcLocalVars(sw, allinsts, 0);
             int nextfun = -1;
             StreamWriter cfile = null;
             cfiles.Clear();
-            for (var lIndex = 0; lIndex < leins.Count(); lIndex++)
+            for (var lIndex = 0; lIndex < allinsts.Count(); lIndex++)
             {
                 // This scans ahead to the next POP and records whether that stretch contains an
                 // edge or inversion instruction that needs routing state. The scan is not repeated
@@ -533,9 +533,9 @@ namespace SolmeLin.Core.Generate
                 if (lIndex > nextfun)
                 {
                     hasroute = false;
-                    for (nextfun = lIndex; nextfun < leins.Count(); ++nextfun)
+                    for (nextfun = lIndex; nextfun < allinsts.Count(); ++nextfun)
                     {
-                        switch (leins[nextfun][0])
+                        switch (allinsts[nextfun][0])
                         {
                             case "LDMEP":
                             case "LDMEF":
@@ -549,11 +549,11 @@ namespace SolmeLin.Core.Generate
                                 hasroute = true;
                                 break;
                         }
-                        if (leins[nextfun][0].Equals("POP"))
+                        if (allinsts[nextfun][0].Equals("POP"))
                             break;
                     }
                 }
-                PLCInstruction inst = leins[lIndex];
+                PLCInstruction inst = allinsts[lIndex];
                 // A FUNC closes the current C function. In download mode it also starts a new
                 // downc_N.c file carrying the shared externs, and every later write goes to that
                 // file.
@@ -600,7 +600,7 @@ namespace SolmeLin.Core.Generate
                         sw.Write("extern void CRST(int16_t, int16_t);\n");
                         foreach (var ctd in ctds)
                             sw.Write("extern {1} _ctd_{0};\n", ctd.Key, ctd.Key < 200 ? "int16_t" : "int32_t");
-                        foreach (var ins in leins)
+                        foreach (var ins in allinsts)
                             if (ins != inst && ins[0].Equals("FUNC"))
                             {
                                 sw.Write("extern {0};\n", ins.Diagram.ToCFunc());
@@ -616,7 +616,7 @@ namespace SolmeLin.Core.Generate
                     if (simumode && !main)
                         sw.Write("callinto();\n");
                     var func = inst[1];
-                    _CalcLocalVars(sw, leins, leins.IndexOf(inst) + 1);
+                    _CalcLocalVars(sw, allinsts, allinsts.IndexOf(inst) + 1);
                     // The expression stacks restart at 0 in each function, because the locals are
                     // local to it.
                     stackTop = 0;
@@ -647,7 +647,7 @@ namespace SolmeLin.Core.Generate
                     sw.Write("#include \"downc.h\"\r\n\r\n");
                     sw.Write("extern float _output_a[];\n");
                     sw.Write("extern void* _output;\n");
-                    foreach (var inst in leins)
+                    foreach (var inst in allinsts)
                     {
                         if (inst[0].Equals("FUNC"))
                             sw.Write("extern void {0:s}();\n", inst[1]);
@@ -679,7 +679,7 @@ namespace SolmeLin.Core.Generate
                     sw.Write("#include \"downc.h\"\r\n\r\n");
                     sw.Write("extern float _output_a[];\n");
                     sw.Write("extern void* _output;\n");
-                    foreach (var inst in leins)
+                    foreach (var inst in allinsts)
                     {
                         if (inst[0].Equals("FUNC"))
                             sw.Write("extern void {0:s}();\n", inst[1]);
