@@ -12,7 +12,7 @@ namespace BrineRia
 		Enum_VsCopyFlag e;
 		int done;
 
-		string copingfile;
+		string copyingfile;
 		Config config;
 
 		int codeline;
@@ -24,7 +24,7 @@ namespace BrineRia
 
 		public Enum_VsCopyFlag E { get { return e; } }
 		public int Done { get { return done; } set { done = value; } }
-		public string CopingFile { get { return copingfile; } set { copingfile = value; } }
+		public string CopyingFile { get { return copyingfile; } set { copyingfile = value; } }
 
 		public Config Config { get { return config; } set { config = value; } }
 
@@ -95,7 +95,7 @@ namespace BrineRia
 			if (e == Enum_VsFile.Pdb && (flag.E & Enum_VsCopyFlag.DiscardPdb) != 0) return;
 			if (e == Enum_VsFile.VsPx && (flag.E & Enum_VsCopyFlag.DiscardVsPx) != 0) return;
 
-			flag.CopingFile = filename;
+			flag.CopyingFile = filename;
 			File.Copy(filename, targetfilename, true);
 			++flag.Done;
 		}

@@ -58,7 +58,7 @@ namespace BrineRia
 					TL_Message.Text = string.Format("({0}/{1}){2}", 
 						ctx.CopyFlag.Done,
 						ctx.FileCount, 
-						ctx.CopyFlag.CopingFile);
+						ctx.CopyFlag.CopyingFile);
 
 					UI_Progress.Value = 10.0 + 60.0 * (ctx.CopyFlag.Done) / ctx.FileCount;
 

@@ -292,7 +292,7 @@ namespace SolmeLin.Program
             {
                 if (slaveid != null) row.SlaveID = slaveid;
                 if (handlecode != null && !row.HandleCode.StartsWith(handlecode + "("))
-                    row.HandleCode = CompareModbusItem.SELECTEDHADNLECODES.FirstOrDefault(c => c.StartsWith(handlecode + "("));
+                    row.HandleCode = CompareModbusItem.SELECTEDHANDLECODES.FirstOrDefault(c => c.StartsWith(handlecode + "("));
                 if (slaveregister != null) row.SlaveRegister = slaveregister;
                 if (slavecount != null) row.SlaveCount = slavecount;
                 if (masteregister != null) row.MasteRegister = masteregister;

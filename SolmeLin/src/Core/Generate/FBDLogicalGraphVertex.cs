@@ -87,7 +87,7 @@ namespace SolmeLin.Core.Generate
         public Models.FBDValueModel Val { get { return val; } }
         public FBDLogicalExpression Expr { get { return expr; } }
         public FBDLogicalExpressionEnumerator ExprEnum { get { return exprenum; } }
-        public bool IsGetttingExpression { get { return isgettingexpression; } }
+        public bool IsGettingExpression { get { return isgettingexpression; } }
         public FBDLogicalGraphError Error { get { return error; } }
         public int[] Args { get { return args; } }
         public int InstIndex { get { return instindex; } }

@@ -15,7 +15,7 @@ namespace SolmeLin.Core.Models
         /// 0x10 each appear twice, first as word and then as double word. The list is rebuilt on
         /// every read.
         /// </summary>
-        internal static string[] SELECTEDHADNLECODES
+        internal static string[] SELECTEDHANDLECODES
         {
             get
             {
@@ -129,9 +129,9 @@ namespace SolmeLin.Core.Models
         {
             get {
                 // An out-of-range index such as -1 or 12 gives empty text instead of throwing.
-                if (handlecodeindex < 0 || handlecodeindex >= SELECTEDHADNLECODES.Length)
+                if (handlecodeindex < 0 || handlecodeindex >= SELECTEDHANDLECODES.Length)
                     return string.Empty;
-                return SELECTEDHADNLECODES[handlecodeindex];
+                return SELECTEDHANDLECODES[handlecodeindex];
             }
             set { }
         }

@@ -245,7 +245,7 @@ namespace SolmeLin.Core.Models
         {
             set
             {
-                _SetLoogIndex(value);
+                _SetLoopIndex(value);
             }
             get
             {
@@ -1058,7 +1058,7 @@ namespace SolmeLin.Core.Models
 
     public partial class EPIDItem
     {
-        protected void _SetLoogIndex(int value)
+        protected void _SetLoopIndex(int value)
         {
             if (isfreezed)
                 return;

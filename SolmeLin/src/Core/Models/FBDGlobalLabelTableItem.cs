@@ -15,7 +15,7 @@ namespace SolmeLin.Core.Models
     /// </summary>
     public class FBDGlobalLabelTableItem : IFBDLabelTableItem, IDisposable, INotifyPropertyChanged
     {
-        #region Construnction & Deconstruction
+        #region Construction & Deconstruction
 
         public FBDGlobalLabelTableItem(IProjectModel _parent, string _label)
         {

@@ -15,7 +15,7 @@ namespace SolmeLin.Core.Models
     /// </summary>
     public class FBDNetworkLabelTableItem : IFBDLabelTableItem, IDisposable, INotifyPropertyChanged
     {
-        #region Construnction & Deconstruction
+        #region Construction & Deconstruction
         public FBDNetworkLabelTableItem(FBDNetworkModel _parent, FBDGlobalLabelTableItem _core)
         {
             parent = _parent;

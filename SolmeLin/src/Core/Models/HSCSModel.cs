@@ -781,7 +781,7 @@ namespace SolmeLin.Core.Models
             size -= 8;
 
             Int32 targetlen = reader.ReadInt32();
-            byte[] targetarrary = reader.ReadBytes(targetlen);
+            byte[] targetarray = reader.ReadBytes(targetlen);
 
 
             Int32 callnamelen = reader.ReadInt32();
@@ -796,7 +796,7 @@ namespace SolmeLin.Core.Models
                 reader.ReadBytes(size);
             }
 
-            this.target.Text = ValueConverter.ParseToString(targetarrary, false);
+            this.target.Text = ValueConverter.ParseToString(targetarray, false);
             this.s_target = this.target.Text;
             this.callname.Text = ValueConverter.ParseToString(callnamearray, false);
             // Assigning S_CallName re-derives the coil flags and resolves Called, which may

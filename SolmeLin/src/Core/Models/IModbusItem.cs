@@ -2,7 +2,7 @@ namespace SolmeLin.Core.Models
 {
     /// <summary>
     /// One Modbus request row: slave station, function code (HandleCodeIndex 0..11 in the order of
-    /// ModbusItem.HandleCodes), slave register and length, master register.
+    /// CompareModbusItem.SELECTEDHANDLECODES), slave register and length, master register.
     /// </summary>
     public interface IModbusItem : IModel
     {

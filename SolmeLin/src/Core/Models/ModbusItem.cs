@@ -82,12 +82,12 @@ namespace SolmeLin.Core.Models
             get
             {
                 // The function-code texts, in HandleCodeIndex order, are the compare model's list.
-                string[] codes = CompareModbusItem.SELECTEDHADNLECODES;
+                string[] codes = CompareModbusItem.SELECTEDHANDLECODES;
                 return handlecodeindex >= 0 && handlecodeindex < codes.Length ? codes[handlecodeindex] : string.Empty;
             }
             set
             {
-                int index = System.Array.IndexOf(CompareModbusItem.SELECTEDHADNLECODES, value);
+                int index = System.Array.IndexOf(CompareModbusItem.SELECTEDHANDLECODES, value);
                 if (index >= 0) HandleCodeIndex = index;
             }
         }

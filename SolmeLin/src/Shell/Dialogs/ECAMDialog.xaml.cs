@@ -71,7 +71,7 @@ namespace SolmeLin.Shell.Dialogs
         /// ECAMModel模型的依赖属性。
         /// </summary>
         protected static readonly DependencyProperty CoreProperty =
-            DependencyProperty.Register("Core", typeof(ECAMModel), typeof(ECAMDialog), new PropertyMetadata(null, OnProperyChanged_Core));
+            DependencyProperty.Register("Core", typeof(ECAMModel), typeof(ECAMDialog), new PropertyMetadata(null, OnPropertyChanged_Core));
 
         public ECAMModel Core
         {
@@ -79,7 +79,7 @@ namespace SolmeLin.Shell.Dialogs
             set { SetValue(CoreProperty, value); }
         }
 
-        private static void OnProperyChanged_Core(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        private static void OnPropertyChanged_Core(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             if (d is ECAMDialog)
             {
@@ -163,7 +163,7 @@ namespace SolmeLin.Shell.Dialogs
         /// 鼠标所在行的依赖属性。
         /// </summary>
         protected static readonly DependencyProperty MouseItemProperty =
-            DependencyProperty.Register("MouseItem", typeof(ECAMEntity), typeof(ECAMDialog), new PropertyMetadata(null, OnProperyChanged_MouseItem));
+            DependencyProperty.Register("MouseItem", typeof(ECAMEntity), typeof(ECAMDialog), new PropertyMetadata(null, OnPropertyChanged_MouseItem));
 
         public ECAMEntity MouseItem
         {
@@ -171,7 +171,7 @@ namespace SolmeLin.Shell.Dialogs
             set { SetValue(MouseItemProperty, value); }
         }
 
-        private static void OnProperyChanged_MouseItem(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        private static void OnPropertyChanged_MouseItem(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             if (d is ECAMDialog)
             {

@@ -14,13 +14,13 @@ namespace SolmeLin.Shell.Dialogs
 
         // Using a DependencyProperty as the backing store for Core.  This enables animation, styling, binding, etc...
         protected static readonly DependencyProperty CoreProperty =
-            DependencyProperty.Register("Core", typeof(ECAMModel), typeof(ECAMFlyLabel), new PropertyMetadata((ECAMModel)null, OnProperyChanged_Core));
+            DependencyProperty.Register("Core", typeof(ECAMModel), typeof(ECAMFlyLabel), new PropertyMetadata((ECAMModel)null, OnPropertyChanged_Core));
         public ECAMModel Core
         {
             get { return (ECAMModel)GetValue(CoreProperty); }
             set { SetValue(CoreProperty, value); }
         }
-        private static void OnProperyChanged_Core(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        private static void OnPropertyChanged_Core(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             if (d is ECAMFlyLabel)
                 ((ECAMFlyLabel)d).OnCoreChanged(e);
@@ -52,13 +52,13 @@ namespace SolmeLin.Shell.Dialogs
 
         // Using a DependencyProperty as the backing store for PlayerCore.  This enables animation, styling, binding, etc...
         protected static readonly DependencyProperty PlayerCoreProperty =
-            DependencyProperty.Register("PlayerCore", typeof(ECAMPlayerCore), typeof(ECAMFlyLabel), new PropertyMetadata((ECAMPlayerCore)null, OnProperyChanged_PlayerCore));
+            DependencyProperty.Register("PlayerCore", typeof(ECAMPlayerCore), typeof(ECAMFlyLabel), new PropertyMetadata((ECAMPlayerCore)null, OnPropertyChanged_PlayerCore));
         public ECAMPlayerCore PlayerCore
         {
             get { return (ECAMPlayerCore)GetValue(PlayerCoreProperty); }
             set { SetValue(PlayerCoreProperty, value); }
         }
-        private static void OnProperyChanged_PlayerCore(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        private static void OnPropertyChanged_PlayerCore(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             if (d is ECAMFlyLabel)
                 ((ECAMFlyLabel)d).OnPlayerCoreChanged(e);

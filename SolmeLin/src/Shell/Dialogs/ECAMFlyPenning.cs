@@ -51,8 +51,8 @@ namespace SolmeLin.Shell.Dialogs
             set { SetValue(CoreProperty, value); }
         }
         protected static readonly DependencyProperty CoreProperty =
-            DependencyProperty.Register("Core", typeof(ECAMModel), typeof(ECAMFlyPenning), new PropertyMetadata(null, OnProperyChanged_Core));
-        private static void OnProperyChanged_Core(DependencyObject d, DependencyPropertyChangedEventArgs e)
+            DependencyProperty.Register("Core", typeof(ECAMModel), typeof(ECAMFlyPenning), new PropertyMetadata(null, OnPropertyChanged_Core));
+        private static void OnPropertyChanged_Core(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             if (d is ECAMFlyPenning)
             {
@@ -90,8 +90,8 @@ namespace SolmeLin.Shell.Dialogs
             set { SetValue(PlayerCoreProperty, value); }
         }
         protected static readonly DependencyProperty PlayerCoreProperty =
-            DependencyProperty.Register("PlayerCore", typeof(ECAMPlayerCore), typeof(ECAMFlyPenning), new PropertyMetadata(null, OnProperyChanged_PlayerCore));
-        private static void OnProperyChanged_PlayerCore(DependencyObject d, DependencyPropertyChangedEventArgs e)
+            DependencyProperty.Register("PlayerCore", typeof(ECAMPlayerCore), typeof(ECAMFlyPenning), new PropertyMetadata(null, OnPropertyChanged_PlayerCore));
+        private static void OnPropertyChanged_PlayerCore(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             if (d is ECAMFlyPenning)
             {

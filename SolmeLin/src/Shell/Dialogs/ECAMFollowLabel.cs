@@ -38,7 +38,7 @@ namespace SolmeLin.Shell.Dialogs
         /// Changing Core moves the model event subscriptions from the old model to the new one, so
         /// a replaced model no longer reaches this label.
         /// </summary>
-        protected static readonly DependencyProperty CoreProperty = DependencyProperty.Register("Core", typeof(ECAMModel), typeof(ECAMFollowLabel), new PropertyMetadata(null, OnProperyChanged_Core));
+        protected static readonly DependencyProperty CoreProperty = DependencyProperty.Register("Core", typeof(ECAMModel), typeof(ECAMFollowLabel), new PropertyMetadata(null, OnPropertyChanged_Core));
         public ECAMFollowLabel() : base()
         {
         }
@@ -49,7 +49,7 @@ namespace SolmeLin.Shell.Dialogs
             set { SetValue(CoreProperty, value); }
         }
 
-        private static void OnProperyChanged_Core(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        private static void OnPropertyChanged_Core(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             if (d is ECAMFollowLabel)
                 ((ECAMFollowLabel)d).OnCoreChanged(e);
@@ -81,14 +81,14 @@ namespace SolmeLin.Shell.Dialogs
         {
         }
 
-        protected static readonly DependencyProperty PlayerCoreProperty = DependencyProperty.Register("PlayerCore", typeof(ECAMPlayerCore), typeof(ECAMFollowLabel), new PropertyMetadata(null, OnProperyChanged_PlayerCore));
+        protected static readonly DependencyProperty PlayerCoreProperty = DependencyProperty.Register("PlayerCore", typeof(ECAMPlayerCore), typeof(ECAMFollowLabel), new PropertyMetadata(null, OnPropertyChanged_PlayerCore));
         public ECAMPlayerCore PlayerCore
         {
             get { return (ECAMPlayerCore)GetValue(PlayerCoreProperty); }
             set { SetValue(PlayerCoreProperty, value); }
         }
 
-        private static void OnProperyChanged_PlayerCore(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        private static void OnPropertyChanged_PlayerCore(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             if (d is ECAMFollowLabel)
                 ((ECAMFollowLabel)d).OnPlayerCoreChanged(e);

@@ -254,8 +254,8 @@ namespace SolmeLin.Shell.Dialogs
             set { SetValue(CoreProperty, value); }
         }
         public static readonly DependencyProperty CoreProperty =
-            DependencyProperty.Register("Core", typeof(ECAMModel), typeof(ECAMPenning), new PropertyMetadata(null, OnProperyChanged_Core));
-        private static void OnProperyChanged_Core(DependencyObject d, DependencyPropertyChangedEventArgs e)
+            DependencyProperty.Register("Core", typeof(ECAMModel), typeof(ECAMPenning), new PropertyMetadata(null, OnPropertyChanged_Core));
+        private static void OnPropertyChanged_Core(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             if (d is ECAMPenning)
             {

@@ -38,8 +38,8 @@ namespace SolmeLin.Shell.Dialogs
         /// Defaults to NaN so the marker is not placed until a real point is assigned.
         /// </summary>
         protected static readonly DependencyProperty PointProperty =
-            DependencyProperty.Register("Point", typeof(Point), typeof(ECAMPenningModifyLabel), new PropertyMetadata(new Point(double.NaN,double.NaN),OnProperyChanged_Point));
-        private static void OnProperyChanged_Point(DependencyObject d, DependencyPropertyChangedEventArgs e)
+            DependencyProperty.Register("Point", typeof(Point), typeof(ECAMPenningModifyLabel), new PropertyMetadata(new Point(double.NaN,double.NaN),OnPropertyChanged_Point));
+        private static void OnPropertyChanged_Point(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             if (d is ECAMPenningModifyLabel)
             {
@@ -75,8 +75,8 @@ namespace SolmeLin.Shell.Dialogs
             set { SetValue(InclineProperty, value); }
         }
         protected static readonly DependencyProperty InclineProperty =
-            DependencyProperty.Register("Incline", typeof(double), typeof(ECAMPenningModifyLabel), new PropertyMetadata(0.0, OnProperyChanged_Incline));
-        private static void OnProperyChanged_Incline(DependencyObject d, DependencyPropertyChangedEventArgs e)
+            DependencyProperty.Register("Incline", typeof(double), typeof(ECAMPenningModifyLabel), new PropertyMetadata(0.0, OnPropertyChanged_Incline));
+        private static void OnPropertyChanged_Incline(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             if (d is ECAMPenningModifyLabel)
             {

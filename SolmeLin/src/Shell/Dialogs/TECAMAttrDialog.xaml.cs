@@ -33,13 +33,13 @@ namespace SolmeLin.Shell.Dialogs
         /***** Core *****/
         protected static readonly DependencyProperty CoreProperty = 
             DependencyProperty.Register("Core", typeof(Core.Models.TECAMDataSetModel), typeof(TECAMAttrDialog),
-                new PropertyMetadata(null, OnProperyChanged_Core));
+                new PropertyMetadata(null, OnPropertyChanged_Core));
         public Core.Models.TECAMDataSetModel Core
         {
             set { SetValue(CoreProperty, value); }
             get { return (Core.Models.TECAMDataSetModel)GetValue(CoreProperty); }
         }
-        private static void OnProperyChanged_Core(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        private static void OnPropertyChanged_Core(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             if (d is TECAMAttrDialog)
                 (d as TECAMAttrDialog).OnCoreChanged(e);
@@ -52,13 +52,13 @@ namespace SolmeLin.Shell.Dialogs
         /***** IsMonitoring *****/
         protected static readonly DependencyProperty IsMonitoringProperty =
             DependencyProperty.Register("IsMonitoring", typeof(bool), typeof(TECAMAttrDialog),
-                new PropertyMetadata(false, OnProperyChanged_IsMonitoring));
+                new PropertyMetadata(false, OnPropertyChanged_IsMonitoring));
         public bool IsMonitoring
         {
             set { SetValue(IsMonitoringProperty, value); }
             get { return (bool)GetValue(IsMonitoringProperty); }
         }
-        private static void OnProperyChanged_IsMonitoring(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        private static void OnPropertyChanged_IsMonitoring(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             if (d is TECAMAttrDialog)
                 (d as TECAMAttrDialog).OnIsMonitoringChanged(e);

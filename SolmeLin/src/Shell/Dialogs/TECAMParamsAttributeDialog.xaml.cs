@@ -33,13 +33,13 @@ namespace SolmeLin.Shell.Dialogs
         /***** Core *****/
         protected static readonly DependencyProperty CoreProperty =
             DependencyProperty.Register("Core", typeof(Core.Models.TECAMDataSetModel), typeof(TECAMParamsAttributeDialog),
-                new PropertyMetadata(null, OnProperyChanged_Core));
+                new PropertyMetadata(null, OnPropertyChanged_Core));
         public Core.Models.TECAMDataSetModel Core
         {
             set { SetValue(CoreProperty, value); }
             get { return (Core.Models.TECAMDataSetModel)GetValue(CoreProperty); }
         }
-        private static void OnProperyChanged_Core(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        private static void OnPropertyChanged_Core(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             if (d is TECAMParamsAttributeDialog)
                 (d as TECAMParamsAttributeDialog).OnCoreChanged(e);

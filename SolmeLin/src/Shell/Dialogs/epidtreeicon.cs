@@ -53,7 +53,7 @@ namespace SolmeLin.Shell.Dialogs
                 EPIDTreeItemCtx item = (EPIDTreeItemCtx)e.OldValue;
                 if (item.Core != null)
                 {
-                    item.Core.PropertyChanged -= OnCoreCorePropertyChannged;
+                    item.Core.PropertyChanged -= OnCoreCorePropertyChanged;
                 }
             }
             if (e.NewValue is EPIDTreeItemCtx)
@@ -61,7 +61,7 @@ namespace SolmeLin.Shell.Dialogs
                 EPIDTreeItemCtx item = (EPIDTreeItemCtx)e.NewValue;
                 if (item.Core != null)
                 {
-                    item.Core.PropertyChanged += OnCoreCorePropertyChannged;
+                    item.Core.PropertyChanged += OnCoreCorePropertyChanged;
                 }
             }
             UpdateMark();
@@ -91,7 +91,7 @@ namespace SolmeLin.Shell.Dialogs
         /// <summary>
         /// The mark is refreshed only when the change notification is named "ModifyMask".
         /// </summary>
-        private void OnCoreCorePropertyChannged(object sender, PropertyChangedEventArgs e)
+        private void OnCoreCorePropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             if (e.PropertyName.Equals("ModifyMask"))
             {

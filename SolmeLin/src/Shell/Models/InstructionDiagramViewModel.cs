@@ -395,7 +395,7 @@ namespace SolmeLin.Shell.Models
 
                 
                 FBDValueModel fbdvalue = info.Inst?.Inst?.FBDValue;
-                LadderUnitModel protoype = info.Inst?.Inst?.ProtoType;
+                LadderUnitModel prototype = info.Inst?.Inst?.ProtoType;
 
                 if (fbdvalue != null)
                 {
@@ -405,10 +405,10 @@ namespace SolmeLin.Shell.Models
                     IFParent.Navigate(fbdvalue.Parent?.Core);
                     isnavigatable = true;
                 }
-                else if(protoype != null)
+                else if(prototype != null)
                 {
                     isnavigatable = false;
-                    IFParent.Navigate(protoype);
+                    IFParent.Navigate(prototype);
                     isnavigatable = true;
                 }
             }

@@ -56,7 +56,7 @@ namespace SolmeLin.Shell.Models
             this.Style = (Style)(FindResource("ContextMenuStyle"));
             // The handler is removed in Dispose; without that call the shared facade keeps this
             // menu alive.
-            IFParent.LanguageChanged += ResourceExtension_ResourceLanaguageChanged;
+            IFParent.LanguageChanged += ResourceExtension_ResourceLanguageChanged;
             parent = _parent;
             miCut = new MenuItem();
             miCopy = new MenuItem();
@@ -191,7 +191,7 @@ namespace SolmeLin.Shell.Models
         /// </summary>
         public void Dispose()
         {
-            IFParent.LanguageChanged -= ResourceExtension_ResourceLanaguageChanged;
+            IFParent.LanguageChanged -= ResourceExtension_ResourceLanguageChanged;
             parent = null;
 
             miCut.Click -= new RoutedEventHandler(OnMenuItemClicked);
@@ -252,7 +252,7 @@ namespace SolmeLin.Shell.Models
                 Post(this, new SFCEditEventArgs(SFCEditEventArgs.Events.ColDelete));
         }
 
-        private void ResourceExtension_ResourceLanaguageChanged(object sender, EventArgs e)
+        private void ResourceExtension_ResourceLanguageChanged(object sender, EventArgs e)
         {
             InitializeMenuItemHeader();
         }

@@ -127,7 +127,7 @@ namespace SolmeLin.Shell.Models
         /// For range selections the column bounds must also match; other states compare only by
         /// state. Null never matches.
         /// </summary>
-        public bool HorizontalEuqal(TextLineSelectArea that)
+        public bool HorizontalEqual(TextLineSelectArea that)
         {
             if (that == null) return false;
             else if (state == SelectAreaCore.Status.SelectRange) return this.State == that.State && this.XStart == that.XStart && this.XEnd == that.XEnd;
