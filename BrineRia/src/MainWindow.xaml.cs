@@ -10,7 +10,7 @@ namespace BrineRia
 	/// </summary>
 	public partial class MainWindow : Window
 	{
-		public static byte[] CHECKSUM_MAGIC = new byte[] {
+		public static byte[] ENCRYPTED_MAGIC = new byte[] {
 				0x23,0x89,0xed,0x33,0x14,0xbd,0x93,0x4b,0x8d,0xa9,0x5d,0x91,0x08,0xc5,0x32,0x35
 			};
 
@@ -90,8 +90,8 @@ namespace BrineRia
 								Path.GetFileName(v.Filename)));
 					var vp_output = File.Create(dllfile);
 					s_output = vp_output;
-					var csenc = new ChecksumEncryptor();
-					csenc.SaveChecksumStream(CHECKSUM_MAGIC, vp_input, vp_output);
+					var encryptor = new StreamEncryptor();
+					encryptor.SaveEncryptedStream(ENCRYPTED_MAGIC, vp_input, vp_output);
 
 					var ansb = new System.Text.StringBuilder();
 					ansb.AppendLine(string.Format("生成到{0}", dllfile));
@@ -153,8 +153,8 @@ namespace BrineRia
 				extfile = extsfile;
 				var vp_output = File.Create(extsfile);
 				s_output = vp_output;
-				var csdec = new ChecksumDecryptor();
-				csdec.LoadChecksumStream(CHECKSUM_MAGIC, vp_input, vp_output);
+				var decryptor = new StreamDecryptor();
+				decryptor.LoadEncryptedStream(ENCRYPTED_MAGIC, vp_input, vp_output);
 				vp_output.Close();
                 s_output = null;
 				var unarchivedir = Zip.UnarchiveLocal(cfg, extsfile);

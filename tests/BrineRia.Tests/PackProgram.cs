@@ -58,7 +58,7 @@ namespace BrineRia.Tests
 			var dll = Path.Combine(dir, Path.GetFileName(v.Filename) + "_Enc.dll");
 			using (var input = File.OpenRead(archive))
 			using (var output = File.Create(dll))
-				new ChecksumEncryptor().SaveChecksumStream(Magic, input, output);
+				new StreamEncryptor().SaveEncryptedStream(Magic, input, output);
 			Console.WriteLine("codeline=" + flag.CodeLine);
 			using (var sw = new StreamWriter(Path.Combine(dir, Path.GetFileName(v.Filename) + "_CodeLine_Report.txt"), false))
 				v.SaveReport(sw, 0);
@@ -71,7 +71,7 @@ namespace BrineRia.Tests
 			var archive = dll + "_Archived.7z";
 			using (var input = File.OpenRead(dll))
 			using (var output = File.Create(archive))
-				new ChecksumDecryptor().LoadChecksumStream(Magic, input, output);
+				new StreamDecryptor().LoadEncryptedStream(Magic, input, output);
 			Console.WriteLine("archive=" + Hash(archive));
 			Console.WriteLine("dir=" + Zip.UnarchiveLocal(cfg, archive));
 		}

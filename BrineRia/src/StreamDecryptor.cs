@@ -3,10 +3,10 @@ using System.IO;
 
 namespace BrineRia
 {
-	public class ChecksumDecryptor
+	public class StreamDecryptor
 	{
 		// 从input中magic之后开始读取并输出解密后的文件，写入output当前的位置。
-		public byte[] LoadChecksumStream(byte[] magic, Stream input, Stream output)
+		public byte[] LoadEncryptedStream(byte[] magic, Stream input, Stream output)
 		{
 			// n bytes magic
 			// 16 bytes iv

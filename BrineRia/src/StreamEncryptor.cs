@@ -3,10 +3,10 @@ using System.Security.Cryptography;
 
 namespace BrineRia
 {
-	public class ChecksumEncryptor
+	public class StreamEncryptor
 	{
 		// 读始input到输出output中，大小为 magic + iv 16 bytes + key salt 16 bytes + 32 bytes key + 加密后的数据
-		public byte[] SaveChecksumStream(byte[] magic, Stream input, Stream output)
+		public byte[] SaveEncryptedStream(byte[] magic, Stream input, Stream output)
 		{
 			// n bytes magic
 			// 16 bytes iv
