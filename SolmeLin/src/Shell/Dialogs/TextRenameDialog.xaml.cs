@@ -7,7 +7,7 @@ using SolmeLin.Utility;
 namespace SolmeLin.Shell.Dialogs
 {
     /// <summary>
-    /// TestRenameDialog.xaml 的交互逻辑
+    /// TextRenameDialog.xaml 的交互逻辑
     /// </summary>
     public partial class TextRenameDialog : Window, IDisposable
     {
