@@ -182,7 +182,7 @@ namespace SolmeLin.Core.Generate
             var andm = orm.Children.FirstOrDefault((child) => child.Up is SFCStateModel);
             if(andm != null)
             {
-                SFCStateModel state = (SFCStateModel)andm.Up;
+                SFCStateModel state = andm.Up;
                 if (!orms.ContainsKey(state.SID))
                 {
                     orms.Add(state.SID, new List<SFCOrMergeModel>());

@@ -186,7 +186,7 @@ namespace SolmeLin.Core.Generate
             for (int i = (int)Types.OUT; i <= (int)Types.ALTP; ++i)
             {
                 Formats[i] = new PLCInstFormat(
-                    (Types)i, (LadderUnitModel.Types)(LadderUnitModel.Types.OUT + (i - (int)Types.OUT)),
+                    (Types)i, LadderUnitModel.Types.OUT + (i - (int)Types.OUT),
                     Actions.OUT,
                     Enum.GetName(typeof(Types), i)
                 );
@@ -269,7 +269,7 @@ namespace SolmeLin.Core.Generate
             {
                 LadderUnitFormat unitformat = LadderUnitModel.Formats[(int)LadderUnitModel.Types.WTOD + (i - (int)Types.WTOD)];
                 Formats[i] = new PLCInstFormat(
-                    (Types)i, (LadderUnitModel.Types)(LadderUnitModel.Types.WTOD + (i - (int)Types.WTOD)),
+                    (Types)i, LadderUnitModel.Types.WTOD + (i - (int)Types.WTOD),
                     unitformat.Shape != LadderUnitModel.Shapes.Input ? Actions.OUT : unitformat.Name.StartsWith("LD") ? Actions.LD : Actions.AND,
                     unitformat.Name
                 );

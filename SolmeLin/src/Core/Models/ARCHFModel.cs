@@ -133,7 +133,7 @@ namespace SolmeLin.Core.Models
             ARCHFModel tmp = (ARCHFModel)base.Clone();
             // Replaces the copy's arch with a clone owned by the copy, so each model owns its own
             // arch.
-            tmp.arch = (FloatArch)arch.Clone(tmp);
+            tmp.arch = arch.Clone(tmp);
             return tmp;
         }
     }

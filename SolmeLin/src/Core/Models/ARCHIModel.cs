@@ -132,7 +132,7 @@ namespace SolmeLin.Core.Models
             ARCHIModel tmp = (ARCHIModel)base.Clone();
             // Replaces the copy's arch with a clone owned by the copy, so each model owns its own
             // arch.
-            tmp.arch = (IntArch)arch.Clone(tmp);
+            tmp.arch = arch.Clone(tmp);
             return tmp;
         }
     }

@@ -284,7 +284,7 @@ namespace SolmeLin.Core.Models
             // The header holds 8 fixed bytes and 4 bytes per argument slot. A count larger than
             // fits is rejected and Items is left unchanged; for example, a HeaderSize of 40 allows
             // at most 8 slots.
-            if (header.ArgsCount > (((BaseFileHeader)header).HeaderSize - 8) / 4) return;
+            if (header.ArgsCount > (header.HeaderSize - 8) / 4) return;
             items.Clear();
             int extra = header.ArgsCount;
             int skip = 0;

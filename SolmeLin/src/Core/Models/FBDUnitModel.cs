@@ -148,8 +148,8 @@ namespace SolmeLin.Core.Models
         /// </summary>
         public static FBDUnitModel Load(FBDNetworkModel _parent, FBDUnitHeader _header)
         {
-            int _x = (int)_header.wX;
-            int _y = (int)_header.wY;
+            int _x = _header.wX;
+            int _y = _header.wY;
             FBDUnitType _type = FBDUnitType.GetType((Enum_FBDUnitType)_header.wUnitType);
             FBDUnitModel ret = Create(_parent, _type, _x, _y);
             ret.Load(_header);
@@ -854,7 +854,7 @@ namespace SolmeLin.Core.Models
             {
                 // The core header reference sits in the last slot. A 24-byte header gives slot (24
                 // - 12) / 4 - 1 = 2, matching the extra uint counted by GetHeaderSize.
-                int off = (((BaseFileHeader)header).HeaderSize - 12) / 4 - 1;
+                int off = (header.HeaderSize - 12) / 4 - 1;
                 LadderUnitHeader lh = (LadderUnitHeader)FileFormat.GetHeader(header.lpArgs[off], FileHeaderTypes.FHT_LADDER);
                 if (Children != null)
                     foreach (FBDValueModel v in Children)

@@ -59,8 +59,8 @@ namespace SolmeLin.Core.Models
                     if (report != null && report.Type == FuncBlockAnalyzeReport.Types.Assign)
                     {
                         var rpt = (report as FuncBlockAnalyzeReport_Assign);
-                        var source = rpt.Source as FuncBlockAnalyzeElement;
-                        var target = rpt.Target as FuncBlockAnalyzeElement;
+                        var source = rpt.Source;
+                        var target = rpt.Target;
                         switch (source?.Type)
                         {
                             case FuncBlockAnalyzeElement.Types.Local:

@@ -247,7 +247,7 @@ namespace SolmeLin.Core.Models
             writer.Write(cycle);
 
             // The item count is written after the sized block and is not included in total_size.
-            writer.Write((Int32)Count);
+            writer.Write(Count);
             foreach (var item in items)
                 item.Save(writer);
         }

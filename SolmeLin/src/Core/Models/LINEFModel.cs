@@ -120,7 +120,7 @@ namespace SolmeLin.Core.Models
         public override POLYLINEModel Clone()
         {
             LINEFModel result = (LINEFModel)base.Clone();
-            result.line = (FloatLine)this.line.Clone(result);
+            result.line = this.line.Clone(result);
             return result;
         }
     }

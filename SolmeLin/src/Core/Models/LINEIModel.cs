@@ -124,7 +124,7 @@ namespace SolmeLin.Core.Models
         public override POLYLINEModel Clone()
         {
             LINEIModel result = (LINEIModel)base.Clone();
-            result.line = (IntLine)this.line.Clone(result);
+            result.line = this.line.Clone(result);
             return result;
         }
     }

@@ -200,7 +200,7 @@ namespace SolmeLin.Core.Models
             // Older headers keep the jump target in the reserved field; this version does not
             // carry it there.
             if (!(header is SFCUnitHeader_Version_2_3_2))
-                JID = (int)header.dwReserved;
+                JID = header.dwReserved;
         }
 
         #endregion

@@ -234,7 +234,7 @@ namespace SolmeLin.Core.Models
             // Older headers keep the step number in the reserved field; this version does not
             // carry it there.
             if (!(header is SFCUnitHeader_Version_2_3_2))
-                SID = (int)header.dwReserved;
+                SID = header.dwReserved;
         }
 
         #endregion

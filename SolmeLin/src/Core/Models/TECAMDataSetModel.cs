@@ -142,7 +142,7 @@ namespace SolmeLin.Core.Models
             base.Load(hd);
             // The slot after the last argument holds the params header pointer; a negative value
             // means the unit was saved without params.
-            var lpparams = (int)hd.lpArgs[Children.Count()];
+            var lpparams = hd.lpArgs[Children.Count()];
             if(lpparams >= 0)
             {
                 // The header is first read as the free-params type only to learn its stored

@@ -14,7 +14,7 @@ namespace SolmeLin.Shell.Dialogs
 
         // Using a DependencyProperty as the backing store for Core.  This enables animation, styling, binding, etc...
         protected static readonly DependencyProperty CoreProperty =
-            DependencyProperty.Register("Core", typeof(ECAMModel), typeof(ECAMFlyLabel), new PropertyMetadata((ECAMModel)null, OnPropertyChanged_Core));
+            DependencyProperty.Register("Core", typeof(ECAMModel), typeof(ECAMFlyLabel), new PropertyMetadata(null, OnPropertyChanged_Core));
         public ECAMModel Core
         {
             get { return (ECAMModel)GetValue(CoreProperty); }
@@ -52,7 +52,7 @@ namespace SolmeLin.Shell.Dialogs
 
         // Using a DependencyProperty as the backing store for PlayerCore.  This enables animation, styling, binding, etc...
         protected static readonly DependencyProperty PlayerCoreProperty =
-            DependencyProperty.Register("PlayerCore", typeof(ECAMPlayerCore), typeof(ECAMFlyLabel), new PropertyMetadata((ECAMPlayerCore)null, OnPropertyChanged_PlayerCore));
+            DependencyProperty.Register("PlayerCore", typeof(ECAMPlayerCore), typeof(ECAMFlyLabel), new PropertyMetadata(null, OnPropertyChanged_PlayerCore));
         public ECAMPlayerCore PlayerCore
         {
             get { return (ECAMPlayerCore)GetValue(PlayerCoreProperty); }

@@ -99,7 +99,7 @@ namespace SolmeLin.Shell.Dialogs
                                 {
                                     timeinterval = Math.Min(
                                         timeinterval,
-                                        (double)(elem.AbsNumber * 2000) / (fq + elem.AbsFreq)
+                                        (elem.AbsNumber * 2000) / (fq + elem.AbsFreq)
                                         );
                                 }
                             }

@@ -785,7 +785,7 @@ namespace SolmeLin.Shell.Dialogs
             {
                 // Hex keys map by their first character: 'A' gives 10 and 'F' gives 15. This
                 // relies on the content being one uppercase letter from A to F.
-                int num = (int)((CustomButton)sender).Content.ToString()[0] - (int)'A' + 10;
+                int num = ((CustomButton)sender).Content.ToString()[0] - 'A' + 10;
                 if (NumberClick != null)
                     NumberClick(this, new NumberClickEventArgs(num));
             }

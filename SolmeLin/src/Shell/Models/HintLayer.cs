@@ -327,7 +327,7 @@ namespace SolmeLin.Shell.Models
                         if (block is FuncBlock_FuncHeader)
                         {
                             fh = block as FuncBlock_FuncHeader;
-                            block = fh.Block as FuncBlock_Local;
+                            block = fh.Block;
                             foreach (FuncBlock_Assignment assign in (block as FuncBlock_Local).VirtualAssigns)
                             {
                                 if (assign.Name.Equals(info.Word))

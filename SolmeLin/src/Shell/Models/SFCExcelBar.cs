@@ -91,7 +91,7 @@ namespace SolmeLin.Shell.Models
             Update();
         }
 
-        protected static readonly DependencyProperty IndexStartProperty = DependencyProperty.Register("IndexStart", typeof(int), typeof(SFCExcelBarH), new PropertyMetadata((int)0, OnPropertyChanged_IndexStart));
+        protected static readonly DependencyProperty IndexStartProperty = DependencyProperty.Register("IndexStart", typeof(int), typeof(SFCExcelBarH), new PropertyMetadata(0, OnPropertyChanged_IndexStart));
 
         /// <summary>
         /// 虚线表格的起始位置。
@@ -297,7 +297,7 @@ namespace SolmeLin.Shell.Models
             Update();
         }
 
-        protected static readonly DependencyProperty IndexStartProperty = DependencyProperty.Register("IndexStart", typeof(int), typeof(SFCExcelBarV), new PropertyMetadata((int)0, OnPropertyChanged_IndexStart));
+        protected static readonly DependencyProperty IndexStartProperty = DependencyProperty.Register("IndexStart", typeof(int), typeof(SFCExcelBarV), new PropertyMetadata(0, OnPropertyChanged_IndexStart));
 
         /// <summary>
         /// 虚线表格的起始位置。

@@ -412,7 +412,7 @@ namespace SolmeLin.Shell.Models {
 				if(ir?.UnitCmts.Count() > 0) {
 					foreach(ILadderUnitComment cmt in ir.UnitCmts) {
 						if(cmt.FmtText == null) {
-							cmt.FmtText = new TextLineCommentFormattedText(cmt.Text, new TextLineCommentRange[0]) as FormattedText;
+							cmt.FmtText = new TextLineCommentFormattedText(cmt.Text, new TextLineCommentRange[0]);
 							cmt.FmtText.MaxTextWidth = cmt.X == GlobalSetting.LadderXCapacity - 1 ? TextLineBaseDrawer.UnitOut_Width : TextLineBaseDrawer.Unit_Width;
 							cmt.FmtText.MaxLineCount = 1024;
 						}
@@ -426,7 +426,7 @@ namespace SolmeLin.Shell.Models {
 				}
 				if(ir?.LineCmt != null) {
 					if(ir.LineCmt.FmtText == null) {
-						ir.LineCmt.FmtText = new TextLineCommentFormattedText(ir.LineCmt.Text, new TextLineCommentRange[0]) as FormattedText;
+						ir.LineCmt.FmtText = new TextLineCommentFormattedText(ir.LineCmt.Text, new TextLineCommentRange[0]);
 						// The line comment spans the whole row: the output cell plus all the input
 						// cells.
 						ir.LineCmt.FmtText.MaxTextWidth = TextLineBaseDrawer.UnitOut_Width + TextLineBaseDrawer.Unit_Width * (GlobalSetting.LadderXCapacity - 1);
