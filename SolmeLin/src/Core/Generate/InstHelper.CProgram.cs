@@ -17,7 +17,6 @@ namespace SolmeLin.Core.Generate
     {
         private static void _InstToCCode(StreamWriter sw, IProjectModel project, PLCInstNetwork[] networks, bool simumode = false)
         {
-            IPLCDevice PLC = project.PLCDevice;
             IOtherParams otherParams = project.Params.Other;
             bool isRT1061 = App.IFParent.Project.IsRT1061;
             List<PLCInstruction> allinsts = new List<PLCInstruction>();

@@ -273,13 +273,12 @@ namespace SolmeLin.Core.Generate
                     return end;
                 }
             }
-            LadderUnitModel far = new LadderUnitModel(parent,LadderUnitModel.Types.NULL)
+            return new LadderUnitModel(parent,LadderUnitModel.Types.NULL)
             {
                 IsSearched = true,
                 X = x,
                 Y = y
             };
-            return far;
         }
         #endregion
 

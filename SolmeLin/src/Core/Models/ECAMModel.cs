@@ -800,15 +800,9 @@ namespace SolmeLin.Core.Models
         public void Update()
         {
             var camL = this.CutLength_D;
-            var camM = this.XRound_D;
             var camN = this.YRound_D;
-            var camR = this.XRoundPls_I;
-            var camS = this.YRoundPls_I;
-            var Rc = Math.Round(camL / camM * camR);
             if (this.CAMType == CAMTypes.Fly)
             {
-                var Sc = this.YRoundPls_I;
-                var knife_num = this.KnifeNumber_I;
                 // The knife's accelerate and sync angles are turned into lengths on the Y
                 // circumference. For example, with knife diameter 60 and one knife, camN = 60π ≈
                 // 188.50. AngleAc 135 then gives cac ≈ 70.69, and AngleSyn 30 gives cas ≈ 15.71.

@@ -150,7 +150,6 @@ namespace SolmeLin.Shell.Models
             base.OnRender(ctx);
             if (Core == null)
                 return;
-            var diagram = Core.Diagram;
             var network = Core.Network;
             var net_view_info = network?.ViewInfo;
             FormattedText errorText = null;

@@ -134,8 +134,6 @@ namespace SolmeLin.Shell.Models
             var crow = this.parent.RowItems[this.CID];
             if (crow.View == null)
                 return;
-            double y0 = crow.GetActualY();
-            double hx = crow.GetActualHeight();
             bool fi = false;
             for (int i = this.Start - 1; i <= this.End + 1; i++)
             {

@@ -378,9 +378,7 @@ namespace SolmeLin.Shell.Models
             var typeface = new Typeface(fontdata.FontFamily, FontStyles.Normal, FontWeights.Normal, FontStretches.Normal);
             // Uses the current UI culture and left-to-right flow. Measured sizes therefore depend
             // on the thread that first builds each cache.
-            var fmtext = new FormattedText(text, System.Threading.Thread.CurrentThread.CurrentUICulture, FlowDirection.LeftToRight, typeface, fontdata.FontSize, fontdata.FontColor);
-            
-            return fmtext;
+            return new FormattedText(text, System.Threading.Thread.CurrentThread.CurrentUICulture, FlowDirection.LeftToRight, typeface, fontdata.FontSize, fontdata.FontColor);
         }
         /// <summary>
         /// Must be called whenever a font source changes. Every derived width and height reads
@@ -505,10 +503,6 @@ namespace SolmeLin.Shell.Models
             var ntwk = this.Info.Network;
             if (ntwk != null && ntwk.IsDisposed) return;
 
-            if (diag != null)
-            {
-                var _lmodel = diag.TextView;
-            }
             var row = Info.Row;
 
             TextLineFormattedText temp = null;
