@@ -262,7 +262,7 @@ namespace SolmeLin.Core.Generate
                 //此时需要报错并将合法性置false
                 isvalid = false;
                 PLCOriginInst link = Parent.Insts[End];
-                link.Status = 2;
+                link.Status = PLCOriginInst.STATUS_ERROR;
                 link.Message = PropertyResources.InstError_ORBRight;
             }
         }

@@ -59,7 +59,7 @@ namespace SolmeLin.Core.Generate
                 // the POP is flagged.
                 if (sub >= pops[popcnt].ID)
                 {
-                    pops[popcnt].Status = 2;
+                    pops[popcnt].Status = PLCOriginInst.STATUS_ERROR;
                     pops[popcnt].Message = PropertyResources.InstError_POPInvalid;
                     iscomplete = false;
                     isvalid = false;
@@ -76,7 +76,7 @@ namespace SolmeLin.Core.Generate
                     // so the error shows on the instruction that closes the bad block.
                     if (_newblock == null || !_newblock.IsValid)
                     {
-                        pops[popcnt].Status = 2;
+                        pops[popcnt].Status = PLCOriginInst.STATUS_ERROR;
                         pops[popcnt].Message = PropertyResources.InstError_POPInvalid;
                     }
                 }
@@ -100,7 +100,7 @@ namespace SolmeLin.Core.Generate
                 isvalid = false;
                 // _next is the first non-label instruction left over, so the POPMustBe error is
                 // shown on it.
-                _next.Status = 2;
+                _next.Status = PLCOriginInst.STATUS_ERROR;
                 _next.Message = PropertyResources.InstError_POPMustBe;
             }
         }

@@ -81,61 +81,61 @@ namespace SolmeLin.Core.Models
             // example, X1 is 3, 4 and 5, and 33 renders as "[K33]X3" followed by the ATCH_UE text.
             switch (id)
             {
-                case   0: return string.Format("[K{0}]X0{1}", id, Properties.Resources.ATCH_UE);
-                case   1: return string.Format("[K{0}]X0{1}", id, Properties.Resources.ATCH_DE);
-                case   2: return string.Format("[K{0}]X0{1}", id, Properties.Resources.ATCH_E);
-                case   3: return string.Format("[K{0}]X1{1}", id, Properties.Resources.ATCH_UE);
-                case   4: return string.Format("[K{0}]X1{1}", id, Properties.Resources.ATCH_DE);
-                case   5: return string.Format("[K{0}]X1{1}", id, Properties.Resources.ATCH_E);
-                case  30: return string.Format("[K{0}]X2{1}", id, Properties.Resources.ATCH_UE);
-                case  31: return string.Format("[K{0}]X2{1}", id, Properties.Resources.ATCH_DE);
-                case  32: return string.Format("[K{0}]X2{1}", id, Properties.Resources.ATCH_E);
-                case  33: return string.Format("[K{0}]X3{1}", id, Properties.Resources.ATCH_UE);
-                case  34: return string.Format("[K{0}]X3{1}", id, Properties.Resources.ATCH_DE);
-                case  35: return string.Format("[K{0}]X3{1}", id, Properties.Resources.ATCH_E);
-                case  36: return string.Format("[K{0}]X4{1}", id, Properties.Resources.ATCH_UE);
-                case  37: return string.Format("[K{0}]X4{1}", id, Properties.Resources.ATCH_DE);
-                case  38: return string.Format("[K{0}]X4{1}", id, Properties.Resources.ATCH_E);
-                case  39: return string.Format("[K{0}]X5{1}", id, Properties.Resources.ATCH_UE);
-                case  40: return string.Format("[K{0}]X5{1}", id, Properties.Resources.ATCH_DE);
-                case  41: return string.Format("[K{0}]X5{1}", id, Properties.Resources.ATCH_E);
-                case  42: return string.Format("[K{0}]X6{1}", id, Properties.Resources.ATCH_UE);
-                case  43: return string.Format("[K{0}]X6{1}", id, Properties.Resources.ATCH_DE);
-                case  44: return string.Format("[K{0}]X6{1}", id, Properties.Resources.ATCH_E);
-                case  45: return string.Format("[K{0}]X7{1}", id, Properties.Resources.ATCH_UE);
-                case  46: return string.Format("[K{0}]X7{1}", id, Properties.Resources.ATCH_DE);
-                case  47: return string.Format("[K{0}]X7{1}", id, Properties.Resources.ATCH_E);
+                case X0UE: return string.Format("[K{0}]X0{1}", id, Properties.Resources.ATCH_UE);
+                case X0DE: return string.Format("[K{0}]X0{1}", id, Properties.Resources.ATCH_DE);
+                case X0E: return string.Format("[K{0}]X0{1}", id, Properties.Resources.ATCH_E);
+                case X1UE: return string.Format("[K{0}]X1{1}", id, Properties.Resources.ATCH_UE);
+                case X1DE: return string.Format("[K{0}]X1{1}", id, Properties.Resources.ATCH_DE);
+                case X1E: return string.Format("[K{0}]X1{1}", id, Properties.Resources.ATCH_E);
+                case X2UE: return string.Format("[K{0}]X2{1}", id, Properties.Resources.ATCH_UE);
+                case X2DE: return string.Format("[K{0}]X2{1}", id, Properties.Resources.ATCH_DE);
+                case X2E: return string.Format("[K{0}]X2{1}", id, Properties.Resources.ATCH_E);
+                case X3UE: return string.Format("[K{0}]X3{1}", id, Properties.Resources.ATCH_UE);
+                case X3DE: return string.Format("[K{0}]X3{1}", id, Properties.Resources.ATCH_DE);
+                case X3E: return string.Format("[K{0}]X3{1}", id, Properties.Resources.ATCH_E);
+                case X4UE: return string.Format("[K{0}]X4{1}", id, Properties.Resources.ATCH_UE);
+                case X4DE: return string.Format("[K{0}]X4{1}", id, Properties.Resources.ATCH_DE);
+                case X4E: return string.Format("[K{0}]X4{1}", id, Properties.Resources.ATCH_E);
+                case X5UE: return string.Format("[K{0}]X5{1}", id, Properties.Resources.ATCH_UE);
+                case X5DE: return string.Format("[K{0}]X5{1}", id, Properties.Resources.ATCH_DE);
+                case X5E: return string.Format("[K{0}]X5{1}", id, Properties.Resources.ATCH_E);
+                case X6UE: return string.Format("[K{0}]X6{1}", id, Properties.Resources.ATCH_UE);
+                case X6DE: return string.Format("[K{0}]X6{1}", id, Properties.Resources.ATCH_DE);
+                case X6E: return string.Format("[K{0}]X6{1}", id, Properties.Resources.ATCH_E);
+                case X7UE: return string.Format("[K{0}]X7{1}", id, Properties.Resources.ATCH_UE);
+                case X7DE: return string.Format("[K{0}]X7{1}", id, Properties.Resources.ATCH_DE);
+                case X7E: return string.Format("[K{0}]X7{1}", id, Properties.Resources.ATCH_E);
                 // Ids 8 to 13 have two readings. With IsNotFGM set they are X2 and X3 edges in the
                 // UE, DE, E order; otherwise they are finish of Y000 to Y005. So 11 shows X3 with
                 // ATCH_UE, or Y003 with ATCH_YF.
-                case   8: return string.Format("[K{0}]{2}{1}", id, isnotfgm ? Properties.Resources.ATCH_UE : Properties.Resources.ATCH_YF, isnotfgm ? "X2" : "Y000");
-                case   9: return string.Format("[K{0}]{2}{1}", id, isnotfgm ? Properties.Resources.ATCH_DE : Properties.Resources.ATCH_YF, isnotfgm ? "X2" : "Y001");
-                case  10: return string.Format("[K{0}]{2}{1}", id, isnotfgm ? Properties.Resources.ATCH_E: Properties.Resources.ATCH_YF, isnotfgm ? "X2" : "Y002");
-                case  11: return string.Format("[K{0}]{2}{1}", id, isnotfgm ? Properties.Resources.ATCH_UE : Properties.Resources.ATCH_YF, isnotfgm ? "X3" : "Y003");
-                case  12: return string.Format("[K{0}]{2}{1}", id, isnotfgm ? Properties.Resources.ATCH_DE : Properties.Resources.ATCH_YF, isnotfgm ? "X3" : "Y004");
-                case  13: return string.Format("[K{0}]{2}{1}", id, isnotfgm ? Properties.Resources.ATCH_E : Properties.Resources.ATCH_YF, isnotfgm ? "X3" : "Y005");
+                case Y0FIN: return string.Format("[K{0}]{2}{1}", id, isnotfgm ? Properties.Resources.ATCH_UE : Properties.Resources.ATCH_YF, isnotfgm ? "X2" : "Y000");
+                case Y1FIN: return string.Format("[K{0}]{2}{1}", id, isnotfgm ? Properties.Resources.ATCH_DE : Properties.Resources.ATCH_YF, isnotfgm ? "X2" : "Y001");
+                case Y2FIN: return string.Format("[K{0}]{2}{1}", id, isnotfgm ? Properties.Resources.ATCH_E: Properties.Resources.ATCH_YF, isnotfgm ? "X2" : "Y002");
+                case Y3FIN: return string.Format("[K{0}]{2}{1}", id, isnotfgm ? Properties.Resources.ATCH_UE : Properties.Resources.ATCH_YF, isnotfgm ? "X3" : "Y003");
+                case Y4FIN: return string.Format("[K{0}]{2}{1}", id, isnotfgm ? Properties.Resources.ATCH_DE : Properties.Resources.ATCH_YF, isnotfgm ? "X3" : "Y004");
+                case Y5FIN: return string.Format("[K{0}]{2}{1}", id, isnotfgm ? Properties.Resources.ATCH_E : Properties.Resources.ATCH_YF, isnotfgm ? "X3" : "Y005");
                 // From 14 on, IsNotFGM makes no difference. The output names skip 8 and 9, so Y007
                 // is followed by Y010.
-                case  14: return string.Format("[K{0}]Y006{1}", id, Properties.Resources.ATCH_YF);
-                case  15: return string.Format("[K{0}]Y007{1}", id, Properties.Resources.ATCH_YF);
-                case  16: return string.Format("[K{0}]Y010{1}", id, Properties.Resources.ATCH_YF);
-                case  17: return string.Format("[K{0}]Y011{1}", id, Properties.Resources.ATCH_YF);
+                case Y6FIN: return string.Format("[K{0}]Y006{1}", id, Properties.Resources.ATCH_YF);
+                case Y7FIN: return string.Format("[K{0}]Y007{1}", id, Properties.Resources.ATCH_YF);
+                case Y10FIN: return string.Format("[K{0}]Y010{1}", id, Properties.Resources.ATCH_YF);
+                case Y11FIN: return string.Format("[K{0}]Y011{1}", id, Properties.Resources.ATCH_YF);
                 // Counter ids 18 to 29 map to C235 to C246, so the counter number is the id plus
                 // 217.
-                case  18: return string.Format("[K{0}]C235{1}", id, Properties.Resources.ATCH_CF);
-                case  19: return string.Format("[K{0}]C236{1}", id, Properties.Resources.ATCH_CF);
-                case  20: return string.Format("[K{0}]C237{1}", id, Properties.Resources.ATCH_CF);
-                case  21: return string.Format("[K{0}]C238{1}", id, Properties.Resources.ATCH_CF);
-                case  22: return string.Format("[K{0}]C239{1}", id, Properties.Resources.ATCH_CF);
-                case  23: return string.Format("[K{0}]C240{1}", id, Properties.Resources.ATCH_CF);
-                case  24: return string.Format("[K{0}]C241{1}", id, Properties.Resources.ATCH_CF);
-                case  25: return string.Format("[K{0}]C242{1}", id, Properties.Resources.ATCH_CF);
-                case  26: return string.Format("[K{0}]C243{1}", id, Properties.Resources.ATCH_CF);
-                case  27: return string.Format("[K{0}]C244{1}", id, Properties.Resources.ATCH_CF);
-                case  28: return string.Format("[K{0}]C245{1}", id, Properties.Resources.ATCH_CF);
-                case  29: return string.Format("[K{0}]C246{1}", id, Properties.Resources.ATCH_CF);
-                case   6: return string.Format("[K{0}]{1}", id, Properties.Resources.ATCH_TIM0);
-                case   7: return string.Format("[K{0}]{1}", id, Properties.Resources.ATCH_TIM1);
+                case C235: return string.Format("[K{0}]C235{1}", id, Properties.Resources.ATCH_CF);
+                case C236: return string.Format("[K{0}]C236{1}", id, Properties.Resources.ATCH_CF);
+                case C237: return string.Format("[K{0}]C237{1}", id, Properties.Resources.ATCH_CF);
+                case C238: return string.Format("[K{0}]C238{1}", id, Properties.Resources.ATCH_CF);
+                case C239: return string.Format("[K{0}]C239{1}", id, Properties.Resources.ATCH_CF);
+                case C240: return string.Format("[K{0}]C240{1}", id, Properties.Resources.ATCH_CF);
+                case C241: return string.Format("[K{0}]C241{1}", id, Properties.Resources.ATCH_CF);
+                case C242: return string.Format("[K{0}]C242{1}", id, Properties.Resources.ATCH_CF);
+                case C243: return string.Format("[K{0}]C243{1}", id, Properties.Resources.ATCH_CF);
+                case C244: return string.Format("[K{0}]C244{1}", id, Properties.Resources.ATCH_CF);
+                case C245: return string.Format("[K{0}]C245{1}", id, Properties.Resources.ATCH_CF);
+                case C246: return string.Format("[K{0}]C246{1}", id, Properties.Resources.ATCH_CF);
+                case TIM0: return string.Format("[K{0}]{1}", id, Properties.Resources.ATCH_TIM0);
+                case TIM1: return string.Format("[K{0}]{1}", id, Properties.Resources.ATCH_TIM1);
                 // Unknown ids fall back to object's ToString, which gives the type name.
                 default: return base.ToString();
             }

@@ -133,7 +133,6 @@ namespace SolmeLin.Shell.Dialogs
             base.OnRender(ctx);
             if (Core == null)
                 return;
-            const double PI = 3.141592653589793;
             StreamGeometry knife1 = new StreamGeometry();
             double x_left = (ActualWidth - PenningWidth) / 2;
             double y_top = (ActualHeight - PenningHeight) / 2;
@@ -141,7 +140,7 @@ namespace SolmeLin.Shell.Dialogs
             double knife_half = Knife_Length + 4;
 
             double xround = Core.XRound_D;
-            double r_x = xround / PI;
+            double r_x = xround / Math.PI;
             // XRound_D/π is the drum diameter in model units. It is scaled by the ratio of Y_Total
             // pixels to YTotal_D so that drum and Y travel share one scale. For example, XRound_D
             // 314 and YTotal_D 400 give r_x 100 and r_y 50 pixels.

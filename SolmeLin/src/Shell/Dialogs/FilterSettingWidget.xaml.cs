@@ -33,7 +33,7 @@ namespace SolmeLin.Shell.Dialogs
             DeviceManager.GetPLCDeviceManager().PropertyChanged += OnPLCTypeChanged;
             // Holds at most 16 expansion filter panels; a seventeenth enabled unit with filtering
             // would index past the end and throw.
-            gb_exfilters = new GroupBox_ExpansionFilter[16];
+            gb_exfilters = new GroupBox_ExpansionFilter[ExpansionModuleParams.MaxUnits];
         }
         /// <summary>
         /// Fires for any property change on the device manager, not only the type, and always

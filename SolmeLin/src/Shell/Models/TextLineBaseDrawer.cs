@@ -1,3 +1,4 @@
+using SolmeLin.Core.Generate;
 using SolmeLin.Core.Models;
 using SolmeLin.Global;
 using SolmeLin.Shell.Managers;
@@ -709,8 +710,8 @@ namespace SolmeLin.Shell.Models
                                     // modified, units whose origin status is 2 are errors, and
                                     // anything else is normal. The geometry context is picked the
                                     // same way, so each segment is drawn with the matching pen.
-                                    pen = lumodel.IsUsed ? (lumodel.IsNew ? Line_Modify : ((lumodel.Inst?.Origin?.Status == 2) ? Line_Error : Line_Normal)) : Line_Mask;
-                                    stmctx = lumodel.IsUsed ? (lumodel.IsNew ? stmctx_modify : ((lumodel.Inst?.Origin?.Status == 2) ? stmctx_error : stmctx_normal)) : stmctx_mask;
+                                    pen = lumodel.IsUsed ? (lumodel.IsNew ? Line_Modify : ((lumodel.Inst?.Origin?.Status == PLCOriginInst.STATUS_ERROR) ? Line_Error : Line_Normal)) : Line_Mask;
+                                    stmctx = lumodel.IsUsed ? (lumodel.IsNew ? stmctx_modify : ((lumodel.Inst?.Origin?.Status == PLCOriginInst.STATUS_ERROR) ? stmctx_error : stmctx_normal)) : stmctx_mask;
                                 }
                                 else
                                 {
