@@ -385,12 +385,6 @@ namespace SolmeLin.Core.Models
             return _x >= x && _x < x + width && _y >= y && _y < y + height;
         }
 
-        protected bool _Inside(Int32Rect r, int _x, int _y)
-        {
-            return
-                _x >= r.X && _x < r.X + r.Width &&
-                _y >= r.Y && _y < r.Y + r.Height;
-        }
 
         #endregion
 
