@@ -57,7 +57,10 @@ namespace SolmeLin.Tests.Dialogs
 			loop.OutputAddr = 8;
 			epid.ParseBack();
 			Assert.Equal("Y10", epid.Children[4].Text);
+			// A Y output is switched (a trigger, which may self-tune); a D output holds a value.
+			Assert.Equal(3, loop.PIDModes.Length);
 			loop.OutputType = loop.OutputTypes.Single(ot => ot.E == Enum_EPIDOutputType.D);
+			Assert.Equal(2, loop.PIDModes.Length);
 			loop.OutputAddr = 280;
 			epid.ParseBack();
 			Assert.Equal("D280", epid.Children[4].Text);

@@ -47,7 +47,7 @@ namespace SolmeLin.Core.Models
         /// <summary>
         /// 返回输出值是否触发器 2018-10-2
         /// </summary>
-        public bool IsTrigger { get { return e == Enum_EPIDOutputType.D || e == Enum_EPIDOutputType.M; } }
+        public bool IsTrigger { get { return e == Enum_EPIDOutputType.Y || e == Enum_EPIDOutputType.M; } }
         /// <summary>
         /// 获取输出值范围 2018-10-2
         /// </summary>
