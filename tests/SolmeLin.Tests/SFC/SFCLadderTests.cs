@@ -46,8 +46,8 @@ namespace SolmeLin.Tests.SFC
 		}
 
 		/// <summary>
-		/// The units in reading order; full adds what the XML form leaves out (comments, outputs,
-		/// branch and merge conditions).
+		/// The units in reading order; full adds the comments and outputs, which the XML form leaves
+		/// out, and the branch and merge conditions.
 		/// </summary>
 		private static string Sig(SFCLadderModel chart, bool full)
 		{
@@ -89,12 +89,13 @@ namespace SolmeLin.Tests.SFC
 			string full = Sig(chart, true);
 			Assert.Contains("[M3 => OUT Y0,SET M5 K2]", full);
 
-			// The XML form is the older one, without comments, outputs and path conditions.
+			// The XML form is the older one, without comments and outputs.
 			XElement xele = new XElement("SFC");
 			chart.Save(xele);
 			SFCLadderModel fromxml = new SFCLadderModel(chart.Parent);
 			fromxml.Load(xele);
 			Assert.Equal(Sig(chart, false), Sig(fromxml, false));
+			Assert.Equal(new[] { "X0", "X1" }, new[] { ((SFCBranchModel)fromxml.GetChild(0, 1)).Children[0].Expr.Text, ((SFCMergeModel)fromxml.GetChild(0, 3)).Children[0].Expr.Text });
 
 			// The stream carries the chart with its diagram.
 			MemoryStream stream = new MemoryStream();

@@ -519,6 +519,7 @@ namespace SolmeLin.Core.Models
 
         public void Save(XElement xele)
         {
+            xele.SetAttributeValue("Expr", expr?.Text);
             foreach(SFCAndMergeModel andchild in children)
             {
                 XElement xchild = new XElement("And");
@@ -565,6 +566,7 @@ namespace SolmeLin.Core.Models
 
         public void Load(XElement xele)
         {
+            this.Expr = new SFCExpression(parent, (string)xele.Attribute("Expr") ?? string.Empty);
             foreach (XElement xchild in xele.Elements("And"))
             {
                 var child = new SFCAndMergeModel(this);

@@ -115,10 +115,11 @@ namespace SolmeLin.Core.Models
             this.parent?.InvokeRangeChangedByChild(this);
         }
         /// <summary>
-        /// The condition text is not written to XML here, only the And columns.
+        /// The condition text is written as the Expr attribute, before the And columns.
         /// </summary>
         public void Save(XElement xele)
         {
+            xele.SetAttributeValue("Expr", expr?.Text);
             foreach (var and in children)
             {
                 XElement ande = new XElement("And");
@@ -161,6 +162,7 @@ namespace SolmeLin.Core.Models
         /// </summary>
         public void Load(XElement xele)
         {
+            this.Expr = new SFCExpression(parent, (string)xele.Attribute("Expr") ?? string.Empty);
             foreach (var ande in xele.Elements("And"))
             {
                 SFCAndBranchModel and = new SFCAndBranchModel(this);
