@@ -426,11 +426,15 @@ namespace SolmeLin.Shell.Models
             }
 
             // InvalidateVisual has to run on the UI thread. Invoke blocks the worker until it has
-            // run there.
+            // run there. An Update that came after the last pass saw this task running and started
+            // none, so its info is taken up here, on the thread where Update runs.
             Dispatcher.Invoke(DispatcherPriority.Normal, new ThreadStart(
                 () =>
                 {
                     InvalidateVisual();
+                    updatetask = null;
+                    if (isupdating)
+                        Update(info);
                 }));
         }
 
